@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PlaySound : MonoBehaviour {
+	public AudioSource audioSource;
+
+	public void PlayAudio() {
+		if(audioSource != null) {
+			audioSource.Play ();
+		}
+	}
+}

@@ -1,0 +1,189 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ThievingMonkey : PartComponent
+{
+    public Animator animator;
+    public Transform monkeyHead;
+    private ProximityReactor proximityReactor;
+    private EventAudio eventAudio;
+    private bool isBusy;
+    private bool playHappyAnimationAfterThrow = false;
+
+    public override void Init(Part initializer)
+    {
+        base.Init(initializer);
+        part.MakeThievingMonkey(this);
+    }
+
+    private void Start()
+    {
+        eventAudio = GetComponent<EventAudio>();
+
+        List<Reactor> reactors = part.GetReactors();
+        for(int i = 0; i < reactors.Count; i++)
+        {
+            if(reactors[i] is ProximityReactor)
+            {
+                proximityReactor = reactors[i] as ProximityReactor;
+                break;
+            }
+        }
+
+        MissionManager.AddPartToMissionTargetQueue(part);
+
+        GameEventManager.onSwitchedGameStateEvent += HandleSwitchedGameStateEvent;
+    }
+
+    public void HandleSwitchedGameStateEvent(GameState oldGameState, GameState newGameState)
+    {
+        if(oldGameState == GameState.PlayMode && newGameState == GameState.BuildMode)
+        {
+            animator.SetTrigger("Freeze");
+        }
+        else if(oldGameState == GameState.BuildMode && newGameState == GameState.PlayMode)
+        {
+            if(part.CargoContainer.HasCargo())
+            {
+                isBusy = true;
+                animator.Play("SafariTreeMonkeyTakeBox");
+            }
+            else
+            {
+                isBusy = false;
+                animator.Play("SafariTreeMonkeyIdle");
+            }
+        }
+    }
+
+    public void OnCargoIsInRange()
+    {
+        if(part.CargoContainer.HasFreeSlot() && !isBusy)
+        {
+            if(MonkeyIsMischievous() || part.HasMission)
+            {
+                Part foundCargo = part.HasMission ? GetCargoMatchingMission() : GetNearbyCargo();
+
+                if(foundCargo != null)
+                {
+                    StartCoroutine(TakeCargoRoutine(foundCargo));
+                }
+            }
+            else
+            {
+                eventAudio.PlayAnimalEat3DAudio();
+            }
+        }
+    }
+
+    private IEnumerator TakeCargoRoutine(Part targetCargo)
+    {
+        isBusy = true;
+        playHappyAnimationAfterThrow = part.HasMission;
+        eventAudio.PlayAnimalIdle3DAudio();
+        yield return new WaitForSeconds(0.25f);
+
+        part.CargoContainer.AddCargoByLerp(targetCargo, (result) => {
+            if(result)
+            {
+                animator.SetTrigger("TakeBox");
+            }
+            else
+            {
+                isBusy = false;
+            }
+        });
+    }
+
+    private Part GetNearbyCargo()
+    {
+        List<Part> partsInProximity = proximityReactor.GetPartsInProximity();
+
+        if(partsInProximity.Count > 1)
+        {
+            float distance = 0;
+            bool isFirst = false;
+            int firstCargoIndex = 0;
+
+            for(int i = 0; i < partsInProximity.Count; i++)
+            {
+                Vector3 diff = part.CargoContainer.cargoSlots[0].position - partsInProximity[i].Transform.position;
+
+                if(isFirst == false || diff.sqrMagnitude < distance)
+                {
+                    distance = diff.sqrMagnitude;
+                    isFirst = true;
+                    firstCargoIndex = i;
+                }
+            }
+            return partsInProximity[firstCargoIndex];
+        }
+        return partsInProximity[0];
+    }
+
+    private Part GetCargoMatchingMission()
+    {
+        List<Part> partsInProximity = proximityReactor.GetPartsInProximity();
+        LoadCargoMission mission = part.Mission as LoadCargoMission;
+
+        for(int i = 0; i < partsInProximity.Count; i++)
+        {
+            if(mission.targetCargoName == partsInProximity[i].name)
+            {
+                return partsInProximity[i];
+            }
+        }
+
+        return null;
+    }
+
+    private bool MonkeyIsMischievous()
+    {
+        int i = Random.Range(1, 100);
+        return i % 5 == 0;
+    }
+
+    public void OnClick()
+    {
+        if(!isBusy)
+        {
+            isBusy = true;
+            animator.SetTrigger("Click");
+            eventAudio.PlayAnimalIdle3DAudio();
+        }
+    }
+
+    public void ThrowAwayCargo()
+    {
+        Part cargo = part.CargoContainer.GetCargoInSlot(0);
+        cargo.Transform.parent = null;
+
+        Rigidbody cargoRigidbody = cargo.GameObject.AddComponent<Rigidbody>();
+        cargoRigidbody.AddForce(cargo.Transform.forward * 10.0f, ForceMode.Impulse);
+        cargo.Cargo.DestroyWithSmokePuff(0.5f);
+    }
+
+    public void ThrowAwayCargoAnimationComplete()
+    {
+        if(playHappyAnimationAfterThrow && GameController.InPlayMode)
+        {
+            animator.SetTrigger("Happy");
+            eventAudio.PlayAnimalHappy3DAudio();
+        }
+        else
+        {
+            isBusy = false;
+        }
+    }
+
+    public void OnAnimationEnded()
+    {
+        isBusy = false;
+    }
+
+    private void OnDestroy()
+    {
+        GameEventManager.onSwitchedGameStateEvent -= HandleSwitchedGameStateEvent;
+    }
+}

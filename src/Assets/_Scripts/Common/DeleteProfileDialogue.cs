@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class DeleteProfileDialogue : MonoBehaviour 
+{
+	#region Factory
+	private static DeleteProfileDialogue instance = null;
+	#endregion
+
+	public AvatarPortrait avatarPortrait;
+	public GameObject mGameObject;
+	private UserProfile profileToDelete;
+
+	private void OnEnable()
+	{
+		if(instance == null)
+		{
+			instance = this;
+			Debug.Log("DeleteProfileDialogue OnEnable");
+		}
+	}
+
+	public static void Open(UserProfile profileToDelete)
+	{
+		instance.profileToDelete = profileToDelete;
+		instance.avatarPortrait.LoadPortrait(profileToDelete);
+	}
+
+	public void DeleteProfile()
+	{
+		UserProfileManager.DeleteUserProfile(profileToDelete);
+		GameEventManager.ThrowDeletedUserProfileEvent(profileToDelete);
+		profileToDelete = null;
+		mGameObject.SetActive(false);
+	}
+}

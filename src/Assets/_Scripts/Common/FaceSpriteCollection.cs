@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FaceSpriteCollection : ScriptableObject {
+	public Sprite glasses;
+	public Sprite moustache;
+	public Sprite freckles;
+}

@@ -1,0 +1,9 @@
+public enum AppSuffix
+{
+	none,
+	L,
+	AMAZON,
+	FENSANIA,
+	FREETIME,
+	STEAM
+}

@@ -1,0 +1,7 @@
+public enum CameraState
+{
+	World,
+	First,
+	Third,
+	EventView
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Character pose.
+/// </summary>
+public enum CharacterPose {
+	Stand,
+	Sit
+}

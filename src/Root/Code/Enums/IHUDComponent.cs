@@ -1,0 +1,5 @@
+public interface IHUDComponent
+{
+	void AttachHUD(HUD hud);
+	void DetachHUD();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Motion state.
+/// </summary>
+public enum MotionState {
+	running,
+	stopped,
+}
