@@ -49,8 +49,8 @@ public class AudioManager : MonoBehaviour
 
     void Start()
     {
-        masterMixer.SetFloat("sfxLevel", SettingsWindow.GetStoredSfxLevel());
-        masterMixer.SetFloat("musicLevel", SettingsWindow.GetStoredMusicLevel());
+        masterMixer.SetFloat("sfxLevel", IxrinixSettingsWindow.GetStoredSfxLevel());
+        masterMixer.SetFloat("musicLevel", IxrinixSettingsWindow.GetStoredMusicLevel());
 
     }
 

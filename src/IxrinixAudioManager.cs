@@ -35,8 +35,8 @@ public class IxrinixAudioManager : MonoBehaviour
 
             OnLevelWasLoaded(-1);
             _audioSourcePool = gameObject.AddComponent<IxrinixAudioSourcePool>();
-            masterMixer.SetFloat("sfxLevel", VolumeConverter.LinearToDecibel(SettingsWindow.GetStoredSfxLevel()));
-            masterMixer.SetFloat("musicLevel", VolumeConverter.LinearToDecibel(SettingsWindow.GetStoredMusicLevel()));
+            masterMixer.SetFloat("sfxLevel", VolumeConverter.LinearToDecibel(IxrinixSettingsWindow.GetStoredSfxLevel()));
+            masterMixer.SetFloat("musicLevel", VolumeConverter.LinearToDecibel(IxrinixSettingsWindow.GetStoredMusicLevel()));
 
             GameEventManager.onSwitchedGameStateEvent += OnSwitchedGameState;
         }

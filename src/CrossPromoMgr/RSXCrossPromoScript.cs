@@ -181,7 +181,7 @@ public class CrossPromo : MonoBehaviour
     {
         StringBuilder sb = new StringBuilder(baseUrl);
         sb.Append(AppSettings.BaseAppID);
-        if (AppSettings.AppSuffix != AppSuffix.NONE)
+        if (AppSettings.AppSuffix != AppSuffix.none)
         {
             sb.Append(AppSettings.AppSuffix.ToString().ToUpper());
         }

@@ -32,6 +32,6 @@ public class Location : PartComponent
     }
     void OnDestroy()
     {
-        MissionManager.UnRegisterLocation(part);
+        MissionManager.UnregisterLocation(part);
     }
 }

@@ -105,8 +105,8 @@ public class MotorizedVehicle : Vehicle
 
     public override bool IsMoving()
     {
-        PathingAI.PathingMotionState state = _pathingAI.GetMotionState();
-        if (state == PathingAI.PathingMotionState.Driving)
+        MotionState state = _pathingAI.GetMotionState();
+        if (state == MotionState.running)
         {
             return true;
         }

@@ -121,7 +121,7 @@ public class TrainSetButton : MonoBehaviour {
 			args.Add("time", 1.0f);
 			args.Add("easetype", iTween.EaseType.easeOutCubic);
 			args.Add("islocal", true);
-			iTween.MoveTo(trainGroup.gameObject, args);
+			iTween.MoveTo(trainGroup.gameObject, new Hashtable(args));
 		}
 	}
 

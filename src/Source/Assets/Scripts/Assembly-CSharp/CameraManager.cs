@@ -89,7 +89,7 @@ public class CameraManager : MonoBehaviour
             case CameraType.BuildModeCamera:
                 {
                     //If there is no previous camera, then we set the camera on Play mode and we transition it to Build Mode
-                    if(!isSceneStart && (previousCameraType == CameraType.NONE))
+                    if(!isSceneStart && (previousCameraType == CameraType.PlayModeCamera))
                     {
                         _buildCameraMover.AdjustCameraFocusPoint(_playCameraMover.GetCurrentFocusPointOnGrid());
                     }

@@ -188,7 +188,7 @@ public class CargoContainer : PartComponent
 			{
                 Part cargo = GetCargoInSlot(i);
 
-                if(cargo.Cargo.consumableItemType != ConsumableItemType.none)
+                if(cargo.Cargo.consumableItemType != ConsumableItemType.None)
                 {
                     consumableCargo = cargo;
                     return true;

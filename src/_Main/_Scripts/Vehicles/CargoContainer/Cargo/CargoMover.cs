@@ -10,7 +10,7 @@ public class CargoMover : PartMover
         movableInTrainGarageMode = true;
         movableInBuildMode = false;
 
-        movableInPlayMode = this.Part.Cargo.consumableItemType == ConsumableItemType.none ? false : true;
+        movableInPlayMode = this.Part.Cargo.consumableItemType == ConsumableItemType.None ? false : true;
     }
 
     protected override void SetEventTarget()
@@ -19,7 +19,7 @@ public class CargoMover : PartMover
 
         if (GameController.InPlayMode)
         {
-            if (this.Part.Cargo.consumableItemType != ConsumableItemType.none)
+            if (this.Part.Cargo.consumableItemType != ConsumableItemType.None)
             {
                 if (IsMoveableInPlayMode())
                 {

@@ -209,7 +209,7 @@ public class Vehicle : PartComponent, IHUDComponent
 
     protected virtual void OnDestroy()
     {
-        MissionManager.UnRegisterVehicle(part);
+        MissionManager.UnregisterVehicle(part);
         ReferenceManager.UnregisterCollider(vehicleCollider);
         GameEventManager.onSwitchedGameStateEvent -= OnGameStateChanged;
 

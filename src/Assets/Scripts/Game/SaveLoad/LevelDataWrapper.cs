@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelDataWrapper : ScriptableObject
+{
+    public LevelData levelData;
+}

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Text.Json;
+using UnityEngine;
+
+/// <summary>The game's files under Application.persistentDataPath: objects as JSON of their public fields, and PNG images.</summary>
+public static class WonderIO
+{
+    private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
+
+    private static string GetPath(string fileName, string folder)
+    {
+        return Path.Combine(Application.persistentDataPath, folder ?? string.Empty, fileName);
+    }
+
+    public static bool FileExists(string fileName, string folder = "")
+    {
+        return File.Exists(GetPath(fileName, folder));
+    }
+
+    public static void DeleteFile(string fileName, string folder = "")
+    {
+        File.Delete(GetPath(fileName, folder));
+    }
+
+    public static bool SaveObject<T>(T obj, string fileName, string folder = "")
+    {
+        try
+        {
+            string path = GetPath(fileName, folder);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, JsonSerializer.Serialize(obj, options));
+            return true;
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("Could not save " + fileName + ": " + e.Message);
+            return false;
+        }
+    }
+
+    public static T LoadObject<T>(string fileName, string folder = "") where T : class
+    {
+        try
+        {
+            return JsonSerializer.Deserialize<T>(File.ReadAllText(GetPath(fileName, folder)), options);
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("Could not load " + fileName + ": " + e.Message);
+            return null;
+        }
+    }
+
+    /// <summary>The image saved as fileName.png, or null.</summary>
+    public static Texture2D LoadImage(string fileName, string folder = "")
+    {
+        throw new NotImplementedException("WonderIO.LoadImage: issue 3");
+    }
+
+    public static bool SaveImagePNG(Texture2D texture, string fileName, string folder = "")
+    {
+        throw new NotImplementedException("WonderIO.SaveImagePNG: issue 11");
+    }
+}

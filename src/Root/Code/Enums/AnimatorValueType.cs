@@ -1,0 +1,1 @@
+public enum AnimatorValueType { Bool, Trigger, Float, Int }

@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+
+/// <summary>The settings window: the stored music and sound volumes (0..1) and the switch that shows the delete buttons.</summary>
+public class IxrinixSettingsWindow : MonoBehaviour
+{
+    private const string sfxLevelKey = "SFX_LEVEL";
+    private const string musicLevelKey = "MUSIC_LEVEL";
+    private const string deleteButtonsKey = "DELETE_BUTTONS_ENABLED";
+
+    public static event Action<bool> onToggledDeleteButtonsVisible;
+
+    public static float GetStoredSfxLevel()
+    {
+        return PlayerPrefs.GetFloat(sfxLevelKey, 1f);
+    }
+
+    public static float GetStoredMusicLevel()
+    {
+        return PlayerPrefs.GetFloat(musicLevelKey, 1f);
+    }
+
+    public static bool AreDeleteButtonsEnabled()
+    {
+        return PlayerPrefs.GetInt(deleteButtonsKey, 0) == 1;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>Feed an animal with hay.</summary>
+public class FeedAnimalMission : Mission
+{
+}

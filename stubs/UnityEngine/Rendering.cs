@@ -1,0 +1,193 @@
+// Stand-in for the Unity engine: cameras, canvases, renderers, materials, textures, sprites, meshes, particle systems and the Animator.
+// No pixels are drawn: these keep their values; projections come with the build-mode issue.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum DepthTextureMode { None = 0, Depth = 1 }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic;
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public DepthTextureMode depthTextureMode;
+        public int pixelWidth { get { return Screen.width; } }
+        public int pixelHeight { get { return Screen.height; } }
+        public static Camera main { get { throw new NotImplementedException("Camera.main: issue 4"); } }
+        public Vector3 ScreenToWorldPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
+        public Vector3 WorldToScreenPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
+        public Vector3 ViewportToWorldPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
+        public Ray ScreenPointToRay(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
+    }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public Camera worldCamera;
+        public float scaleFactor = 1f;
+        public int sortingOrder;
+    }
+
+    public class CanvasRenderer : Component
+    {
+        float alpha = 1f;
+        public void SetAlpha(float a) { alpha = a; }
+        public float GetAlpha() { return alpha; }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { throw new NotImplementedException("Shader.Find: issue 12"); }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+        public Material(Shader shader) { if (shader == null) throw new ArgumentNullException("shader"); this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; properties = new Dictionary<string, object>(source.properties); }
+        public void SetColor(string name, Color value) { properties[name] = value; if (name == "_Color") color = value; }
+        public Color GetColor(string name) { return name == "_Color" ? color : properties.TryGetValue(name, out object v) ? (Color)v : default(Color); }
+        public void SetTextureOffset(string name, Vector2 offset) { properties[name + "_ST"] = offset; }
+        public Vector2 GetTextureOffset(string name) { return properties.TryGetValue(name + "_ST", out object v) ? (Vector2)v : Vector2.zero; }
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+        }
+    }
+
+    public sealed class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public Vector3[] normals = new Vector3[0];
+        public Vector2[] uv = new Vector2[0];
+        public int[] triangles = new int[0];
+        public Bounds bounds;
+        public void RecalculateBounds()
+        {
+            if (vertices.Length == 0) { bounds = new Bounds(); return; }
+            Bounds b = new Bounds(vertices[0], Vector3.zero);
+            foreach (Vector3 v in vertices) b.Encapsulate(v);
+            bounds = b;
+        }
+        public void RecalculateNormals()
+        {
+            Vector3[] n = new Vector3[vertices.Length];
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                Vector3 a = vertices[triangles[i]], b = vertices[triangles[i + 1]], c = vertices[triangles[i + 2]];
+                Vector3 f = Vector3.Cross(b - a, c - a);
+                n[triangles[i]] += f; n[triangles[i + 1]] += f; n[triangles[i + 2]] += f;
+            }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            normals = n;
+        }
+    }
+
+    public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial;
+        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+    }
+    public class MeshRenderer : Renderer { }
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public struct EmissionModule
+        {
+            internal ParticleSystem system;
+            public bool enabled { get { return system.emissionEnabled; } set { system.emissionEnabled = value; } }
+        }
+        internal bool emissionEnabled = true;
+        public bool playOnAwake = true;
+        [NonSerialized] bool playing;
+        [NonSerialized] bool paused;
+        [NonSerialized] int count;
+        public EmissionModule emission { get { return new EmissionModule { system = this }; } }
+        public bool isPlaying { get { return playing; } }
+        public bool isPaused { get { return paused; } }
+        public int particleCount { get { return count; } }
+        public void Play() { playing = true; paused = false; }
+        public void Play(bool withChildren) { Play(); if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.Play(); }
+        public void Stop() { playing = false; paused = false; }
+        public void Pause() { paused = true; }
+        public void Clear() { count = 0; }
+        public void Emit(int n) { count += n; }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        public bool IsName(string name) { return stateName == name || (stateName != null && stateName.EndsWith("." + name)); }
+    }
+
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    /// <summary>Keeps the parameters that scripts set; there are no clips.</summary>
+    public class Animator : Behaviour
+    {
+        [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+        [NonSerialized] readonly Dictionary<int, string> names = new Dictionary<int, string>();
+        public float speed = 1f;
+        public bool isInitialized { get { return gameObject.activeInHierarchy; } }
+        public static int StringToHash(string name) { return name.GetHashCode(); }
+        object Get(int id) { return parameters.TryGetValue(id, out object v) ? v : null; }
+        void Set(int id, object v) { parameters[id] = v; }
+        public void SetBool(string name, bool value) { names[StringToHash(name)] = name; SetBool(StringToHash(name), value); }
+        public void SetBool(int id, bool value) { Set(id, value); }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { return Get(id) is bool b && b; }
+        public void SetFloat(string name, float value) { names[StringToHash(name)] = name; SetFloat(StringToHash(name), value); }
+        public void SetFloat(int id, float value) { Set(id, value); }
+        public float GetFloat(string name) { return Get(StringToHash(name)) is float f ? f : 0f; }
+        public void SetInteger(string name, int value) { names[StringToHash(name)] = name; Set(StringToHash(name), value); }
+        public int GetInteger(string name) { return Get(StringToHash(name)) is int i ? i : 0; }
+        public void SetTrigger(string name) { names[StringToHash(name)] = name; SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { Set(id, "trigger"); }
+        public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
+        public bool IsTriggerSet(string name) { return Get(StringToHash(name)) is string; }
+        public void Play(string stateName) { currentState = stateName; }
+        [NonSerialized] internal string currentState;
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
+        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
+    }
+}

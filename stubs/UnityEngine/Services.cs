@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine: SceneManagement, the legacy WWW networking and Analytics (their behaviour comes with the issues that use them).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene() { throw new NotImplementedException("SceneManager: issue 3"); }
+        public static void LoadScene(string sceneName) { throw new NotImplementedException("SceneManager: issue 3"); }
+    }
+}
+
+namespace UnityEngine
+{
+    public class WWWForm
+    {
+        public void AddField(string fieldName, string value) { throw new NotImplementedException("WWWForm: issue 11"); }
+    }
+
+    public class WWW : CustomYieldInstruction
+    {
+        public WWW(string url) { throw new NotImplementedException("WWW: issue 11"); }
+        public WWW(string url, WWWForm form) { throw new NotImplementedException("WWW: issue 11"); }
+        public override bool keepWaiting { get { return false; } }
+        public string error { get; private set; }
+        public string text { get; private set; }
+        public Texture2D texture { get; private set; }
+        public Dictionary<string, string> responseHeaders { get; private set; }
+    }
+}
+
+namespace UnityEngine.Networking
+{
+    /// <summary>Only the namespace is used by the scripts (a using directive).</summary>
+    public static class UnityWebRequest { }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok }
+
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            List<string> fields = new List<string>();
+            if (eventData != null) foreach (KeyValuePair<string, object> pair in eventData) fields.Add(pair.Key + "=" + pair.Value);
+            Console.WriteLine("[Analytics] " + customEventName + " " + string.Join(", ", fields));
+            return AnalyticsResult.Ok;
+        }
+    }
+}
