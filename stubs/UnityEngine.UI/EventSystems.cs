@@ -63,7 +63,13 @@ namespace UnityEngine.EventSystems
         public bool sendNavigationEvents = true;
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { throw new NotImplementedException("EventSystem.RaycastAll: issue 3"); }
+        /// <summary>Answers with what the host's pointer is over (PointerInput.Over), topmost first.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (GameObject go in PointerInput.Over)
+                if (go != null && go.activeInHierarchy) raycastResults.Add(new RaycastResult { gameObject = go, index = raycastResults.Count });
+        }
     }
 
     public interface IEventSystemHandler { }
@@ -83,6 +89,22 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IBeginDragHandler> beginDragHandler { get { return (h, d) => h.OnBeginDrag((PointerEventData)d); } }
         public static EventFunction<IDragHandler> dragHandler { get { return (h, d) => h.OnDrag((PointerEventData)d); } }
         public static EventFunction<IEndDragHandler> endDragHandler { get { return (h, d) => h.OnEndDrag((PointerEventData)d); } }
+
+        /// <summary>The object, from root upward, whose components handle T.</summary>
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+                foreach (T handler in t.gameObject.GetComponents<T>())
+                    if (!(handler is Behaviour b) || b.isActiveAndEnabled) return t.gameObject;
+            return null;
+        }
+
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+        {
+            GameObject handler = GetEventHandler<T>(root);
+            Execute(handler, eventData, callbackFunction);
+            return handler;
+        }
 
         /// <summary>Calls the handler on every active, enabled component of the target that implements it.</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
@@ -118,5 +140,58 @@ namespace UnityEngine.EventSystems
         public void OnBeginDrag(PointerEventData eventData) { Fire(EventTriggerType.BeginDrag, eventData); }
         public void OnDrag(PointerEventData eventData) { Fire(EventTriggerType.Drag, eventData); }
         public void OnEndDrag(PointerEventData eventData) { Fire(EventTriggerType.EndDrag, eventData); }
+    }
+
+    /// <summary>The host's pointer (the touch screen's stand-in): it is over one object at a time, and its presses and drags
+    /// reach that object's handlers as the EventSystem delivers them after its raycast.</summary>
+    public static class PointerInput
+    {
+        public static readonly List<GameObject> Over = new List<GameObject>();
+        static PointerEventData Data(GameObject target, Vector2 position, int pointerId)
+        {
+            Over.Clear();
+            Over.Add(target);
+            RaycastResult hit = new RaycastResult { gameObject = target, index = 0 };
+            return new PointerEventData(EventSystem.current) { pointerId = pointerId, position = position, pressPosition = position, pointerCurrentRaycast = hit, pointerPressRaycast = hit };
+        }
+
+        public static void Down(GameObject target, Vector2 position, int pointerId = 0)
+        {
+            PointerEventData data = Data(target, position, pointerId);
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+        }
+
+        public static void Up(GameObject target, Vector2 position, int pointerId = 0)
+        {
+            ExecuteEvents.ExecuteHierarchy(target, Data(target, position, pointerId), ExecuteEvents.pointerUpHandler);
+        }
+
+        public static void Click(GameObject target, Vector2 position, int pointerId = 0)
+        {
+            Down(target, position, pointerId);
+            Up(target, position, pointerId);
+            ExecuteEvents.ExecuteHierarchy(target, Data(target, position, pointerId), ExecuteEvents.pointerClickHandler);
+        }
+
+        /// <summary>Presses at the first point, drags through the others and lets go at the last; frame runs once per step.</summary>
+        public static void Drag(GameObject target, Vector2[] points, Action frame, int pointerId = 0)
+        {
+            PointerEventData data = Data(target, points[0], pointerId);
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            frame();
+            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(target);
+            data.dragging = true;
+            for (int i = 1; i < points.Length; i++)
+            {
+                data.delta = points[i] - points[i - 1];
+                data.position = points[i];
+                if (i == 1) ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IBeginDragHandler>(target), data, ExecuteEvents.beginDragHandler);
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+                frame();
+            }
+            ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IEndDragHandler>(target), data, ExecuteEvents.endDragHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            data.dragging = false;
+        }
     }
 }

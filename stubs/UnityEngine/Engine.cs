@@ -56,6 +56,23 @@ namespace UnityEngine
         }
         /// <summary>Destroys every object at once and resets time: a clean engine for the next run or test.</summary>
         public static void Reset() { Engine.Reset(); }
+        /// <summary>A key pressed on the host: Input.GetKeyDown answers true for it during the next frame.</summary>
+        public static void PressKey(KeyCode key) { Input.keysDown.Add(key); }
+        /// <summary>Text typed on the host: it goes to the open TouchScreenKeyboard, which is then done, and to Input.inputString for the next frame.</summary>
+        public static void Type(string text)
+        {
+            Input.typed += text;
+            TouchScreenKeyboard k = TouchScreenKeyboard.current;
+            if (k != null && k.active) { k.text = text; k.closing = true; }
+        }
+        /// <summary>Builds a scene's root objects by name; the host sets it, SceneManager.LoadScene calls it.</summary>
+        public static Action<string> SceneBuilder;
+        /// <summary>Loads a scene at once, as SceneManager.LoadScene does at the start of the next frame.</summary>
+        public static void LoadScene(string name) { SceneManagement.SceneManager.LoadScene(name); SceneManagement.SceneManager.LoadPending(); }
+        /// <summary>When true an exception in game code stops the host; when false it is logged and the frame goes on, as in Unity.</summary>
+        public static bool RethrowExceptions { get { return Engine.RethrowExceptions; } set { Engine.RethrowExceptions = value; } }
+        /// <summary>True once the game called Application.Quit.</summary>
+        public static bool QuitRequested { get { return Application.quitRequested; } }
         /// <summary>Every live root object, in creation order.</summary>
         public static GameObject[] Roots { get { return Engine.gameObjects.Where(g => !g.destroyed && g.transform.parent == null).ToArray(); } }
     }
@@ -231,6 +248,7 @@ namespace UnityEngine
             Time.realtimeSinceStartup += dt;
             Time.frameCount++;
             float scaled = dt * Time.timeScale;
+            SceneManagement.SceneManager.LoadPending();
             RunStarts();
             fixedAccumulator += scaled;
             float frameStart = Time.time;
@@ -256,6 +274,15 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             ResumeCoroutines(c => c.waitingFor is WaitForEndOfFrame);
             ProcessDestroyQueue();
+            Input.keysDown.Clear();
+            Input.typed = "";
+            TouchScreenKeyboard.CloseIfDone();
+        }
+
+        internal static void BroadcastAll(string message, object arg)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && awoken.Contains(mb)) CallMessage(mb, message, arg);
         }
 
         internal static void ProcessDestroyQueue()
@@ -333,6 +360,8 @@ namespace UnityEngine
             gameObjects.Clear(); behaviours.Clear(); awoken.Clear(); enabledCalled.Clear(); pendingStart.Clear();
             coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
             fixedAccumulator = 0f;
+            Application.quitRequested = false;
+            TouchScreenKeyboard.current = null;
             Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
         }
     }

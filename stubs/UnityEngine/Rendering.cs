@@ -2,6 +2,7 @@
 // No pixels are drawn: these keep their values; projections come with the build-mode issue.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -18,7 +19,8 @@ namespace UnityEngine
         public DepthTextureMode depthTextureMode;
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
-        public static Camera main { get { throw new NotImplementedException("Camera.main: issue 4"); } }
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
         public Vector3 ScreenToWorldPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
         public Vector3 WorldToScreenPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
         public Vector3 ViewportToWorldPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
@@ -67,6 +69,14 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        /// <summary>Takes the size from PNG data (there are no pixels in the stand-in); false for other data.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+            width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return true;
+        }
     }
 
     public class Sprite : Object
@@ -160,26 +170,28 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-        [NonSerialized] readonly Dictionary<int, string> names = new Dictionary<int, string>();
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         public float speed = 1f;
         public bool isInitialized { get { return gameObject.activeInHierarchy; } }
-        public static int StringToHash(string name) { return name.GetHashCode(); }
+        public static int StringToHash(string name) { int hash = name.GetHashCode(); names[hash] = name; return hash; }
         object Get(int id) { return parameters.TryGetValue(id, out object v) ? v : null; }
         void Set(int id, object v) { parameters[id] = v; }
-        public void SetBool(string name, bool value) { names[StringToHash(name)] = name; SetBool(StringToHash(name), value); }
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Set(id, value); }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { return Get(id) is bool b && b; }
-        public void SetFloat(string name, float value) { names[StringToHash(name)] = name; SetFloat(StringToHash(name), value); }
+        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { Set(id, value); }
         public float GetFloat(string name) { return Get(StringToHash(name)) is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { names[StringToHash(name)] = name; Set(StringToHash(name), value); }
+        public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
         public int GetInteger(string name) { return Get(StringToHash(name)) is int i ? i : 0; }
-        public void SetTrigger(string name) { names[StringToHash(name)] = name; SetTrigger(StringToHash(name)); }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { Set(id, "trigger"); }
         public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
         public bool IsTriggerSet(string name) { return Get(StringToHash(name)) is string; }
         public void Play(string stateName) { currentState = stateName; }
+        /// <summary>For the host's renderer: the bool parameters that are on and the triggers that are set.</summary>
+        public string ActiveBools() { return string.Join(", ", parameters.Where(p => p.Value is bool b && b || p.Value is string).Select(p => names.TryGetValue(p.Key, out string n) ? n : p.Key.ToString())); }
         [NonSerialized] internal string currentState;
     }
 

@@ -39,21 +39,48 @@ namespace UnityEngine
         public static string identifier = "com.stand-in.game";
         public static string persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-stand-in");
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static void Quit() { throw new NotImplementedException("Application.Quit: the start's quit, issue 3"); }
+        internal static bool quitRequested;
+        /// <summary>Asks the host to stop (PlayerLoop.QuitRequested).</summary>
+        public static void Quit() { quitRequested = true; }
         public static void OpenURL(string url) { throw new NotImplementedException("Application.OpenURL: issue 11"); }
     }
 
+    /// <summary>Kept in a JSON file under Application.persistentDataPath, written on every change.</summary>
     public static class PlayerPrefs
     {
-        public static int GetInt(string key, int defaultValue = 0) { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static void SetInt(string key, int value) { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static float GetFloat(string key, float defaultValue = 0f) { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static void SetFloat(string key, float value) { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static string GetString(string key, string defaultValue = "") { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static void SetString(string key, string value) { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static bool HasKey(string key) { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static void DeleteKey(string key) { throw new NotImplementedException("PlayerPrefs: issue 3"); }
-        public static void Save() { throw new NotImplementedException("PlayerPrefs: issue 3"); }
+        static Dictionary<string, object> values;
+        static string loadedFrom;
+        static string File { get { return System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (values == null || loadedFrom != File)
+                {
+                    loadedFrom = File;
+                    values = new Dictionary<string, object>();
+                    if (System.IO.File.Exists(File))
+                        foreach (var pair in System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, System.Text.Json.JsonElement>>(System.IO.File.ReadAllText(File)))
+                            values[pair.Key] = pair.Value.ValueKind == System.Text.Json.JsonValueKind.String ? pair.Value.GetString()
+                                : pair.Value.TryGetInt32(out int i) ? (object)i : pair.Value.GetSingle();
+                }
+                return values;
+            }
+        }
+        static void Set(string key, object value)
+        {
+            Values[key] = value;
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            System.IO.File.WriteAllText(File, System.Text.Json.JsonSerializer.Serialize(values));
+        }
+        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) ? (v is float f ? f : v is int i ? i : defaultValue) : defaultValue; }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void Save() { }
     }
 
     public static class Screen
@@ -72,14 +99,15 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
+    /// <summary>Keys and typed text come from the host (PlayerLoop.PressKey, PlayerLoop.Type) and last one frame.</summary>
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) { throw new NotImplementedException("Input: issue 3"); }
-        public static bool GetKey(KeyCode key) { throw new NotImplementedException("Input: issue 3"); }
-        public static bool GetMouseButtonDown(int button) { throw new NotImplementedException("Input: issue 3"); }
-        public static bool GetMouseButton(int button) { throw new NotImplementedException("Input: issue 3"); }
-        public static Vector3 mousePosition { get { throw new NotImplementedException("Input: issue 3"); } }
-        public static string inputString { get { throw new NotImplementedException("Input: issue 3"); } }
+        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        internal static string typed = "";
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+        public static string inputString { get { return typed; } }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static Vector3 mousePosition { get { throw new NotImplementedException("Input.mousePosition: issue 12"); } }
         public static int touchCount { get { throw new NotImplementedException("Input: issue 12"); } }
         public static Touch GetTouch(int index) { throw new NotImplementedException("Input: issue 12"); }
     }
@@ -91,17 +119,21 @@ namespace UnityEngine
         public bool active;
         public bool done;
         public bool wasCanceled;
+        /// <summary>The keyboard that is open, which the host's typed text goes to.</summary>
+        internal static TouchScreenKeyboard current;
+        internal bool closing;
+        // The typed text shows for one frame, then the keyboard is done, as when the child taps its done key.
+        internal static void CloseIfDone()
+        {
+            if (current == null || !current.closing) return;
+            current.done = true;
+            current.active = false;
+            current = null;
+        }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline)
         {
-            throw new NotImplementedException("TouchScreenKeyboard: issue 3");
+            current = new TouchScreenKeyboard { text = text, active = true };
+            return current;
         }
-    }
-
-    public static class Resources
-    {
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-        public static Object Load(string path, Type systemTypeInstance) { throw new NotImplementedException("Resources.Load: issue 3"); }
-        public static void UnloadUnusedAssets() { }
     }
 }

@@ -9,10 +9,29 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
+    /// <summary>Loading a scene destroys the roots not kept by DontDestroyOnLoad, asks the host (PlayerLoop.SceneBuilder) to build
+    /// the new scene and sends OnLevelWasLoaded; as in Unity, LoadScene takes effect at the start of the next frame.</summary>
     public static class SceneManager
     {
-        public static Scene GetActiveScene() { throw new NotImplementedException("SceneManager: issue 3"); }
-        public static void LoadScene(string sceneName) { throw new NotImplementedException("SceneManager: issue 3"); }
+        static readonly List<string> loadedNames = new List<string>();
+        static Scene active;
+        static string pending;
+        public static Scene GetActiveScene() { return active; }
+        public static void LoadScene(string sceneName) { pending = sceneName; }
+
+        internal static void LoadPending()
+        {
+            if (pending == null) return;
+            string name = pending;
+            pending = null;
+            foreach (GameObject root in PlayerLoop.Roots)
+                if (!root.keepOnLoad) Engine.DestroyNow(root);
+            if (!loadedNames.Contains(name)) loadedNames.Add(name);
+            active = new Scene { name = name };
+            if (PlayerLoop.SceneBuilder == null) throw new InvalidOperationException("No host builds scene " + name);
+            PlayerLoop.SceneBuilder(name);
+            Engine.BroadcastAll("OnLevelWasLoaded", loadedNames.IndexOf(name));
+        }
     }
 }
 

@@ -41,6 +41,10 @@ public static class WonderIO
 
     public static T LoadObject<T>(string fileName, string folder = "") where T : class
     {
+        if (!FileExists(fileName, folder))
+        {
+            return null;
+        }
         try
         {
             return JsonSerializer.Deserialize<T>(File.ReadAllText(GetPath(fileName, folder)), options);
@@ -55,7 +59,14 @@ public static class WonderIO
     /// <summary>The image saved as fileName.png, or null.</summary>
     public static Texture2D LoadImage(string fileName, string folder = "")
     {
-        throw new NotImplementedException("WonderIO.LoadImage: issue 3");
+        string path = GetPath(fileName + ".png", folder);
+        if (!File.Exists(path))
+        {
+            return null;
+        }
+        Texture2D texture = new Texture2D(2, 2);
+        texture.name = fileName;
+        return texture.LoadImage(File.ReadAllBytes(path)) ? texture : null;
     }
 
     public static bool SaveImagePNG(Texture2D texture, string fileName, string folder = "")

@@ -128,7 +128,7 @@ public class ProfileEditor : MonoBehaviour
     {
         IxrinixAnalytics.PressedProfileNameButton();
         StopTypeRoutine();
-        StartCoroutine(TouchScreenTypeRoutine());
+        typeRoutine = StartCoroutine(TouchScreenTypeRoutine());
     }
     void StopTypeRoutine()
     {

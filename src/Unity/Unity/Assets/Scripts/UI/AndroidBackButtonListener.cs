@@ -19,6 +19,8 @@ public class AndroidBackButtonListener : MonoBehaviour
 
     void Update()
     {
+        // Handlers of a scene that is gone no longer count.
+        handlers.RemoveAll(handler => (handler as Object) == null);
         if (Input.GetKeyDown(KeyCode.Escape) && handlers.Count > 0)
         {
             handlers[handlers.Count - 1].HandleAndroidBackButton();

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>The settings window: the stored music and sound volumes (0..1) and the switch that shows the delete buttons.</summary>
 public class IxrinixSettingsWindow : MonoBehaviour
@@ -23,5 +24,23 @@ public class IxrinixSettingsWindow : MonoBehaviour
     public static bool AreDeleteButtonsEnabled()
     {
         return PlayerPrefs.GetInt(deleteButtonsKey, 0) == 1;
+    }
+
+    public Toggle deleteButtonsToggle;
+
+    void Start()
+    {
+        deleteButtonsToggle.isOn = AreDeleteButtonsEnabled();
+        deleteButtonsToggle.onValueChanged.AddListener(SetDeleteButtonsVisible);
+    }
+
+    public void SetDeleteButtonsVisible(bool visible)
+    {
+        PlayerPrefs.SetInt(deleteButtonsKey, visible ? 1 : 0);
+        PlayerPrefs.Save();
+        if (onToggledDeleteButtonsVisible != null)
+        {
+            onToggledDeleteButtonsVisible(visible);
+        }
     }
 }

@@ -1,18 +1,23 @@
-using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>Loads the game's scenes.</summary>
 public class SceneLoader : MonoBehaviour
 {
     public static SceneLoader _instance;
 
+    void Awake()
+    {
+        _instance = this;
+    }
+
     public static void LoadSceneAsync(string sceneName)
     {
-        throw new NotImplementedException("SceneLoader: issue 3");
+        SceneManager.LoadScene(sceneName);
     }
 
     public void LoadScene(string sceneName)
     {
-        throw new NotImplementedException("SceneLoader: issue 3");
+        SceneManager.LoadScene(sceneName);
     }
 }

@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>dotnet run --project player -- SCENE [--data FOLDER]: runs the game from that scene, reading input lines.</summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string scene = "LevelMenu";
+        string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TrainSet");
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+            else scene = args[i];
+        }
+        Host host = new Host(data, false);
+        host.Start(scene);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!host.Execute(line)) break;
+        }
+        return 0;
+    }
+}

@@ -1,0 +1,52 @@
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>The renderer's stand-in: the hierarchy as text, with active flags, positions and what the UI shows.</summary>
+public static class Renderer
+{
+    public static string Show(GameObject root)
+    {
+        StringBuilder text = new StringBuilder();
+        if (root != null) Append(text, root, 0);
+        else foreach (GameObject go in PlayerLoop.Roots) Append(text, go, 0);
+        return text.ToString();
+    }
+
+    static void Append(StringBuilder text, GameObject go, int depth)
+    {
+        text.Append(' ', depth * 2).Append(go.name);
+        if (!go.activeSelf) { text.AppendLine(" (inactive)"); return; }
+        Transform t = go.transform;
+        text.Append(" at ").Append(t is RectTransform rt ? Format(rt.anchoredPosition) : t.position.ToString());
+        foreach (Component c in go.GetComponents<Component>()) text.Append(Describe(c));
+        text.AppendLine();
+        foreach (Transform child in t) Append(text, child.gameObject, depth + 1);
+    }
+
+    static string Format(Vector2 v) { return string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0})", v.x, v.y); }
+
+    static string Describe(Component c)
+    {
+        switch (c)
+        {
+            case Text t: return " text \"" + t.text + "\"";
+            case Image i: return !i.enabled ? " image off" : " image " + ((i.overrideSprite ?? i.sprite)?.name ?? "none");
+            case RawImage r: return " picture " + (r.texture != null ? r.texture.name : "none");
+            case Button b: return b.interactable ? " button" : " button (disabled)";
+            case Toggle t: return t.isOn ? " toggle on" : " toggle off";
+            case Slider s: return " slider " + s.value.ToString("F2", CultureInfo.InvariantCulture);
+            case Animator a: string on = a.ActiveBools(); return on.Length > 0 ? " animator [" + on + "]" : "";
+            default: return "";
+        }
+    }
+
+    /// <summary>Where an object is on the screen: UI objects are placed in screen pixels, others through the main camera.</summary>
+    public static Vector2 ScreenPoint(GameObject go)
+    {
+        if (go.transform is RectTransform || Camera.main == null) return go.transform.position;
+        return Camera.main.WorldToScreenPoint(go.transform.position);
+    }
+}

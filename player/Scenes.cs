@@ -1,0 +1,173 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The scenes' root objects, made in code with the game's components and wired as the scene files would wire them:
+/// serialized fields set before the objects wake, and inspector events as persistent calls.
+/// </summary>
+public static class Scenes
+{
+    public static void Build(string name)
+    {
+        switch (name)
+        {
+            case "LevelMenu": LevelMenu(); break;
+            default: throw new ArgumentException("No scene " + name);
+        }
+    }
+
+    // Roots are made inactive and woken together once everything in them is set, as a scene loads.
+    static GameObject Root(string name, bool ui = false)
+    {
+        GameObject go = new GameObject(name, ui ? new[] { typeof(RectTransform) } : new Type[0]);
+        go.SetActive(false);
+        return go;
+    }
+
+    static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    static GameObject Prefab(GameObject parent, string path, string name)
+    {
+        GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path), parent.transform, false);
+        go.name = name;
+        return go;
+    }
+
+    static Button ButtonAt(GameObject parent, string name, bool active = true)
+    {
+        GameObject go = Child(parent, name, active);
+        go.AddComponent<Image>();
+        return go.AddComponent<Button>();
+    }
+
+    static void Wire(UnityEventBase e, UnityEngine.Object target, string method, string argument = null)
+    {
+        e.persistentCalls.Add(new PersistentCall { target = target, methodName = method, argument = argument });
+    }
+
+    static void Wake(params GameObject[] roots)
+    {
+        foreach (GameObject root in roots) root.SetActive(true);
+    }
+
+    static void LevelMenu()
+    {
+        GameObject cameraObject = Root("Main Camera");
+        cameraObject.tag = "MainCamera";
+        cameraObject.AddComponent<Camera>();
+        cameraObject.AddComponent<Animator>();
+        LevelMenuCamera menuCamera = cameraObject.AddComponent<LevelMenuCamera>();
+        menuCamera.profilesViewPosition = new Vector3(0f, 0f, -10f);
+        menuCamera.levelsViewPosition = new Vector3(0f, -12f, -10f);
+        menuCamera.editNameViewPosition = new Vector3(0f, 4f, -7f);
+        cameraObject.transform.position = menuCamera.profilesViewPosition;
+
+        GameObject eventSystem = Root("EventSystem");
+        EventSystem.current = eventSystem.AddComponent<EventSystem>();
+        eventSystem.AddComponent<SceneLoader>();
+
+        GameObject canvas = Root("Canvas", true);
+        canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<GraphicRaycaster>();
+        Animator overlayAnimator = canvas.AddComponent<Animator>();
+        TransitionController transition = canvas.AddComponent<TransitionController>();
+        transition.cameraAnimator = cameraObject.GetComponent<Animator>();
+        transition.overlayGUIAnimator = overlayAnimator;
+        transition.logo = Child(canvas, "Logo");
+        transition.logo.AddComponent<Image>();
+
+        GameObject levelSelect = Child(canvas, "LevelSelect");
+        GoBackFromLevelSelect goBackFromLevelSelect = levelSelect.AddComponent<GoBackFromLevelSelect>();
+
+        transition.profilesGroup = Child(canvas, "Profiles");
+        AndroidBackButton quitOnEscape = transition.profilesGroup.AddComponent<AndroidBackButton>();
+        quitOnEscape._onEscapeClicked = new AndroidBackButton.EscapePressedEvent();
+        Wire(quitOnEscape._onEscapeClicked, quitOnEscape, "QuitApplication");
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject slotObject = Child(transition.profilesGroup, "Slot" + i);
+            slotObject.AddComponent<Image>();
+            Button select = slotObject.AddComponent<Button>();
+            Wire(select.onClick, goBackFromLevelSelect, "AddListener");
+            ProfileSlot slot = slotObject.AddComponent<ProfileSlot>();
+            slot.slotIndex = i;
+            slot.activeProfile = Child(slotObject, "ActiveProfile");
+            slot.emptyProfile = ButtonAt(slotObject, "EmptyProfile").gameObject;
+            slot.trashButton = ButtonAt(slotObject, "Trash", false);
+            slot.deactivatedTrashButton = ButtonAt(slotObject, "TrashDisabled");
+        }
+
+        GameObject editorObject = Child(canvas, "ProfileEditor");
+        ProfileEditor editor = editorObject.AddComponent<ProfileEditor>();
+        transition.profileEditor = editorObject;
+        Prefab(editorObject, "GUI/AvatarPortrait", "AvatarPortrait");
+        string[] steps = { "Heads", "Faces", "Bodies" };
+        foreach (string part in steps)
+        {
+            Wire(ButtonAt(editorObject, part + "Previous").onClick, editor, "Step" + part, "-1");
+            Wire(ButtonAt(editorObject, part + "Next").onClick, editor, "Step" + part, "1");
+        }
+        Wire(ButtonAt(editorObject, "Name").onClick, editor, "TypeUserName");
+        editor.doneButton = ButtonAt(editorObject, "Done");
+        editor.doneButton.gameObject.AddComponent<GoBackFromProfileMenu>();
+        Wire(editor.doneButton.onClick, transition, "OnProfileEditorDone");
+        Wire(editor.doneButton.onClick, goBackFromLevelSelect, "AddListener");
+        editor.trashButton = ButtonAt(editorObject, "Trash");
+        editor.disabledTrashButton = ButtonAt(editorObject, "TrashDisabled");
+
+        GameObject selectedUser = Prefab(levelSelect, "GUI/AvatarPortrait", "SelectedUser");
+        transition.selectedUser = selectedUser.GetComponent<AvatarPortrait>();
+        transition.selectedUser.isEditButton = true;
+        Button editSelected = selectedUser.AddComponent<Button>();
+        Wire(editSelected.onClick, transition, "StartProfileEditorFromLevelSelect");
+        Wire(editSelected.onClick, goBackFromLevelSelect, "RemoveListener");
+        Button profileMenuButton = ButtonAt(levelSelect, "ProfileMenuButton");
+        Wire(profileMenuButton.onClick, transition, "EndLevelSelect");
+        Wire(profileMenuButton.onClick, menuCamera, "ShowLevelsView", "false");
+        Wire(profileMenuButton.onClick, goBackFromLevelSelect, "RemoveListener");
+        SavedLevelsMenu worlds = levelSelect.AddComponent<SavedLevelsMenu>();
+        worlds.content = Child(levelSelect, "Worlds").transform;
+        worlds.levelEntry = ButtonAt(worlds.content.gameObject, "WorldEntry", false).gameObject;
+        Child(worlds.levelEntry, "Preview").AddComponent<RawImage>();
+        Child(worlds.levelEntry, "Label").AddComponent<Text>();
+        ButtonAt(worlds.levelEntry, "Trash");
+
+        GameObject deleteProfile = Child(canvas, "DeleteProfileDialogue", false);
+        DeleteProfileDialogue deleteProfileDialogue = deleteProfile.AddComponent<DeleteProfileDialogue>();
+        deleteProfileDialogue.mGameObject = deleteProfile;
+        deleteProfileDialogue.avatarPortrait = Prefab(deleteProfile, "GUI/AvatarPortrait", "AvatarPortrait").GetComponent<AvatarPortrait>();
+        Wire(ButtonAt(deleteProfile, "Delete").onClick, deleteProfileDialogue, "DeleteProfile");
+        Wire(ButtonAt(deleteProfile, "Cancel").onClick, deleteProfile, "SetActive", "false");
+        editor.trashButton.onClick.persistentCalls.Insert(0, new PersistentCall { target = deleteProfile, methodName = "SetActive", argument = "true" });
+
+        GameObject deleteWorld = Child(canvas, "DeleteWorldDialogue", false);
+        transition.deleteWorldDialogue = deleteWorld.AddComponent<DeleteWorldDialogue>();
+        transition.deleteWorldDialogue.worldIcon = Child(deleteWorld, "Icon").AddComponent<RawImage>();
+        Wire(ButtonAt(deleteWorld, "Delete").onClick, transition.deleteWorldDialogue, "DestroyWorld");
+        Wire(ButtonAt(deleteWorld, "Cancel").onClick, transition.deleteWorldDialogue, "Close");
+
+        transition.dialogActivateDeleteButtonLevels = Child(canvas, "TurnOnDeleteButtonsDialogue", false);
+        Child(transition.dialogActivateDeleteButtonLevels, "Message").AddComponent<Text>().text = "Turn on the delete buttons in the settings";
+        Wire(ButtonAt(transition.dialogActivateDeleteButtonLevels, "Close").onClick, transition.dialogActivateDeleteButtonLevels, "SetActive", "false");
+
+        GameObject settings = Child(canvas, "Settings");
+        IxrinixSettingsWindow settingsWindow = settings.AddComponent<IxrinixSettingsWindow>();
+        GameObject deleteButtonsToggle = Child(settings, "DeleteButtons");
+        deleteButtonsToggle.AddComponent<Image>();
+        settingsWindow.deleteButtonsToggle = deleteButtonsToggle.AddComponent<Toggle>();
+
+        // The back button's listener updates after the profile screen's quit, so one Escape does one of them.
+        eventSystem.AddComponent<AndroidBackButtonListener>();
+        Wake(cameraObject, eventSystem, canvas);
+    }
+}
