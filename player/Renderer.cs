@@ -26,6 +26,11 @@ public static class Renderer
         foreach (Transform child in t) Append(text, child.gameObject, depth + 1);
     }
 
+    static string Tint(Color c)
+    {
+        return c == Color.white ? "" : string.Format(CultureInfo.InvariantCulture, " tinted ({0:F1}, {1:F1}, {2:F1}, {3:F1})", c.r, c.g, c.b, c.a);
+    }
+
     static string Format(Vector2 v) { return string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0})", v.x, v.y); }
 
     static string Describe(Component c)
@@ -33,11 +38,12 @@ public static class Renderer
         switch (c)
         {
             case Text t: return " text \"" + t.text + "\"";
-            case Image i: return !i.enabled ? " image off" : " image " + ((i.overrideSprite ?? i.sprite)?.name ?? "none");
+            case Image i: return !i.enabled ? " image off" : " image " + ((i.overrideSprite ?? i.sprite)?.name ?? "none") + Tint(i.color);
             case RawImage r: return " picture " + (r.texture != null ? r.texture.name : "none");
             case Button b: return b.interactable ? " button" : " button (disabled)";
             case Toggle t: return t.isOn ? " toggle on" : " toggle off";
             case Slider s: return " slider " + s.value.ToString("F2", CultureInfo.InvariantCulture);
+            case Camera cam: return !cam.enabled ? " camera off" : cam.orthographic ? " camera size " + cam.orthographicSize.ToString("F1", CultureInfo.InvariantCulture) : " camera";
             case Animator a: string on = a.ActiveBools(); return on.Length > 0 ? " animator [" + on + "]" : "";
             default: return "";
         }

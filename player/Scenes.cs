@@ -15,6 +15,7 @@ public static class Scenes
         switch (name)
         {
             case "LevelMenu": LevelMenu(); break;
+            case "BuildScene": BuildScene(); break;
             default: throw new ArgumentException("No scene " + name);
         }
     }
@@ -40,6 +41,38 @@ public static class Scenes
         GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path), parent.transform, false);
         go.name = name;
         return go;
+    }
+
+    static GameObject Image(GameObject parent, string name, Vector2 position, Vector2 size, bool active = true)
+    {
+        GameObject go = Child(parent, name, active);
+        RectTransform rect = (RectTransform)go.transform;
+        rect.anchoredPosition = position;
+        rect.sizeDelta = size;
+        go.AddComponent<Image>();
+        return go;
+    }
+
+    static Camera CameraAt(string name, Vector3 position, Vector3 rotation, bool orthographic)
+    {
+        GameObject go = Root(name);
+        go.tag = "MainCamera";
+        go.transform.position = position;
+        go.transform.rotation = Quaternion.Euler(rotation);
+        Camera camera = go.AddComponent<Camera>();
+        camera.orthographic = orthographic;
+        camera.orthographicSize = 10f;
+        return camera;
+    }
+
+    static GameObject CanvasRoot(string name)
+    {
+        GameObject canvas = Root(name, true);
+        canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<GraphicRaycaster>();
+        return canvas;
     }
 
     static Button ButtonAt(GameObject parent, string name, bool active = true)
@@ -169,5 +202,88 @@ public static class Scenes
         // The back button's listener updates after the profile screen's quit, so one Escape does one of them.
         eventSystem.AddComponent<AndroidBackButtonListener>();
         Wake(cameraObject, eventSystem, canvas);
+    }
+
+    // The game: the world grid, the build, play and garage cameras, the parts tray and the general buttons.
+    static void BuildScene()
+    {
+        GameObject game = Root("GameController");
+        game.AddComponent<GameController>();
+        game.AddComponent<SceneLoader>();
+        AndroidBackButton backToMenu = game.AddComponent<AndroidBackButton>();
+        backToMenu._onEscapeClicked = new AndroidBackButton.EscapePressedEvent();
+        Wire(backToMenu._onEscapeClicked, backToMenu, "LoadLevel", "LevelMenu");
+
+        GameObject grid = Root("WorldGrid");
+        WorldGrid worldGrid = grid.AddComponent<WorldGrid>();
+        worldGrid.gridSize = 2f;
+        worldGrid.worldSize = new Vector2(60f, 40f);
+
+        Camera buildCamera = CameraAt("BuildCamera", new Vector3(0f, 100f, 0f), new Vector3(90f, 0f, 0f), true);
+        buildCamera.gameObject.AddComponent<BuildModeCameraMover>();
+        buildCamera.gameObject.AddComponent<BuildModeRaycaster>().buildModeCameraObject = buildCamera.gameObject;
+        Camera playCamera = CameraAt("PlayCamera", new Vector3(0f, 20f, -20f), new Vector3(45f, 0f, 0f), false);
+        Camera stallCamera = CameraAt("TrainStallCamera", new Vector3(0f, 100f, -200f), new Vector3(90f, 0f, 0f), true);
+        GameObject cameras = Root("CameraManager");
+        CameraManager cameraManager = cameras.AddComponent<CameraManager>();
+        cameraManager.playCamera = playCamera;
+        cameraManager.buildCamera = buildCamera;
+        cameraManager.trainStallCamera = stallCamera;
+
+        GameObject light = Root("DirectionalLight");
+        light.transform.rotation = Quaternion.Euler(50f, -30f, 0f);
+        DirectionalLightLogic lightLogic = light.AddComponent<DirectionalLightLogic>();
+        lightLogic.trainGarageLightDirection = new GameObject("TrainGarageLightDirection").transform;
+        lightLogic.trainGarageLightDirection.SetParent(light.transform, false);
+        lightLogic.trainGarageLightDirection.rotation = Quaternion.Euler(60f, 90f, 0f);
+
+        GameObject eventSystem = Root("EventSystem");
+        EventSystem.current = eventSystem.AddComponent<EventSystem>();
+
+        GameObject tray = CanvasRoot("BuildGUI");
+        BuildGUI buildGUI = tray.AddComponent<BuildGUI>();
+        buildGUI.showInGameState = GameState.BuildMode;
+        buildGUI.animator = tray.AddComponent<Animator>();
+        buildGUI.touchShield = Image(tray, "TouchShield", new Vector2(540f, 0f), new Vector2(200f, 720f));
+        buildGUI.bg = (RectTransform)Image(tray, "Background", new Vector2(540f, 0f), new Vector2(200f, 720f)).transform;
+        buildGUI.bg.GetComponent<Image>().raycastTarget = false;
+        buildGUI.menuBorderImage = Image(tray, "Border", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
+        buildGUI.menuBackGroundImage = Image(tray, "Color", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
+        buildGUI.menuFrameTopImage = Image(tray, "FrameTop", new Vector2(540f, 330f), new Vector2(200f, 60f)).GetComponent<Image>();
+        foreach (Image image in new[] { buildGUI.menuBorderImage, buildGUI.menuBackGroundImage, buildGUI.menuFrameTopImage }) image.raycastTarget = false;
+        GameObject tabs = Child(tray, "Tabs");
+        buildGUI.tabs = new[] { Tab(tabs, "Nature", "Green", 0), Tab(tabs, "Tracks", "Blue", 1) };
+        GameObject scroll = Child(tray, "Scroll");
+        ((RectTransform)scroll.transform).anchoredPosition = new Vector2(540f, 250f);
+        scroll.AddComponent<ScrollRect>();
+
+        GameObject gui = CanvasRoot("GeneralGUI");
+        GeneralGUI generalGUI = gui.AddComponent<GeneralGUI>();
+        GameObject toggle = Image(gui, "GameModeToggle", new Vector2(-580f, 300f), new Vector2(80f, 80f));
+        generalGUI.gameModeToggle = toggle.AddComponent<Toggle>();
+        generalGUI.homeButton = Image(gui, "HomeButton", new Vector2(-580f, -300f), new Vector2(80f, 80f));
+        Wire(generalGUI.homeButton.AddComponent<Button>().onClick, generalGUI.homeButton.AddComponent<HomeButton>(), "GoHome");
+        generalGUI.joyMeterButton = Image(gui, "JoyMeterButton", new Vector2(0f, 320f), new Vector2(300f, 60f));
+        GameObject trainButton = Image(gui, "TrainGarageButton", new Vector2(-580f, 200f), new Vector2(80f, 80f));
+        trainButton.AddComponent<Button>();
+        trainButton.AddComponent<EnterExitTrainStallButton>();
+        TrainSetButton trainSetButton = trainButton.AddComponent<TrainSetButton>();
+        trainSetButton.touchShield = trainButton;
+        trainSetButton.trainSetGroup = Root("TrainSetGroup").transform;
+        GameObject forbidden = Image(gui, "ForbiddenAction", Vector2.zero, new Vector2(60f, 60f));
+        ForbiddenActionVisualizer visualizer = forbidden.AddComponent<ForbiddenActionVisualizer>();
+        visualizer.rectTransfrom = (RectTransform)forbidden.transform;
+        visualizer.image = forbidden.GetComponent<Image>();
+
+        Wake(game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, gui, trainSetButton.trainSetGroup.gameObject);
+    }
+
+    static MenuTab Tab(GameObject tabs, string category, string color, int index)
+    {
+        GameObject go = Image(tabs, category, new Vector2(420f, 250f - index * 90f), new Vector2(60f, 80f));
+        MenuTab tab = go.AddComponent<MenuTab>();
+        tab.partCategory = category;
+        tab.color = color;
+        return tab;
     }
 }

@@ -2,6 +2,7 @@
 // The pointer and raycasts come with the menu issue; until then those members throw.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
@@ -53,7 +54,13 @@ namespace UnityEngine.EventSystems
         public LayerMask eventMask = -1;
         public override Camera eventCamera { get { return GetComponent<Camera>(); } }
         public int finalEventMask { get { return eventMask; } }
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { throw new NotImplementedException("PhysicsRaycaster: issue 4"); }
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            Camera camera = eventCamera;
+            Ray ray = camera.ScreenPointToRay(eventData.position);
+            foreach (RaycastHit hit in Physics.RaycastAll(ray, camera.farClipPlane - camera.nearClipPlane, finalEventMask).OrderBy(h => h.distance))
+                resultAppendList.Add(new RaycastResult { gameObject = hit.collider.gameObject, module = this, distance = hit.distance, worldPosition = hit.point, worldNormal = hit.normal, index = resultAppendList.Count });
+        }
     }
 
     public class EventSystem : UIBehaviour
@@ -63,12 +70,16 @@ namespace UnityEngine.EventSystems
         public bool sendNavigationEvents = true;
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        /// <summary>Answers with what the host's pointer is over (PointerInput.Over), topmost first.</summary>
+        /// <summary>What is under the pointer's position: every active raycaster's hits, the UI's (topmost first) before the world's.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            foreach (GameObject go in PointerInput.Over)
-                if (go != null && go.activeInHierarchy) raycastResults.Add(new RaycastResult { gameObject = go, index = raycastResults.Count });
+            foreach (BaseRaycaster r in FindObjectsOfType<BaseRaycaster>().OrderBy(r => r is PhysicsRaycaster).ThenByDescending(r => r.sortOrderPriority))
+            {
+                Camera camera = r.eventCamera;
+                if (r is PhysicsRaycaster && (camera == null || !camera.isActiveAndEnabled)) continue;
+                r.Raycast(eventData, raycastResults);
+            }
         }
     }
 
@@ -142,42 +153,48 @@ namespace UnityEngine.EventSystems
         public void OnEndDrag(PointerEventData eventData) { Fire(EventTriggerType.EndDrag, eventData); }
     }
 
-    /// <summary>The host's pointer (the touch screen's stand-in): it is over one object at a time, and its presses and drags
-    /// reach that object's handlers as the EventSystem delivers them after its raycast.</summary>
+    /// <summary>The host's pointers (the touch screen's stand-in): presses, taps and drags reach an object's handlers
+    /// as the EventSystem delivers them after its raycast. A press that is held gives the next press the next pointer id.</summary>
     public static class PointerInput
     {
-        public static readonly List<GameObject> Over = new List<GameObject>();
+        static readonly List<PointerEventData> held = new List<PointerEventData>();
+
         static PointerEventData Data(GameObject target, Vector2 position, int pointerId)
         {
-            Over.Clear();
-            Over.Add(target);
             RaycastResult hit = new RaycastResult { gameObject = target, index = 0 };
             return new PointerEventData(EventSystem.current) { pointerId = pointerId, position = position, pressPosition = position, pointerCurrentRaycast = hit, pointerPressRaycast = hit };
         }
 
-        public static void Down(GameObject target, Vector2 position, int pointerId = 0)
+        /// <summary>Presses on the target and holds.</summary>
+        public static void Down(GameObject target, Vector2 position)
         {
-            PointerEventData data = Data(target, position, pointerId);
-            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            PointerEventData data = Data(target, position, held.Count);
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? target;
+            held.Add(data);
         }
 
-        public static void Up(GameObject target, Vector2 position, int pointerId = 0)
+        /// <summary>Lets go of the pointer pressed last.</summary>
+        public static void Up()
         {
-            ExecuteEvents.ExecuteHierarchy(target, Data(target, position, pointerId), ExecuteEvents.pointerUpHandler);
+            if (held.Count == 0) return;
+            PointerEventData data = held[held.Count - 1];
+            held.RemoveAt(held.Count - 1);
+            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
         }
 
-        public static void Click(GameObject target, Vector2 position, int pointerId = 0)
+        public static void Click(GameObject target, Vector2 position)
         {
-            Down(target, position, pointerId);
-            Up(target, position, pointerId);
-            ExecuteEvents.ExecuteHierarchy(target, Data(target, position, pointerId), ExecuteEvents.pointerClickHandler);
+            Down(target, position);
+            PointerEventData data = held[held.Count - 1];
+            Up();
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
         }
 
         /// <summary>Presses at the first point, drags through the others and lets go at the last; frame runs once per step.</summary>
-        public static void Drag(GameObject target, Vector2[] points, Action frame, int pointerId = 0)
+        public static void Drag(GameObject target, Vector2[] points, Action frame)
         {
-            PointerEventData data = Data(target, points[0], pointerId);
-            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            Down(target, points[0]);
+            PointerEventData data = held[held.Count - 1];
             frame();
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(target);
             data.dragging = true;
@@ -190,8 +207,10 @@ namespace UnityEngine.EventSystems
                 frame();
             }
             ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IEndDragHandler>(target), data, ExecuteEvents.endDragHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            Up();
             data.dragging = false;
         }
+
+        public static void Reset() { held.Clear(); }
     }
 }

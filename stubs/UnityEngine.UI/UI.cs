@@ -91,6 +91,20 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : BaseRaycaster
     {
-        public override void Raycast(PointerEventData eventData, System.Collections.Generic.List<RaycastResult> resultAppendList) { throw new NotImplementedException("GraphicRaycaster: issue 3"); }
+        /// <summary>The canvas's raycast targets whose screen rectangle holds the point, topmost (last drawn) first.</summary>
+        public override void Raycast(PointerEventData eventData, System.Collections.Generic.List<RaycastResult> resultAppendList)
+        {
+            Graphic[] graphics = GetComponentsInChildren<Graphic>();
+            for (int i = graphics.Length - 1; i >= 0; i--)
+            {
+                RectTransform rt = graphics[i].rectTransform;
+                if (!graphics[i].raycastTarget || !graphics[i].isActiveAndEnabled || rt == null) continue;
+                Vector3[] corners = new Vector3[4];
+                rt.GetWorldCorners(corners);
+                Vector2 p = eventData.position;
+                if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
+                    resultAppendList.Add(new RaycastResult { gameObject = graphics[i].gameObject, module = this, index = resultAppendList.Count });
+            }
+        }
     }
 }

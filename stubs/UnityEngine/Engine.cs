@@ -54,8 +54,8 @@ namespace UnityEngine
             float end = Time.time + seconds;
             while (Time.time < end - 1e-5f) Frame(Math.Min(dt, Math.Max(end - Time.time, 1e-4f) / Math.Max(Time.timeScale, 1e-4f)));
         }
-        /// <summary>Destroys every object at once and resets time: a clean engine for the next run or test.</summary>
-        public static void Reset() { Engine.Reset(); }
+        /// <summary>Destroys every object and loaded asset at once and resets time: a clean engine, as at a new launch.</summary>
+        public static void Reset() { Engine.Reset(); Resources.Forget(); }
         /// <summary>A key pressed on the host: Input.GetKeyDown answers true for it during the next frame.</summary>
         public static void PressKey(KeyCode key) { Input.keysDown.Add(key); }
         /// <summary>Text typed on the host: it goes to the open TouchScreenKeyboard, which is then done, and to Input.inputString for the next frame.</summary>
@@ -90,7 +90,6 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour mb, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
         static float fixedAccumulator;
-        internal static event Action AfterFixedUpdate;
 
         internal static MethodInfo FindMessage(Type type, string name)
         {
@@ -258,7 +257,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 Time.time += Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
-                AfterFixedUpdate?.Invoke();
+                Physics.SendTriggerMessages();
                 ResumeCoroutines(c => c.waitingFor is WaitForFixedUpdate);
             }
             Time.time = frameStart + scaled;
@@ -359,6 +358,7 @@ namespace UnityEngine
             foreach (GameObject go in gameObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             gameObjects.Clear(); behaviours.Clear(); awoken.Clear(); enabledCalled.Clear(); pendingStart.Clear();
             coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
+            Physics.ClearContacts();
             fixedAccumulator = 0f;
             Application.quitRequested = false;
             TouchScreenKeyboard.current = null;

@@ -21,10 +21,30 @@ namespace UnityEngine
         public int pixelHeight { get { return Screen.height; } }
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
-        public Vector3 WorldToScreenPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
-        public Vector3 ViewportToWorldPoint(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
-        public Ray ScreenPointToRay(Vector3 position) { throw new NotImplementedException("Camera: issue 4"); }
+        // Half the view's height in world units at distance z along the view.
+        float HalfHeight(float z) { return orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * z; }
+
+        /// <summary>Screen pixels (x, y) and a distance z along the view to a world point.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float unitsPerPixel = HalfHeight(position.z) / (pixelHeight / 2f);
+            Transform t = transform;
+            return t.position + t.forward * position.z + t.right * ((position.x - pixelWidth / 2f) * unitsPerPixel) + t.up * ((position.y - pixelHeight / 2f) * unitsPerPixel);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Transform t = transform;
+            Vector3 v = position - t.position;
+            float z = Vector3.Dot(v, t.forward);
+            float pixelsPerUnit = (pixelHeight / 2f) / HalfHeight(z);
+            return new Vector3(pixelWidth / 2f + Vector3.Dot(v, t.right) * pixelsPerUnit, pixelHeight / 2f + Vector3.Dot(v, t.up) * pixelsPerUnit, z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 position) { return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z)); }
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
+            return new Ray(transform.position, ScreenToWorldPoint(new Vector3(position.x, position.y, 1f)) - transform.position);
+        }
     }
 
     public class Canvas : Behaviour

@@ -43,6 +43,10 @@ public class GameController : MonoBehaviour {
 		playModeInteractionLock = new Lock();
 	}
 
+	void Start() {
+		SaveLoadManager.LoadSelectedLevel();
+	}
+
 	public static void ToggleGameMode()
 	{
 		if (instance.gameState == GameState.BuildMode) {

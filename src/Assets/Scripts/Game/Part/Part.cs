@@ -21,6 +21,8 @@ public class Part : MonoBehaviour
     public Collider touchCollider;
     public AudioClip selectAudio;
     public bool dontThrowEventOnDestroy;
+    [HideInInspector]
+    public string category;
 
     [NonSerialized]
     public PartInteractionHandler _partInteractionHandler;
@@ -46,6 +48,7 @@ public class Part : MonoBehaviour
     private IHUDComponent hudComponent;
     private TrackSwitch trackSwitch;
     private ThievingMonkey thievingMonkey;
+    private bool initialized;
 
     void Awake()
     {
@@ -56,7 +59,12 @@ public class Part : MonoBehaviour
     /// <summary>Called once by PartCreator after the part is made: every component of the part registers itself.</summary>
     public void Init()
     {
+        initialized = true;
         partMover = GetComponent<PartMover>();
+        if (touchCollider != null)
+        {
+            ReferenceManager.RegisterTouchCollider(this, touchCollider);
+        }
         PartComponent[] components = GetComponentsInChildren<PartComponent>(true);
         for (int i = 0; i < components.Length; i++)
         {
@@ -209,6 +217,34 @@ public class Part : MonoBehaviour
 
     public PartStateData GetPartStateData(LevelData levelData)
     {
-        throw new NotImplementedException("Part.GetPartStateData: issue 9");
+        PartStateData partStateData = new PartStateData();
+        partStateData.partPrefabName = CleanName;
+        partStateData.partCategory = category;
+        partStateData.position = new SerializableVector3(Transform.position);
+        partStateData.rotation = new SerializableQuaternion(Transform.rotation);
+        PartComponent[] components = GetComponentsInChildren<PartComponent>(true);
+        for (int i = 0; i < components.Length; i++)
+        {
+            components[i].AddStateData(partStateData, levelData);
+        }
+        return partStateData;
+    }
+
+    public void ApplyStateData(PartStateData partStateData, LevelData levelData)
+    {
+        PartComponent[] components = GetComponentsInChildren<PartComponent>(true);
+        for (int i = 0; i < components.Length; i++)
+        {
+            components[i].ApplyStateData(partStateData, levelData);
+        }
+    }
+
+    // A part that leaves the world gives its place in the tray back (a part that is replaced, such as a flipped one, does not).
+    void OnDestroy()
+    {
+        if (initialized && !dontThrowEventOnDestroy)
+        {
+            GameEventManager.ThrowDestroyedPartEvent(CleanName);
+        }
     }
 }

@@ -5,6 +5,11 @@ using System.Collections.Generic;
 [Serializable]
 public class PartStateData
 {
+    public string partPrefabName;
+    public string partCategory;
+    public SerializableVector3 position;
+    public SerializableQuaternion rotation;
+
     public string tutorialLabel;
     public float requestedVelocity;
     public bool isSwitched;

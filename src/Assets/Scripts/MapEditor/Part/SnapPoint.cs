@@ -8,9 +8,18 @@ using UnityEngine;
 public class SnapPoint : MonoBehaviour
 {
     public Ixrinix.Path[] paths = new Ixrinix.Path[0];
+    public GameObject highlight;
 
     private int currentPathIndex;
     private Part part;
+    private bool inverted;
+    private bool isGhost;
+    private Transform ghostTransform;
+
+    public bool IsGhost
+    {
+        get { return isGhost; }
+    }
 
     public SnapPoint ConnectedSnapPoint { get; set; }
 
@@ -28,7 +37,7 @@ public class SnapPoint : MonoBehaviour
 
     public Vector3 Fwd
     {
-        get { return transform.forward; }
+        get { return inverted ? -transform.forward : transform.forward; }
     }
 
     public Vector3 Position
@@ -71,23 +80,37 @@ public class SnapPoint : MonoBehaviour
         throw new NotImplementedException("SnapPoint.GetTrailingPath: issue 5");
     }
 
-    public void Invert(bool inverted)
+    public void Invert(bool invert)
     {
-        throw new NotImplementedException("SnapPoint.Invert: issue 4");
+        inverted = invert;
     }
 
-    public void Highlight(bool highlight)
+    public void Highlight(bool show)
     {
-        throw new NotImplementedException("SnapPoint.Highlight: issue 4");
+        if (highlight != null)
+        {
+            highlight.SetActive(show);
+        }
     }
 
+    /// <summary>Moves the part on the ground so that this end meets the other point exactly.</summary>
     public void MatchEndToPoint(SnapPoint other)
     {
-        throw new NotImplementedException("SnapPoint.MatchEndToPoint: issue 4");
+        Vector3 difference = other.Position - Position;
+        Transform owner = isGhost ? ghostTransform : Part.Transform;
+        owner.position += new Vector3(difference.x, 0f, difference.z);
     }
 
+    /// <summary>A ghost's points are never snapped to.</summary>
     public void InitAsGhost()
     {
-        throw new NotImplementedException("SnapPoint.InitAsGhost: issue 4");
+        isGhost = true;
+        ghostTransform = Part.Transform;
+        Highlight(false);
+    }
+
+    void OnDestroy()
+    {
+        SnapPointManager.OnDeleteSnapPoint(this);
     }
 }

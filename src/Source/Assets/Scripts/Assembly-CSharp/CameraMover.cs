@@ -2,11 +2,14 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The play-mode camera: it looks at a focus point on the grid, zooms to a tapped part's CameraView (and its HUD),
-/// swaps first and third person and plays event views.
+/// The play-mode camera: it looks at a focus point on the grid from its own angle and distance, zooms to a tapped part's
+/// CameraView (and its HUD), swaps first and third person and plays event views.
 /// </summary>
 public class CameraMover : MonoBehaviour
 {
+    private Camera playCamera;
+    private float distanceToFocusPoint;
+
     public CameraState CurrentCameraState
     {
         get { throw new NotImplementedException("CameraMover: issue 6"); }
@@ -29,32 +32,36 @@ public class CameraMover : MonoBehaviour
 
     public void Init()
     {
-        throw new NotImplementedException("CameraMover: issue 4");
+        playCamera = GetComponent<Camera>();
+        Ray view = new Ray(transform.position, transform.forward);
+        WorldGrid.GridPlane.Raycast(view, out distanceToFocusPoint);
     }
 
     public void ActivateCamera()
     {
-        throw new NotImplementedException("CameraMover: issue 5");
+        playCamera.enabled = true;
     }
 
     public void DeactivateCamera()
     {
-        throw new NotImplementedException("CameraMover: issue 4");
+        playCamera.enabled = false;
     }
 
     public void AdjustCameraFocusPoint(Vector3 focusPoint)
     {
-        throw new NotImplementedException("CameraMover: issue 5");
+        transform.position = focusPoint - transform.forward * distanceToFocusPoint;
     }
 
     public Vector3 GetCurrentFocusPointOnGrid()
     {
-        throw new NotImplementedException("CameraMover: issue 5");
+        Ray view = new Ray(transform.position, transform.forward);
+        float distance;
+        WorldGrid.GridPlane.Raycast(view, out distance);
+        return view.GetPoint(distance);
     }
 
     public void ResetCameraView()
     {
-        throw new NotImplementedException("CameraMover: issue 5");
     }
 
     public bool SetCameraView(CameraView view, bool activateHUD)

@@ -1,22 +1,41 @@
 using System;
 using UnityEngine;
 
-/// <summary>Makes parts from their prefabs (by PartDatabase name, from saved state data, flipped, or as characters and consumables).</summary>
+/// <summary>
+/// Makes parts from their prefabs (Resources Parts/&lt;category&gt;/&lt;name&gt;): by PartDatabase name, from saved state data,
+/// flipped, or as characters and consumables. A made part is named after its prefab and initialized.
+/// </summary>
 public static class PartCreator
 {
     public static Part Create(string prefabName, string category, Vector3 position)
     {
-        throw new NotImplementedException("PartCreator.Create: issue 4");
+        GameObject prefab = Resources.Load("Parts/" + category + "/" + prefabName) as GameObject;
+        GameObject partObject = (GameObject)UnityEngine.Object.Instantiate(prefab, position, prefab.transform.rotation, GameController.PartsGroup);
+        partObject.name = prefabName;
+        Part part = partObject.GetComponent<Part>();
+        part.category = category;
+        part.IsFlipped = prefabName.EndsWith("Flipped");
+        part.Init();
+        return part;
     }
 
     public static Part Create(PartStateData partStateData, LevelData levelData, Transform parent)
     {
-        throw new NotImplementedException("PartCreator.Create: issue 4");
+        Part part = Create(partStateData.partPrefabName, partStateData.partCategory, partStateData.position.ConvertToVector3());
+        part.Transform.rotation = partStateData.rotation.ConvertToQuaternion();
+        part.Transform.SetParent(parent, true);
+        part.ApplyStateData(partStateData, levelData);
+        return part;
     }
 
+    /// <summary>The mirrored twin of a part (Name and NameFlipped), where the part is.</summary>
     public static Part CreateFlipped(Part part)
     {
-        throw new NotImplementedException("PartCreator.CreateFlipped: issue 4");
+        string name = part.CleanName;
+        string flippedName = name.EndsWith("Flipped") ? name.Substring(0, name.Length - "Flipped".Length) : name + "Flipped";
+        Part flipped = Create(flippedName, part.category, part.Transform.position);
+        flipped.Transform.rotation = part.Transform.rotation;
+        return flipped;
     }
 
     public static Part CreateRandomCharacter()
