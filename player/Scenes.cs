@@ -240,22 +240,8 @@ public static class Scenes
         GameObject eventSystem = Root("EventSystem");
         EventSystem.current = eventSystem.AddComponent<EventSystem>();
 
-        GameObject tray = CanvasRoot("BuildGUI");
-        BuildGUI buildGUI = tray.AddComponent<BuildGUI>();
-        buildGUI.showInGameState = GameState.BuildMode;
-        buildGUI.animator = tray.AddComponent<Animator>();
-        buildGUI.touchShield = Image(tray, "TouchShield", new Vector2(540f, 0f), new Vector2(200f, 720f));
-        buildGUI.bg = (RectTransform)Image(tray, "Background", new Vector2(540f, 0f), new Vector2(200f, 720f)).transform;
-        buildGUI.bg.GetComponent<Image>().raycastTarget = false;
-        buildGUI.menuBorderImage = Image(tray, "Border", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
-        buildGUI.menuBackGroundImage = Image(tray, "Color", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
-        buildGUI.menuFrameTopImage = Image(tray, "FrameTop", new Vector2(540f, 330f), new Vector2(200f, 60f)).GetComponent<Image>();
-        foreach (Image image in new[] { buildGUI.menuBorderImage, buildGUI.menuBackGroundImage, buildGUI.menuFrameTopImage }) image.raycastTarget = false;
-        GameObject tabs = Child(tray, "Tabs");
-        buildGUI.tabs = new[] { Tab(tabs, "Nature", "Green", 0), Tab(tabs, "Tracks", "Blue", 1) };
-        GameObject scroll = Child(tray, "Scroll");
-        ((RectTransform)scroll.transform).anchoredPosition = new Vector2(540f, 250f);
-        scroll.AddComponent<ScrollRect>();
+        GameObject tray = Tray("BuildGUI", GameState.BuildMode, Tab("Nature", "Green"), Tab("Tracks", "Blue"));
+        GameObject garageTray = Tray("TrainStallGUI", GameState.TrainGarageMode, Tab("Trains", "Blue"));
 
         GameObject gui = CanvasRoot("GeneralGUI");
         GeneralGUI generalGUI = gui.AddComponent<GeneralGUI>();
@@ -270,20 +256,45 @@ public static class Scenes
         TrainSetButton trainSetButton = trainButton.AddComponent<TrainSetButton>();
         trainSetButton.touchShield = trainButton;
         trainSetButton.trainSetGroup = Root("TrainSetGroup").transform;
+        Wire(ButtonAt(gui, "DeleteAutoSaveButton").onClick, gui.AddComponent<DeleteLevel>(), "DeleteAutoSave");
         GameObject forbidden = Image(gui, "ForbiddenAction", Vector2.zero, new Vector2(60f, 60f));
         ForbiddenActionVisualizer visualizer = forbidden.AddComponent<ForbiddenActionVisualizer>();
         visualizer.rectTransfrom = (RectTransform)forbidden.transform;
         visualizer.image = forbidden.GetComponent<Image>();
 
-        Wake(game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, gui, trainSetButton.trainSetGroup.gameObject);
+        Wake(game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, garageTray, gui, trainSetButton.trainSetGroup.gameObject);
     }
 
-    static MenuTab Tab(GameObject tabs, string category, string color, int index)
+    // A parts tray on the right of the screen: its tabs (the last is selected), its scroll area and its touch shield.
+    static GameObject Tray(string name, GameState state, params string[][] tabs)
     {
-        GameObject go = Image(tabs, category, new Vector2(420f, 250f - index * 90f), new Vector2(60f, 80f));
-        MenuTab tab = go.AddComponent<MenuTab>();
-        tab.partCategory = category;
-        tab.color = color;
-        return tab;
+        GameObject tray = CanvasRoot(name);
+        BuildGUI buildGUI = tray.AddComponent<BuildGUI>();
+        buildGUI.showInGameState = state;
+        buildGUI.animator = tray.AddComponent<Animator>();
+        buildGUI.touchShield = Image(tray, "TouchShield", new Vector2(540f, 0f), new Vector2(200f, 720f));
+        buildGUI.bg = (RectTransform)Image(tray, "Background", new Vector2(540f, 0f), new Vector2(200f, 720f)).transform;
+        buildGUI.menuBorderImage = Image(tray, "Border", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
+        buildGUI.menuBackGroundImage = Image(tray, "Color", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
+        buildGUI.menuFrameTopImage = Image(tray, "FrameTop", new Vector2(540f, 330f), new Vector2(200f, 60f)).GetComponent<Image>();
+        foreach (Image image in new[] { buildGUI.bg.GetComponent<Image>(), buildGUI.menuBorderImage, buildGUI.menuBackGroundImage, buildGUI.menuFrameTopImage }) image.raycastTarget = false;
+        GameObject tabGroup = Child(tray, "Tabs");
+        buildGUI.tabs = new MenuTab[tabs.Length];
+        for (int i = 0; i < tabs.Length; i++)
+        {
+            GameObject go = Image(tabGroup, tabs[i][0], new Vector2(420f, 250f - i * 90f), new Vector2(60f, 80f));
+            buildGUI.tabs[i] = go.AddComponent<MenuTab>();
+            buildGUI.tabs[i].partCategory = tabs[i][0];
+            buildGUI.tabs[i].color = tabs[i][1];
+        }
+        GameObject scroll = Child(tray, "Scroll");
+        ((RectTransform)scroll.transform).anchoredPosition = new Vector2(540f, 250f);
+        scroll.AddComponent<ScrollRect>();
+        return tray;
+    }
+
+    static string[] Tab(string category, string color)
+    {
+        return new[] { category, color };
     }
 }

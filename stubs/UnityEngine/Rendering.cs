@@ -89,6 +89,33 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        /// <summary>A PNG of the texture's size; the stand-in has no pixels, so it is blank (transparent).</summary>
+        public byte[] EncodeToPNG()
+        {
+            System.IO.MemoryStream png = new System.IO.MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+            byte[] header = new byte[13];
+            WriteInt(header, 0, width); WriteInt(header, 4, height);
+            header[8] = 8; header[9] = 6;
+            Chunk(png, "IHDR", header);
+            System.IO.MemoryStream raw = new System.IO.MemoryStream();
+            using (System.IO.Compression.ZLibStream z = new System.IO.Compression.ZLibStream(raw, System.IO.Compression.CompressionLevel.Optimal, true))
+                z.Write(new byte[(width * 4 + 1) * height], 0, (width * 4 + 1) * height);
+            Chunk(png, "IDAT", raw.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+        static void WriteInt(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+        static void Chunk(System.IO.Stream s, string type, byte[] data)
+        {
+            byte[] len = new byte[4], crc = new byte[4];
+            WriteInt(len, 0, data.Length);
+            byte[] typed = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            uint c = 0xffffffff;
+            foreach (byte x in typed) { c ^= x; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xedb88320 ^ (c >> 1) : c >> 1; }
+            WriteInt(crc, 0, (int)(c ^ 0xffffffff));
+            s.Write(len, 0, 4); s.Write(typed, 0, typed.Length); s.Write(crc, 0, 4);
+        }
         /// <summary>Takes the size from PNG data (there are no pixels in the stand-in); false for other data.</summary>
         public bool LoadImage(byte[] data)
         {

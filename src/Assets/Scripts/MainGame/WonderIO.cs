@@ -69,8 +69,12 @@ public static class WonderIO
         return texture.LoadImage(File.ReadAllBytes(path)) ? texture : null;
     }
 
+    /// <summary>Writes the image as fileName.png.</summary>
     public static bool SaveImagePNG(Texture2D texture, string fileName, string folder = "")
     {
-        throw new NotImplementedException("WonderIO.SaveImagePNG: issue 11");
+        string path = GetPath(fileName + ".png", folder);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, texture.EncodeToPNG());
+        return true;
     }
 }

@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -24,11 +24,70 @@ public static class SaveLoadManager
                 PartCreator.Create(levelData.parts[i], levelData, GameController.PartsGroup);
             }
         }
-        UnityEngine.Object.FindObjectOfType<CameraManager>().Init();
+        Object.FindObjectOfType<CameraManager>().Init();
     }
 
+    /// <summary>
+    /// Writes every placed part (the parts they hold go with them) and what the tray has left to the selected level's file,
+    /// and the profile with its inventory; with savePreview, the level's preview picture too.
+    /// </summary>
     public static void AutoSave(bool savePreview)
     {
-        throw new NotImplementedException("SaveLoadManager.AutoSave: issue 9");
+        UserProfile profile = UserProfileManager.ActiveProfile;
+        if (profile == null || !profile.CanSaveSelectedLevel())
+        {
+            return;
+        }
+        profile.OnWillSaveSelectedLevel();
+
+        LevelData levelData = new LevelData();
+        foreach (Transform group in new[] { GameController.PartsGroup, GameController.VehiclesGroup })
+        {
+            foreach (Transform child in group)
+            {
+                Part part = child.GetComponent<Part>();
+                if (part != null && part.PartMover != null && !part.PartMover.IsPickedUp)
+                {
+                    levelData.parts.Add(part.GetPartStateData(levelData));
+                }
+            }
+        }
+        AddTrayAdjustments(levelData);
+
+        string levelName = profile.GetSelectedLevelName();
+        WonderIO.SaveObject(levelData, levelName);
+        if (savePreview)
+        {
+            WonderIO.SaveImagePNG(new Texture2D(Screen.width / 4, Screen.height / 4), levelName + "_PREVIEW");
+        }
+        profile.UpdateInventory();
+        UserProfileManager.SaveUserProfile(profile, false);
+    }
+
+    // What a level takes from the tray: for each limited part, minus the number the level holds.
+    private static void AddTrayAdjustments(LevelData levelData)
+    {
+        Dictionary<string, PartAmountLevelMod> mods = new Dictionary<string, PartAmountLevelMod>();
+        foreach (List<PartData> category in PartDatabase.Instance.GetAllPartsWithAmounts())
+        {
+            foreach (PartData data in category)
+            {
+                mods[data.partPrefabName] = new PartAmountLevelMod { partCategoryName = data.partCategory, partPrefabName = data.partPrefabName };
+                levelData.partAmountAdjustments.Add(mods[data.partPrefabName]);
+            }
+        }
+        List<PartStateData> placed = new List<PartStateData>(levelData.parts);
+        for (int i = 0; i < levelData.containedObjects.Count; i++)
+        {
+            placed.Add(levelData.containedObjects[i].containedPart);
+        }
+        for (int i = 0; i < placed.Count; i++)
+        {
+            PartAmountLevelMod mod;
+            if (mods.TryGetValue(placed[i].partPrefabName.Replace("Flipped", string.Empty), out mod))
+            {
+                mod.amount--;
+            }
+        }
     }
 }

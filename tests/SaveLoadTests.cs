@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class SaveLoadTests
+{
+    const string Tracks = "\"BuildGUI/Scroll/ButtonPanel(Clone)#1/CreatePartButton(Clone)";
+    readonly string data = Directory.CreateTempSubdirectory().FullName;
+    Host host;
+
+    void Run(params string[] lines)
+    {
+        foreach (string line in lines) host.Execute(line);
+    }
+
+    static string At(float x, float z)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
+        return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", p.x, p.y);
+    }
+
+    static Part[] Parts() { return Object.FindObjectsOfType<Part>().Where(p => p.Transform.parent == GameController.PartsGroup).ToArray(); }
+
+    // The menu with one profile, its world at index 'world' chosen.
+    void OpenWorld(int world)
+    {
+        Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/Worlds/World" + world, "wait 0.1");
+    }
+
+    void StartMenu()
+    {
+        host = new Host(data, true);
+        host.Start("LevelMenu");
+    }
+
+    [Fact]
+    public void ABuiltWorldComesBackAsItWas()
+    {
+        StartMenu();
+        Run("click Canvas/Profiles/Slot0", "click Canvas/ProfileEditor/Done", "click Canvas/LevelSelect/Worlds/World4", "wait 0.1");
+        Run("drag " + Tracks + "\" 1000 440 800 400 " + At(-10f, 10f), "drag " + Tracks + "#1\" 1000 440 800 400 " + At(-10f, 14f));
+        string before = string.Join(";", Parts().Select(p => p.name + p.Transform.position + p.Transform.eulerAngles).OrderBy(s => s));
+
+        Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/HomeButton", "wait 0.1");
+        Assert.Equal("LevelMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal("1_LEVEL_1", UserProfileManager.ActiveProfile.levels[4]);
+        Assert.True(WonderIO.FileExists("1_LEVEL_1_PREVIEW.png"));
+
+        StartMenu();
+        OpenWorld(4);
+        Assert.Equal(before, string.Join(";", Parts().Select(p => p.name + p.Transform.position + p.Transform.eulerAngles).OrderBy(s => s)));
+        Part curve = Parts().Single(p => p.name == "Curve4");
+        Assert.NotNull(curve.snapPoints[0].ConnectedSnapPoint);
+        Assert.Equal("7", Host.Find(Tracks.Trim('"') + "#1/Counter/Text").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void APredefinedWorldIsSavedUnderANewNameAndTheProfileKeepsIt()
+    {
+        StartMenu();
+        Run("click Canvas/Profiles/Slot0", "click Canvas/ProfileEditor/Done");
+        OpenWorld(1);
+        Assert.True(GameController.InPlayMode);
+
+        Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/GameModeToggle");
+
+        UserProfile saved = WonderIO.LoadObject<List<UserProfile>>("PROFILES").Single();
+        Assert.Equal("1_LEVEL_1", saved.levels[1]);
+        Assert.Equal(1, saved.selectedLevelIndex);
+        LevelData level = WonderIO.LoadObject<LevelData>("1_LEVEL_1");
+        Assert.Equal(5, level.parts.Count);
+        Assert.Equal(-1, level.partAmountAdjustments.Single(m => m.partPrefabName == "Curve4").amount);
+        Assert.Equal(0, level.partAmountAdjustments.Single(m => m.partPrefabName == "SwitchRight").amount);
+    }
+
+    [Fact]
+    public void WithoutAProfileNothingIsSaved()
+    {
+        host = new Host(data, true);
+        host.Start("BuildScene");
+        Run("click GeneralGUI/GameModeToggle");
+        Assert.True(GameController.InPlayMode);
+        Assert.DoesNotContain(Directory.GetFiles(data), f => !f.EndsWith("PlayerPrefs.json"));
+    }
+
+    [Fact]
+    public void TheDebugButtonDeletesTheAutosave()
+    {
+        host = new Host(data, true);
+        host.Start("BuildScene");
+        WonderIO.SaveObject(new LevelData(), "AUTOSAVE");
+        Run("click GeneralGUI/DeleteAutoSaveButton");
+        Assert.False(WonderIO.FileExists("AUTOSAVE"));
+    }
+}
