@@ -44,6 +44,7 @@ public static class Renderer
             case Toggle t: return t.isOn ? " toggle on" : " toggle off";
             case Slider s: return " slider " + s.value.ToString("F2", CultureInfo.InvariantCulture);
             case Camera cam: return !cam.enabled ? " camera off" : cam.orthographic ? " camera size " + cam.orthographicSize.ToString("F1", CultureInfo.InvariantCulture) : " camera";
+            case AudioSource au: return au.isPlaying ? " playing " + au.clip?.name : "";
             case Animator a: string on = a.ActiveBools(); return on.Length > 0 ? " animator [" + on + "]" : "";
             default: return "";
         }

@@ -92,8 +92,35 @@ public static class Scenes
         foreach (GameObject root in roots) root.SetActive(true);
     }
 
+    // The music and sound manager (it lives on across scenes; a second one removes itself).
+    static GameObject Audio()
+    {
+        GameObject go = Root("IxrinixAudioManager");
+        IxrinixAudioManager manager = go.AddComponent<IxrinixAudioManager>();
+        manager.masterMixer = Resources.Load<UnityEngine.Audio.AudioMixer>("BC2_MasterMixer");
+        manager.menuMusic = Music(go, "Menu");
+        manager.playMusic = Music(go, "Play");
+        manager.buildMusic = Music(go, "Build");
+        manager.sfx = new GameObject("SFX").AddComponent<AudioSource>();
+        manager.sfx.transform.SetParent(go.transform, false);
+        manager.menuMusicSnapshot = manager.masterMixer.FindSnapshot("Menu");
+        manager.playMusicSnapshot = manager.masterMixer.FindSnapshot("Play");
+        manager.buildMusicSnapshot = manager.masterMixer.FindSnapshot("Build");
+        return go;
+    }
+
+    static AudioSource Music(GameObject parent, string name)
+    {
+        AudioSource source = new GameObject(name + "Music").AddComponent<AudioSource>();
+        source.transform.SetParent(parent.transform, false);
+        source.clip = Resources.Load<AudioClip>("Sound/Music/" + name);
+        source.loop = true;
+        return source;
+    }
+
     static void LevelMenu()
     {
+        GameObject audio = Audio();
         GameObject cameraObject = Root("Main Camera");
         cameraObject.tag = "MainCamera";
         cameraObject.AddComponent<Camera>();
@@ -201,12 +228,13 @@ public static class Scenes
 
         // The back button's listener updates after the profile screen's quit, so one Escape does one of them.
         eventSystem.AddComponent<AndroidBackButtonListener>();
-        Wake(cameraObject, eventSystem, canvas);
+        Wake(audio, cameraObject, eventSystem, canvas);
     }
 
     // The game: the world grid, the build, play and garage cameras, the parts tray and the general buttons.
     static void BuildScene()
     {
+        GameObject audio = Audio();
         GameObject game = Root("GameController");
         game.AddComponent<GameController>();
         game.AddComponent<SceneLoader>();
@@ -262,7 +290,7 @@ public static class Scenes
         visualizer.rectTransfrom = (RectTransform)forbidden.transform;
         visualizer.image = forbidden.GetComponent<Image>();
 
-        Wake(game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, garageTray, gui, trainSetButton.trainSetGroup.gameObject);
+        Wake(audio, game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, garageTray, gui, trainSetButton.trainSetGroup.gameObject);
     }
 
     // A parts tray on the right of the screen: its tabs (the last is selected), its scroll area and its touch shield.

@@ -73,7 +73,7 @@ public class SaveLoadTests
         Assert.Equal("1_LEVEL_1", saved.levels[1]);
         Assert.Equal(1, saved.selectedLevelIndex);
         LevelData level = WonderIO.LoadObject<LevelData>("1_LEVEL_1");
-        Assert.Equal(5, level.parts.Count);
+        Assert.Equal(6, level.parts.Count);
         Assert.Equal(-1, level.partAmountAdjustments.Single(m => m.partPrefabName == "Curve4").amount);
         Assert.Equal(0, level.partAmountAdjustments.Single(m => m.partPrefabName == "SwitchRight").amount);
     }

@@ -1,5 +1,7 @@
-// Stand-in for the Unity engine: AudioSource, AudioClip, AudioListener and UnityEngine.Audio's mixer (their sound comes with the music issue).
+// Stand-in for the Unity engine: AudioSource, AudioClip, AudioListener and UnityEngine.Audio's mixer. They keep their state;
+// each sound that starts is printed (the speaker's stand-in). Blank clips last no time, so only looping sources keep playing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -17,12 +19,21 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
-        public bool isPlaying { get { throw new NotImplementedException("AudioSource: issue 11"); } }
-        public void Play() { throw new NotImplementedException("AudioSource: issue 11"); }
-        public void Stop() { throw new NotImplementedException("AudioSource: issue 11"); }
-        public void PlayOneShot(AudioClip clip) { throw new NotImplementedException("AudioSource: issue 11"); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { throw new NotImplementedException("AudioSource: issue 11"); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { throw new NotImplementedException("AudioSource: issue 11"); }
+        [NonSerialized] bool playing;
+        [NonSerialized] float startTime;
+
+        public bool isPlaying { get { return playing && (loop || clip != null && Time.time < startTime + clip.length); } }
+        public void Play()
+        {
+            playing = true;
+            startTime = Time.time;
+            Print(clip);
+        }
+        public void Stop() { playing = false; }
+        public void PlayOneShot(AudioClip clip) { Print(clip); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { Print(clip); }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { if (clip != null) Console.WriteLine("[Sound] " + clip.name + " at " + position); }
+        void Print(AudioClip played) { if (played != null) Console.WriteLine("[Sound] " + played.name + " from " + name); }
     }
 }
 
@@ -32,12 +43,32 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public void TransitionTo(float timeToReach) { throw new NotImplementedException("AudioMixerSnapshot: issue 11"); }
+        internal AudioMixer mixer;
+        public void TransitionTo(float timeToReach) { mixer.currentSnapshot = this; }
     }
 
     public class AudioMixer : Object
     {
-        public bool SetFloat(string name, float value) { throw new NotImplementedException("AudioMixer: issue 11"); }
-        public AudioMixerGroup[] FindMatchingGroups(string subPath) { throw new NotImplementedException("AudioMixer: issue 11"); }
+        [NonSerialized] readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        [NonSerialized] readonly Dictionary<string, Object> children = new Dictionary<string, Object>();
+        [NonSerialized] internal AudioMixerSnapshot currentSnapshot;
+
+        public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+        public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name, out value); }
+        public AudioMixerSnapshot FindSnapshot(string name) { return Child<AudioMixerSnapshot>("snapshot:" + name, name); }
+        public AudioMixerGroup[] FindMatchingGroups(string subPath) { return new[] { Child<AudioMixerGroup>("group:" + subPath, subPath) }; }
+        /// <summary>For the host: the snapshot the mixer last moved to.</summary>
+        public string CurrentSnapshotName { get { return currentSnapshot != null ? currentSnapshot.name : null; } }
+
+        T Child<T>(string key, string childName) where T : Object, new()
+        {
+            if (!children.TryGetValue(key, out Object child))
+            {
+                child = new T { name = childName };
+                if (child is AudioMixerSnapshot s) s.mixer = this;
+                children[key] = child;
+            }
+            return (T)child;
+        }
     }
 }

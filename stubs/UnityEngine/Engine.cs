@@ -278,10 +278,11 @@ namespace UnityEngine
             TouchScreenKeyboard.CloseIfDone();
         }
 
+        // To every awake behaviour but those whose object is about to be destroyed.
         internal static void BroadcastAll(string message, object arg)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (!mb.destroyed && awoken.Contains(mb)) CallMessage(mb, message, arg);
+                if (!mb.destroyed && awoken.Contains(mb) && !destroyQueue.Any(d => d.obj == mb || d.obj == mb.gameObject)) CallMessage(mb, message, arg);
         }
 
         internal static void ProcessDestroyQueue()
@@ -361,6 +362,7 @@ namespace UnityEngine
             Physics.ClearContacts();
             fixedAccumulator = 0f;
             Application.quitRequested = false;
+            SceneManagement.SceneManager.launched = false;
             TouchScreenKeyboard.current = null;
             Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
         }

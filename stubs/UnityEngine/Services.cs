@@ -16,6 +16,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<string> loadedNames = new List<string>();
         static Scene active;
         static string pending;
+        internal static bool launched;
         public static Scene GetActiveScene() { return active; }
         public static void LoadScene(string sceneName) { pending = sceneName; }
 
@@ -30,7 +31,9 @@ namespace UnityEngine.SceneManagement
             active = new Scene { name = name };
             if (PlayerLoop.SceneBuilder == null) throw new InvalidOperationException("No host builds scene " + name);
             PlayerLoop.SceneBuilder(name);
-            Engine.BroadcastAll("OnLevelWasLoaded", loadedNames.IndexOf(name));
+            // As in Unity, the first scene of a launch gets no OnLevelWasLoaded.
+            if (launched) Engine.BroadcastAll("OnLevelWasLoaded", loadedNames.IndexOf(name));
+            launched = true;
         }
     }
 }

@@ -6,8 +6,10 @@ using System.Collections.Generic;
 [Serializable]
 public class LimitedStack<T> : IEnumerable<T>
 {
-    private readonly int capacity;
-    private readonly List<T> items = new List<T>();
+    [UnityEngine.SerializeField]
+    private int capacity;
+    [UnityEngine.SerializeField]
+    private List<T> items = new List<T>();
 
     public LimitedStack(int capacity)
     {

@@ -212,7 +212,11 @@ public class Part : MonoBehaviour
 
     public void SetVisible(bool visible)
     {
-        throw new NotImplementedException("Part.SetVisible: issue 5");
+        Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
+        for (int i = 0; i < renderers.Length; i++)
+        {
+            renderers[i].enabled = visible;
+        }
     }
 
     public PartStateData GetPartStateData(LevelData levelData)

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -75,9 +74,30 @@ public class SnapPoint : MonoBehaviour
         return null;
     }
 
+    /// <summary>
+    /// The path of the connected part that ends at the connected point, which a wagon behind the leader is on;
+    /// where several end there (a switch), the one the switch is set to.
+    /// </summary>
     public Ixrinix.Path GetTrailingPath(PathingAI leader)
     {
-        throw new NotImplementedException("SnapPoint.GetTrailingPath: issue 5");
+        SnapPoint connected = ConnectedSnapPoint;
+        if (connected == null)
+        {
+            return null;
+        }
+        Ixrinix.Path result = null;
+        foreach (SnapPoint point in connected.Part.snapPoints)
+        {
+            foreach (Ixrinix.Path path in point.paths)
+            {
+                bool endsHere = (path.isReversed ? path.from : path.to) == connected;
+                if (endsHere && (result == null || (connected.CurrentPath != null && path.curve == connected.CurrentPath.curve)))
+                {
+                    result = path;
+                }
+            }
+        }
+        return result;
     }
 
     public void Invert(bool invert)

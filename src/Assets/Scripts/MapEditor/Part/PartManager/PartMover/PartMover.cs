@@ -124,6 +124,10 @@ public abstract class PartMover : PartComponent, IPointerClickHandler, IBeginDra
                 TryRotate();
             }
         }
+        else if (GameController.InPlayMode && part.TrackSwitch != null)
+        {
+            part.TrackSwitch.Switch();
+        }
     }
 
     public void OnBeginDrag(PointerEventData eventData)

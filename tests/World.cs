@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>Opens BuildScene on a saved world made of level data, as the game opens a world the child built.</summary>
+public class World
+{
+    public readonly Host Host = new Host(Directory.CreateTempSubdirectory().FullName, true);
+    public readonly LevelData Level = new LevelData();
+
+    public PartStateData Add(string name, string category, float x, float z, float yaw = 0f)
+    {
+        PartStateData part = new PartStateData { partPrefabName = name, partCategory = category,
+            position = new SerializableVector3(new Vector3(x, 0f, z)), rotation = new SerializableQuaternion(Quaternion.Euler(0f, yaw, 0f)) };
+        Level.parts.Add(part);
+        return part;
+    }
+
+    public void Track(string name, float x, float z, float yaw = 0f) { Add(name, "Tracks", x, z, yaw); }
+
+    /// <summary>A locomotive at (x, z) heading along +z, at a point half along the track under it, with wagons behind.</summary>
+    public PartStateData Train(float x, float z, int wagons, float speed = 0.4f)
+    {
+        PartStateData loco = Add("Locomotive", "Trains", x, z);
+        loco.elapsedTime = 0.5f; loco.currentFlip = 1; loco.currentDir = 1; loco.currentHeading = 1; loco.requestedSpeed = speed;
+        loco.indexesOfFollowers = new List<int>();
+        loco.pickupPositions = new SerializableVector3[wagons + 1];
+        loco.pickupRotations = new SerializableQuaternion[wagons + 1];
+        for (int i = 0; i <= wagons; i++)
+        {
+            loco.pickupPositions[i] = new SerializableVector3(new Vector3(0f, 0f, -2.6f * i));
+            loco.pickupRotations[i] = new SerializableQuaternion(Quaternion.identity);
+            if (i > 0)
+            {
+                PartStateData wagon = new PartStateData { partPrefabName = "Wagon", partCategory = "Trains",
+                    position = new SerializableVector3(new Vector3(x, 0f, z - 2.6f * i)), rotation = new SerializableQuaternion(Quaternion.identity) };
+                loco.indexesOfFollowers.Add(Level.AddContainedPartStateData(new ContainedPartStateData { containedPart = wagon, containedInSlot = i - 1 }));
+            }
+        }
+        return loco;
+    }
+
+    /// <summary>The world opens in play mode, as a saved world does.</summary>
+    public World Open()
+    {
+        WonderIO.SaveObject(Level, "5_LEVEL_1");
+        UserProfileManager.ActiveProfile = new UserProfile { userID = 5, levels = new List<string> { "TUTORIAL", "5_LEVEL_1" }, selectedLevelIndex = 1,
+            userPartDataMods = new List<PartDataUserMod>() };
+        Host.Start("BuildScene");
+        return this;
+    }
+
+    public void Run(params string[] lines)
+    {
+        foreach (string line in lines) Host.Execute(line);
+    }
+
+    public static Part[] Parts(string name) { return Object.FindObjectsOfType<Part>().Where(p => p.name == name).ToArray(); }
+}
