@@ -251,6 +251,7 @@ public static class Scenes
         buildCamera.gameObject.AddComponent<BuildModeCameraMover>();
         buildCamera.gameObject.AddComponent<BuildModeRaycaster>().buildModeCameraObject = buildCamera.gameObject;
         Camera playCamera = CameraAt("PlayCamera", new Vector3(0f, 20f, -20f), new Vector3(45f, 0f, 0f), false);
+        playCamera.gameObject.AddComponent<BuildModeRaycaster>().buildModeCameraObject = playCamera.gameObject;
         Camera stallCamera = CameraAt("TrainStallCamera", new Vector3(0f, 100f, -200f), new Vector3(90f, 0f, 0f), true);
         GameObject cameras = Root("CameraManager");
         CameraManager cameraManager = cameras.AddComponent<CameraManager>();
@@ -267,8 +268,9 @@ public static class Scenes
 
         GameObject eventSystem = Root("EventSystem");
         EventSystem.current = eventSystem.AddComponent<EventSystem>();
+        eventSystem.AddComponent<VisibilityManager>();
 
-        GameObject tray = Tray("BuildGUI", GameState.BuildMode, Tab("Nature", "Green"), Tab("Tracks", "Blue"));
+        GameObject tray = Tray("BuildGUI", GameState.BuildMode, Tab("Buildings", "Green"), Tab("Nature", "Green"), Tab("Tracks", "Blue"));
         GameObject garageTray = Tray("TrainStallGUI", GameState.TrainGarageMode, Tab("Trains", "Blue"));
 
         GameObject gui = CanvasRoot("GeneralGUI");

@@ -60,8 +60,22 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled && interactable) isOn = !isOn; }
     }
 
-    public class Slider : Selectable
+    /// <summary>A press or drag on the slider sets its value from where the pointer is along it.</summary>
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
+        public enum Direction { LeftToRight, BottomToTop }
+        public Direction direction;
+        public void OnPointerDown(PointerEventData eventData) { SetFromPointer(eventData.position); }
+        public void OnDrag(PointerEventData eventData) { SetFromPointer(eventData.position); }
+        void SetFromPointer(Vector2 position)
+        {
+            if (!interactable || !isActiveAndEnabled) return;
+            Vector3[] corners = new Vector3[4];
+            ((RectTransform)transform).GetWorldCorners(corners);
+            int axis = direction == Direction.BottomToTop ? 1 : 0;
+            float t = Mathf.InverseLerp(corners[0][axis], corners[2][axis], position[axis]);
+            value = Mathf.Lerp(minValue, maxValue, t);
+        }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue;

@@ -257,7 +257,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 Time.time += Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
-                Physics.SendTriggerMessages();
+                Physics.Step(Time.fixedDeltaTime);
                 ResumeCoroutines(c => c.waitingFor is WaitForFixedUpdate);
             }
             Time.time = frameStart + scaled;

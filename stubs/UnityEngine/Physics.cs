@@ -109,15 +109,29 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Moves with its velocity and turns with its angular velocity at each fixed step unless kinematic; forces change
+    /// the velocity (there is no gravity and there are no contacts in the stand-in).</summary>
     public class Rigidbody : Component
     {
         public bool isKinematic;
         public bool useGravity = true;
+        public float mass = 1f;
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { throw new NotImplementedException("Rigidbody: issue 6"); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { throw new NotImplementedException("Rigidbody: issue 6"); }
-        public void MoveRotation(Quaternion rot) { throw new NotImplementedException("Rigidbody: issue 6"); }
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            velocity += mode == ForceMode.Force ? force / mass * Time.fixedDeltaTime : mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime
+                : mode == ForceMode.Impulse ? force / mass : force;
+        }
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
+        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+        internal void Step(float dt)
+        {
+            if (isKinematic || !gameObject.activeInHierarchy) return;
+            transform.position += velocity * dt;
+            if (angularVelocity.sqrMagnitude > 0f) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
+        }
     }
 
     [Serializable]
@@ -128,11 +142,20 @@ namespace UnityEngine
         public bool freeSpin;
     }
 
+    /// <summary>With its motor on, turns its body about its axis at the motor's target velocity (degrees a second).</summary>
     public class HingeJoint : Component
     {
         public JointMotor motor;
         public bool useMotor;
-        public float velocity { get { throw new NotImplementedException("HingeJoint: issue 6"); } }
+        public Vector3 axis = Vector3.right;
+        [NonSerialized] float current;
+        public float velocity { get { return current; } }
+        internal void Step(float dt)
+        {
+            Rigidbody body = GetComponent<Rigidbody>();
+            current = useMotor && body != null && !body.isKinematic && gameObject.activeInHierarchy ? motor.targetVelocity : 0f;
+            if (current != 0f) transform.Rotate(axis, current * dt);
+        }
     }
 
     /// <summary>Raycasts and overlaps against the live colliders in world space, with layer masks and trigger rules;
@@ -176,6 +199,13 @@ namespace UnityEngine
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void ClearContacts() { touching.Clear(); }
+
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) body.Step(dt);
+            foreach (HingeJoint joint in Object.FindObjectsOfType<HingeJoint>()) joint.Step(dt);
+            SendTriggerMessages();
+        }
 
         // Pairs where at least one collider is a trigger and their world boxes overlap.
         internal static void SendTriggerMessages()

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>The station part's HUD component: it hands StationHUD the station's docking spot.</summary>
@@ -26,8 +25,13 @@ public class Station : PartComponent, IHUDComponent
         _attachedHUD = null;
     }
 
+    /// <summary>While the player looks after the station, the train docked at it waits for the Go button.</summary>
     public void SetPlayerInControl(bool inControl)
     {
-        throw new NotImplementedException("Station.SetPlayerInControl: issue 6");
+        MotorizedVehicle docked = part.VehicleDockingSpot.DockedVehicle;
+        if (docked != null)
+        {
+            docked.SetPlayerInControl(inControl);
+        }
     }
 }

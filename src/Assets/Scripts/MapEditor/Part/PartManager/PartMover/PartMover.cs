@@ -124,9 +124,23 @@ public abstract class PartMover : PartComponent, IPointerClickHandler, IBeginDra
                 TryRotate();
             }
         }
-        else if (GameController.InPlayMode && part.TrackSwitch != null)
+        else if (GameController.InPlayMode)
         {
-            part.TrackSwitch.Switch();
+            if (part.TrackSwitch != null)
+            {
+                part.TrackSwitch.Switch();
+            }
+            SetEventTarget();
+            Part target = eventTarget != null ? eventTarget : part;
+            CameraView view;
+            if (!ShouldFocusOnCameraViewInsteadOfZoom(out view) && target.HasCameraView)
+            {
+                view = target.CameraView;
+            }
+            if (view != null)
+            {
+                CameraManager.SetPlayCameraView(view);
+            }
         }
     }
 
