@@ -269,9 +269,10 @@ public static class Scenes
         GameObject eventSystem = Root("EventSystem");
         EventSystem.current = eventSystem.AddComponent<EventSystem>();
         eventSystem.AddComponent<VisibilityManager>();
+        eventSystem.AddComponent<SpecializedRaycaster>();
 
-        GameObject tray = Tray("BuildGUI", GameState.BuildMode, Tab("Buildings", "Green"), Tab("Nature", "Green"), Tab("Tracks", "Blue"));
-        GameObject garageTray = Tray("TrainStallGUI", GameState.TrainGarageMode, Tab("Trains", "Blue"));
+        GameObject tray = Tray("BuildGUI", GameState.BuildMode, Tab("Buildings", "Green"), Tab("Characters", "Green"), Tab("Nature", "Green"), Tab("Tracks", "Blue"));
+        GameObject garageTray = Tray("TrainStallGUI", GameState.TrainGarageMode, Tab("Cargo", "Green"), Tab("Trains", "Blue"));
 
         GameObject gui = CanvasRoot("GeneralGUI");
         GeneralGUI generalGUI = gui.AddComponent<GeneralGUI>();
@@ -279,20 +280,32 @@ public static class Scenes
         generalGUI.gameModeToggle = toggle.AddComponent<Toggle>();
         generalGUI.homeButton = Image(gui, "HomeButton", new Vector2(-580f, -300f), new Vector2(80f, 80f));
         Wire(generalGUI.homeButton.AddComponent<Button>().onClick, generalGUI.homeButton.AddComponent<HomeButton>(), "GoHome");
-        generalGUI.joyMeterButton = Image(gui, "JoyMeterButton", new Vector2(0f, 320f), new Vector2(300f, 60f));
+        generalGUI.joyMeterButton = Image(gui, "JoyMeter", new Vector2(0f, 320f), new Vector2(300f, 60f));
+        JoyMeter joyMeter = generalGUI.joyMeterButton.AddComponent<JoyMeter>();
+        joyMeter.joyMeterHUD = generalGUI.joyMeterButton.AddComponent<HUD>();
+        joyMeter.joyMeterHUD.hudAnimator = generalGUI.joyMeterButton.AddComponent<Animator>();
+        joyMeter.meter = Child(generalGUI.joyMeterButton, "Meter").AddComponent<Slider>();
+        joyMeter.joyParticles = Child(generalGUI.joyMeterButton, "JoyParticles").AddComponent<ParticleSystem>();
+        joyMeter.levelParticles = Child(generalGUI.joyMeterButton, "LevelParticles").AddComponent<ParticleSystem>();
+        joyMeter.starHitParticles = Child(generalGUI.joyMeterButton, "StarHitParticles").AddComponent<ParticleSystem>();
+        joyMeter.levelText = Child(generalGUI.joyMeterButton, "Level").AddComponent<Text>();
+        joyMeter.levelTextHighlight = Child(generalGUI.joyMeterButton, "LevelHighlight").AddComponent<Text>();
+        game.AddComponent<JoyManager>();
         GameObject trainButton = Image(gui, "TrainGarageButton", new Vector2(-580f, 200f), new Vector2(80f, 80f));
         trainButton.AddComponent<Button>();
         trainButton.AddComponent<EnterExitTrainStallButton>();
         TrainSetButton trainSetButton = trainButton.AddComponent<TrainSetButton>();
         trainSetButton.touchShield = trainButton;
-        trainSetButton.trainSetGroup = Root("TrainSetGroup").transform;
+        trainSetButton.trainSetGroup = new GameObject("TrainSetGroup").transform;
+        trainSetButton.trainSetGroup.SetParent(buildCamera.transform, false);
+        trainSetButton.trainSetGroup.localPosition = new Vector3(-110f, -7f, 0f);
         Wire(ButtonAt(gui, "DeleteAutoSaveButton").onClick, gui.AddComponent<DeleteLevel>(), "DeleteAutoSave");
         GameObject forbidden = Image(gui, "ForbiddenAction", Vector2.zero, new Vector2(60f, 60f));
         ForbiddenActionVisualizer visualizer = forbidden.AddComponent<ForbiddenActionVisualizer>();
         visualizer.rectTransfrom = (RectTransform)forbidden.transform;
         visualizer.image = forbidden.GetComponent<Image>();
 
-        Wake(audio, game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, garageTray, gui, trainSetButton.trainSetGroup.gameObject);
+        Wake(audio, game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, garageTray, gui);
     }
 
     // A parts tray on the right of the screen: its tabs (the last is selected), its scroll area and its touch shield.

@@ -10,7 +10,7 @@ using Xunit;
 
 public class BuildModeTests
 {
-    const string Tracks = "\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)";
+    const string Tracks = "\"BuildGUI/Scroll/ButtonPanel(Clone)#3/CreatePartButton(Clone)";
     const string Straight = Tracks + "\"", Curve = Tracks + "#1\"", Switch = Tracks + "#2\"";
     readonly Host host = new Host(Directory.CreateTempSubdirectory().FullName, true);
 
@@ -66,14 +66,14 @@ public class BuildModeTests
     public void TheTrayHasATabPerCategoryAndTabsSwitch()
     {
         StartNewWorld();
-        Assert.True(Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#2").activeSelf);
+        Assert.True(Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#3").activeSelf);
         Assert.Equal("8", Count(Curve));
         Assert.False(Host.Find(Straight.Trim('"') + "/Counter").activeSelf);
 
         Run("click BuildGUI/Tabs/Nature");
 
-        Assert.False(Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#2").activeSelf);
-        GameObject nature = Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#1");
+        Assert.False(Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#3").activeSelf);
+        GameObject nature = Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#2");
         Assert.True(nature.activeSelf);
         Assert.Equal(new Color(0f, 0f, 0f, 0.5f), nature.transform.GetChild(2).GetComponent<CreatePartButton>().iconImage.color);
         Assert.Equal("PartsMenuFrameGreen", GameController.BuildModePartsMenu.menuBorderImage.sprite.name);
@@ -113,7 +113,7 @@ public class BuildModeTests
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
         Run("click BuildGUI/Tabs/Nature");
-        string tree = "\"BuildGUI/Scroll/ButtonPanel(Clone)#1/CreatePartButton(Clone)\"";
+        string tree = "\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)\"";
         DragOut(tree, 0f, 0.5f);
         Run("wait 0.1");
         Assert.Empty(Parts("Tree"));

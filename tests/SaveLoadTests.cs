@@ -9,7 +9,7 @@ using Xunit;
 
 public class SaveLoadTests
 {
-    const string Tracks = "\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)";
+    const string Tracks = "\"BuildGUI/Scroll/ButtonPanel(Clone)#3/CreatePartButton(Clone)";
     readonly string data = Directory.CreateTempSubdirectory().FullName;
     Host host;
 

@@ -20,7 +20,7 @@ public class World
     public void Track(string name, float x, float z, float yaw = 0f) { Add(name, "Tracks", x, z, yaw); }
 
     /// <summary>A locomotive at (x, z) heading along +z, at a point half along the track under it, with wagons behind.</summary>
-    public PartStateData Train(float x, float z, int wagons, float speed = 0.4f)
+    public PartStateData Train(float x, float z, int wagons, float speed = 0.4f, string wagonName = "Wagon")
     {
         PartStateData loco = Add("Locomotive", "Trains", x, z);
         loco.elapsedTime = 0.5f; loco.currentFlip = 1; loco.currentDir = 1; loco.currentHeading = 1; loco.requestedSpeed = speed;
@@ -33,7 +33,7 @@ public class World
             loco.pickupRotations[i] = new SerializableQuaternion(Quaternion.identity);
             if (i > 0)
             {
-                PartStateData wagon = new PartStateData { partPrefabName = "Wagon", partCategory = "Trains",
+                PartStateData wagon = new PartStateData { partPrefabName = wagonName, partCategory = "Trains",
                     position = new SerializableVector3(new Vector3(x, 0f, z - 2.6f * i)), rotation = new SerializableQuaternion(Quaternion.identity) };
                 loco.indexesOfFollowers.Add(Level.AddContainedPartStateData(new ContainedPartStateData { containedPart = wagon, containedInSlot = i - 1 }));
             }

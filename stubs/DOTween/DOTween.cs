@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): Transform.DOLocalMove with OnComplete, run as a coroutine-free per-frame tween on the engine stand-in.
+// Stand-in for DOTween (DG.Tweening): Transform.DOLocalMove with OnComplete, run by a tween component on the target.
 using System;
 using UnityEngine;
 
@@ -20,7 +20,29 @@ namespace DG.Tweening
     {
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            throw new NotImplementedException("DOLocalMove: issue 7");
+            LocalMoveTween tween = target.gameObject.AddComponent<LocalMoveTween>();
+            tween.tweener = new Tweener();
+            tween.from = target.localPosition;
+            tween.to = endValue;
+            tween.duration = duration;
+            return tween.tweener;
+        }
+    }
+
+    internal class LocalMoveTween : MonoBehaviour
+    {
+        internal Tweener tweener;
+        internal Vector3 from, to;
+        internal float duration, elapsed;
+
+        void Update()
+        {
+            elapsed += Time.deltaTime;
+            float t = duration > 0f ? Mathf.Clamp01(elapsed / duration) : 1f;
+            transform.localPosition = Vector3.Lerp(from, to, t);
+            if (t < 1f) return;
+            Destroy(this);
+            if (tweener.onComplete != null) tweener.onComplete();
         }
     }
 }

@@ -25,13 +25,11 @@ public class Station : PartComponent, IHUDComponent
         _attachedHUD = null;
     }
 
-    /// <summary>While the player looks after the station, the train docked at it waits for the Go button.</summary>
+    /// <summary>Whether the player looks after the station (its view and HUD are open); a train docked at a watched station waits for Go.</summary>
+    public bool IsPlayerInControl { get; private set; }
+
     public void SetPlayerInControl(bool inControl)
     {
-        MotorizedVehicle docked = part.VehicleDockingSpot.DockedVehicle;
-        if (docked != null)
-        {
-            docked.SetPlayerInControl(inControl);
-        }
+        IsPlayerInControl = inControl;
     }
 }

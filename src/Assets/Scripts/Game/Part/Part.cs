@@ -205,9 +205,13 @@ public class Part : MonoBehaviour
         return new List<Reactor>(GetComponentsInChildren<Reactor>());
     }
 
+    /// <summary>A character in a slot does not collide with what it rides in: its touch collider is then only a trigger.</summary>
     public void SetTouchColliderShouldCollide(bool shouldCollide)
     {
-        throw new NotImplementedException("Part.SetTouchColliderShouldCollide: issue 7");
+        if (touchCollider != null)
+        {
+            touchCollider.isTrigger = !shouldCollide;
+        }
     }
 
     public void SetVisible(bool visible)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public static class PartCreator
 {
+    private const string charactersCategory = "Characters";
+
     public static Part Create(string prefabName, string category, Vector3 position)
     {
         GameObject prefab = Resources.Load("Parts/" + category + "/" + prefabName) as GameObject;
@@ -38,18 +41,29 @@ public static class PartCreator
         return flipped;
     }
 
+    /// <summary>One of the people (not the animals) of the Characters category.</summary>
     public static Part CreateRandomCharacter()
     {
-        throw new NotImplementedException("PartCreator.CreateRandomCharacter: issue 7");
+        List<string> people = new List<string>();
+        foreach (PartData data in PartDatabase.Instance.GetPartsInCategory(charactersCategory))
+        {
+            GameObject prefab = Resources.Load("Parts/" + charactersCategory + "/" + data.partPrefabName) as GameObject;
+            if (!prefab.GetComponent<Character>().isAnimal)
+            {
+                people.Add(data.partPrefabName);
+            }
+        }
+        return CreateSpecificCharacter(people[UnityEngine.Random.Range(0, people.Count)]);
     }
 
     public static Part CreateSpecificCharacter(string prefabName)
     {
-        throw new NotImplementedException("PartCreator.CreateSpecificCharacter: issue 7");
+        return Create(prefabName, charactersCategory, Vector3.zero);
     }
 
+    /// <summary>The item a consumable cargo hands out (Parts/Consumables/&lt;type&gt;), such as hay for an animal.</summary>
     public static Part CreateConsumableItem(ConsumableItemType type, Vector3 position)
     {
-        throw new NotImplementedException("PartCreator.CreateConsumableItem: issue 7");
+        return Create(type.ToString(), "Consumables", position);
     }
 }

@@ -10,6 +10,7 @@ public abstract class PartMover : PartComponent, IPointerClickHandler, IBeginDra
 {
     private const string dragKey = "PartMover_Drag";
     private const float pickUpHeight = 95f;
+    private const float playModeLift = 1.5f;
 
     protected bool movableInBuildMode = true;
     protected bool movableInPlayMode = false;
@@ -81,7 +82,7 @@ public abstract class PartMover : PartComponent, IPointerClickHandler, IBeginDra
         pickupState.returnToTrainGarage = false;
         isPickedUp = true;
         Part.currentSelectedPart = part;
-        mTransform.position = new Vector3(mTransform.position.x, pickUpHeight, mTransform.position.z);
+        mTransform.position = new Vector3(mTransform.position.x, GameController.InPlayMode ? mTransform.position.y + playModeLift : pickUpHeight, mTransform.position.z);
         part.ShowShadow(false);
         ForbiddenActionVisualizer.Attach(part);
         OnPickUp(eventData);
@@ -170,7 +171,7 @@ public abstract class PartMover : PartComponent, IPointerClickHandler, IBeginDra
         {
             return;
         }
-        Vector3 pointer = Camera.main.ScreenToWorldPoint(eventData.position);
+        Vector3 pointer = WorldGrid.GetWorldPositionOnGridPlane(Camera.main, eventData.position);
         mTransform.position = new Vector3(pointer.x, mTransform.position.y, pointer.z);
         dragDirection = new Vector3(eventData.delta.x, 0f, eventData.delta.y);
         OnMove(eventData);
