@@ -98,3 +98,36 @@ public class SaveLoadTests
         Assert.False(WonderIO.FileExists("AUTOSAVE"));
     }
 }
+
+public class RoundTripTests
+{
+    [Fact]
+    public void TrainsCargoCharactersAndSwitchesComeBackAsTheyWere()
+    {
+        World world = new World();
+        for (int i = 0; i < 3; i++) world.Track("Straight4", 0f, -4f + 4f * i);
+        world.Track("SwitchRight", 0f, 8f);
+        world.Add("Station", "Buildings", -8f, 0f);
+        PartStateData loco = world.Train(0f, 4f, 2, 0f, "CargoWagon");
+        world.Wagon(loco, 1).partPrefabName = "PassengerWagon";
+        world.Contain(world.Wagon(loco, 0), "Crate", "Cargo", 0);
+        world.Contain(world.Wagon(loco, 1), "Girl", "Characters", 1);
+        world.Open();
+        world.Run("click PartsGroup/SwitchRight");
+        Part station = World.Parts("Station").Single();
+        Part boy = PartCreator.CreateSpecificCharacter("Boy");
+        station.CharacterContainer.characterSlots[0].AddCharacter(boy);
+        Vector3 locoAt = World.Parts("Locomotive").Single().Transform.position;
+
+        world.Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/GameModeToggle");
+        world.Host.Start("BuildScene");
+
+        PathingAI train = World.Parts("Locomotive").Single().GetComponent<PathingAI>();
+        Assert.True((train.Transform.position - locoAt).magnitude < 0.1f);
+        Assert.Equal(new[] { "CargoWagon", "PassengerWagon" }, train.FollowerAIs.Select(f => f.Part.name));
+        Assert.Equal("Crate", train.FollowerAIs[0].Part.CargoContainer.GetCargoInSlot(0).name);
+        Assert.Equal("Girl", train.FollowerAIs[1].Part.CharacterContainer.characterSlots[1].GetCharacter().name);
+        Assert.Equal("Boy", World.Parts("Station").Single().CharacterContainer.characterSlots[0].GetCharacter().name);
+        Assert.Equal("SnapPointBranch", World.Parts("SwitchRight").Single().snapPoints[0].CurrentPath.to.name);
+    }
+}

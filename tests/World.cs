@@ -41,6 +41,18 @@ public class World
         return loco;
     }
 
+    /// <summary>A part held in a slot of a container (cargo in a wagon, a character in a seat).</summary>
+    public PartStateData Contain(PartStateData container, string name, string category, int slot)
+    {
+        PartStateData item = new PartStateData { partPrefabName = name, partCategory = category,
+            position = container.position, rotation = new SerializableQuaternion(Quaternion.identity) };
+        int index = Level.AddContainedPartStateData(new ContainedPartStateData { containedPart = item, containedInSlot = slot });
+        (category == "Characters" ? container.indexesOfContainedCharacters : container.indexesOfContainedCargo).Add(index);
+        return item;
+    }
+
+    public PartStateData Wagon(PartStateData loco, int index) { return Level.containedObjects[loco.indexesOfFollowers[index]].containedPart; }
+
     /// <summary>The world opens in play mode, as a saved world does.</summary>
     public World Open()
     {
