@@ -291,6 +291,9 @@ public static class Scenes
         joyMeter.levelText = Child(generalGUI.joyMeterButton, "Level").AddComponent<Text>();
         joyMeter.levelTextHighlight = Child(generalGUI.joyMeterButton, "LevelHighlight").AddComponent<Text>();
         game.AddComponent<JoyManager>();
+        AnimalAudioManager animals = game.AddComponent<AnimalAudioManager>();
+        animals.cow = AnimalSounds("Cow");
+        animals.monkey = AnimalSounds("Monkey");
         GameObject trainButton = Image(gui, "TrainGarageButton", new Vector2(-580f, 200f), new Vector2(80f, 80f));
         trainButton.AddComponent<Button>();
         trainButton.AddComponent<EnterExitTrainStallButton>();
@@ -334,6 +337,15 @@ public static class Scenes
         ((RectTransform)scroll.transform).anchoredPosition = new Vector2(540f, 250f);
         scroll.AddComponent<ScrollRect>();
         return tray;
+    }
+
+    static AnimalAudio AnimalSounds(string animal)
+    {
+        AnimalAudio sounds = new AnimalAudio();
+        sounds.happy = new[] { Resources.Load<AudioClip>("Sound/Animals/" + animal + "Happy") };
+        sounds.eat = new[] { Resources.Load<AudioClip>("Sound/Animals/" + animal + "Eat") };
+        sounds.idle = new[] { Resources.Load<AudioClip>("Sound/Animals/" + animal + "Idle") };
+        return sounds;
     }
 
     static string[] Tab(string category, string color)

@@ -3,7 +3,14 @@ using UnityEngine;
 /// <summary>Plays an animal's eat, idle and happy sounds at its position (AnimalAudioManager's clips through IxrinixAudioManager).</summary>
 public class EventAudio : MonoBehaviour
 {
-    public AnimalAudioManager.AnimalType AnimalAudioType { get; set; }
+    [SerializeField]
+    private AnimalAudioManager.AnimalType animalAudioType;
+
+    public AnimalAudioManager.AnimalType AnimalAudioType
+    {
+        get { return animalAudioType; }
+        set { animalAudioType = value; }
+    }
 
     public void PlayAnimalEat3DAudio()
     {

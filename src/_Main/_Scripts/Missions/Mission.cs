@@ -27,9 +27,18 @@ public abstract class Mission
         return true;
     }
 
+    /// <summary>The mission is done: its bubble goes, the target is free for the next one and the event is thrown.</summary>
     protected void OnMissionComplete()
     {
-        throw new System.NotImplementedException("Mission.OnMissionComplete: issue 8");
+        if (bubble != null)
+        {
+            bubble.CloseAndDestroy();
+            bubble = null;
+        }
+        missionTarget.Mission = null;
+        OnDestroy();
+        GameEventManager.ThrowMissionCompleteEvent(this);
+        MissionManager.AddPartToMissionTargetQueue(missionTarget);
     }
 
     public virtual void ShowMissionBubble(bool show)

@@ -3,10 +3,16 @@ using UnityEngine;
 
 /// <summary>
 /// Knows the parts in the world that missions can use (locations, vehicles, cranes, cargo and characters)
-/// and the queue of parts waiting to be given a mission.
+/// and the queue of parts waiting to be given a mission. In play mode a part in the queue gets a mission of a kind
+/// whose preconditions exist and that it can take, and shows its bubble.
 /// </summary>
 public static class MissionManager
 {
+    static MissionManager()
+    {
+        GameEventManager.onSwitchedGameStateEvent += (oldState, newState) => GiveMissions();
+    }
+
     private static readonly List<Part> locations = new List<Part>();
     private static readonly List<Part> vehicles = new List<Part>();
     private static readonly List<Part> cranes = new List<Part>();
@@ -32,6 +38,48 @@ public static class MissionManager
     public static void AddPartToMissionTargetQueue(Part part)
     {
         Register(missionTargetQueue, part);
+        GiveMissions();
+    }
+
+    public static List<Part> CargoInWorld()
+    {
+        cargo.RemoveAll(p => p == null);
+        return cargo;
+    }
+
+    public static bool HayInWorld()
+    {
+        return CargoInWorld().Exists(p => p.Cargo.consumableItemType == ConsumableItemType.Hay);
+    }
+
+    private static void GiveMissions()
+    {
+        if (Object.FindObjectOfType<GameController>() == null || !GameController.InPlayMode)
+        {
+            return;
+        }
+        locations.RemoveAll(p => p == null);
+        missionTargetQueue.RemoveAll(p => p == null);
+        foreach (Part target in missionTargetQueue.ToArray())
+        {
+            Mission[] kinds = { new TravelToLocationMission(), new FeedAnimalMission(), new LoadCargoMission() };
+            List<Mission> possible = new List<Mission>();
+            foreach (Mission kind in kinds)
+            {
+                if (!target.HasMission && kind.PreconditionsExist() && kind.CanBeAssignedTo(target))
+                {
+                    possible.Add(kind);
+                }
+            }
+            if (possible.Count > 0)
+            {
+                Mission mission = possible[Random.Range(0, possible.Count)];
+                target.Mission = mission;
+                mission.AssignTo(target);
+                mission.ShowMissionBubble(true);
+                missionTargetQueue.Remove(target);
+            }
+        }
     }
 
     private static void Register(List<Part> list, Part part)

@@ -1,0 +1,121 @@
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class JoyTests
+{
+    static World LineWith(string building, float x = 0f)
+    {
+        World world = new World();
+        for (int i = 0; i <= 6; i++)
+        {
+            if (i == 3 && building != null) world.Add(building, "Buildings", 0f, 8f); else world.Track("Straight4", 0f, -4f + 4f * i);
+        }
+        return world;
+    }
+
+    static Part One(string name) { return World.Parts(name).Single(); }
+
+    [Fact]
+    public void RidingCharactersGiveStarsThatFillTheMeterAndALevelUpGivesALockedPart()
+    {
+        World world = LineWith(null);
+        PartStateData loco = world.Train(0f, 0f, 1, 0f, "PassengerWagon");
+        world.Contain(world.Wagon(loco, 0), "Girl", "Characters", 0);
+        world.Open();
+        UserProfileManager.ActiveProfile.profileJoy = 9;
+        world.Host.Start("BuildScene");
+        Assert.Equal(0.9f, Host.Find("GeneralGUI/JoyMeter/Meter").GetComponent<Slider>().value, 2);
+
+        World.Parts("Locomotive").Single().GetComponent<PathingAI>().RequestTargetSpeed(0.4f);
+        world.Run("wait 6");
+
+        Assert.Equal(2, UserProfileManager.ActiveProfile.profileLevel);
+        Assert.Equal("2", Host.Find("GeneralGUI/JoyMeter/Level").GetComponent<Text>().text);
+        GameObject gift = Host.Find("GiftOpening(Clone)");
+        Assert.Equal("Flowers", gift.GetComponent<Gift>().itemImage.sprite.name);
+
+        world.Run("click GiftOpening(Clone)/Foreground/Box", "click GiftOpening(Clone)/Foreground/Item", "wait 2");
+        Assert.Contains(UserProfileManager.ActiveProfile.userPartDataMods, m => m.partPrefabName == "Flowers" && m.isUnlocked);
+        world.Run("wait 3");
+        Assert.Null(Host.Find("GiftOpening(Clone)"));
+    }
+
+    [Fact]
+    public void JoyStarsAddUpToLevelsThatTakeMoreStarsEachTime()
+    {
+        World world = LineWith(null);
+        world.Open();
+        JoyReward last = null;
+        GameEventManager.OnWasRewardedJoy rewarded = reward => last = reward;
+        GameEventManager.onWasRewardedJoy += rewarded;
+        GameEventManager.ThrowRecieveJoyEvent(JoyEffect.Type.regular, 6);
+        Assert.Equal(0.6f, last.joyProgress, 3);
+        GameEventManager.ThrowRecieveJoyEvent(JoyEffect.Type.special, 7);
+        Assert.True(last.isLevelUp);
+        Assert.Equal(2, last.toLevel);
+        GameEventManager.ThrowRecieveJoyEvent(JoyEffect.Type.regular, 5);
+        GameEventManager.onWasRewardedJoy -= rewarded;
+        Assert.False(last.isLevelUp);
+        Assert.Equal(8f / 20f, last.joyProgress, 3);
+    }
+
+    [Fact]
+    public void ACharacterIsSentToAPlaceAndIsHappyThere()
+    {
+        World world = LineWith("Station");
+        world.Add("Boy", "Characters", -8f, -12f);
+        Mission completed = null;
+        GameEventManager.OnMissionComplete done = m => completed = m;
+        GameEventManager.onMissionComplete += done;
+        world.Open();
+        Part boy = One("Boy");
+        Assert.IsType<TravelToLocationMission>(boy.Mission);
+        Assert.NotNull(Host.Find("PartsGroup/Boy/SpeachBubble(Clone)/Content/BubbleContentStation(Clone)"));
+
+        Vector3 seat = Camera.main.WorldToScreenPoint(One("Station").CharacterContainer.characterSlots[1].transform.position);
+        world.Run(string.Format(CultureInfo.InvariantCulture, "drag PartsGroup/Boy 600 300 {0:F0} {1:F0}", seat.x, seat.y), "wait 0.5");
+        GameEventManager.onMissionComplete -= done;
+
+        Assert.IsType<TravelToLocationMission>(completed);
+        Assert.True(boy.Character.animator.IsTriggerSet("Happy"));
+        Assert.NotNull(Object.FindObjectOfType<JoyEffectController>());
+    }
+
+    [Fact]
+    public void AHungryAnimalAsksForHayAndAMonkeyForCargo()
+    {
+        World world = LineWith(null);
+        PartStateData loco = world.Train(0f, 0f, 1, 0f, "CargoWagon");
+        world.Contain(world.Wagon(loco, 0), "HayBale", "Cargo", 0);
+        world.Add("Cow", "Characters", 6f, 0f);
+        world.Add("Monkey", "Nature", -6f, 0f);
+        world.Open();
+
+        Assert.IsType<FeedAnimalMission>(One("Cow").Mission);
+        LoadCargoMission monkeyMission = Assert.IsType<LoadCargoMission>(One("Monkey").Mission);
+        Assert.Equal("HayBale", monkeyMission.targetCargoName);
+    }
+
+    [Fact]
+    public void TheMonkeyTakesCargoFromAPassingTrainAndThrowsItAway()
+    {
+        World world = LineWith(null);
+        PartStateData loco = world.Train(0f, 0f, 1, 0.4f, "CargoWagon");
+        world.Contain(world.Wagon(loco, 0), "Crate", "Cargo", 0);
+        world.Add("Monkey", "Nature", 2f, 8f);
+        world.Open();
+        world.Run("wait 8");
+        Part monkey = One("Monkey");
+        Part crate = monkey.CargoContainer.GetCargoInSlot(0);
+        Assert.Equal("Crate", crate.name);
+        Assert.Null(monkey.Mission);
+        Assert.True(monkey.ThievingMonkey.animator.IsTriggerSet("TakeBox"));
+
+        world.Run("call PartsGroup/Monkey ThievingMonkey ThrowAwayCargo", "wait 1");
+        Assert.Empty(World.Parts("Crate"));
+        Assert.NotNull(Object.FindObjectOfType<SmokePuff>());
+    }
+}
