@@ -225,10 +225,51 @@ public static class Scenes
         GameObject deleteButtonsToggle = Child(settings, "DeleteButtons");
         deleteButtonsToggle.AddComponent<Image>();
         settingsWindow.deleteButtonsToggle = deleteButtonsToggle.AddComponent<Toggle>();
+        settingsWindow.musicSlider = Image(settings, "Music", new Vector2(0f, -40f), new Vector2(200f, 30f)).AddComponent<Slider>();
+        settingsWindow.sfxSlider = Image(settings, "Sounds", new Vector2(0f, -80f), new Vector2(200f, 30f)).AddComponent<Slider>();
+
+        // The update gifts: the ceremony (its animation ends in state Done), the news window with the downloaded picture, its icon.
+        GiftManager gifts = Child(canvas, "GiftManager").AddComponent<GiftManager>();
+        gifts.giftCermony = Child(canvas, "GiftCeremony", false);
+        Animator ceremony = gifts.giftCermony.AddComponent<Animator>();
+        ceremony.AddState("Unwrap", 3f);
+        ceremony.AddState("Done", 0f);
+        ceremony.AddBehaviour(ScriptableObject.CreateInstance<CompletedGiftCermonyBehaviour>());
+        gifts.updateWindow = Child(canvas, "UpdateWindow", false);
+        Image(Child(Child(gifts.updateWindow, "Window"), "Main"), "DownloadedImage", Vector2.zero, new Vector2(400f, 300f));
+        Wire(ButtonAt(gifts.updateWindow, "Upgrade").onClick, gifts, "CompletedParentalGateForUpgradeButton");
+        Button closeUpdate = ButtonAt(gifts.updateWindow, "Close");
+        Wire(closeUpdate.onClick, gifts, "ClosedWindow");
+        Wire(closeUpdate.onClick, gifts.updateWindow, "SetActive", "false");
+        Button giftIcon = ButtonAt(canvas, "GiftIcon");
+        gifts.giftIcon = giftIcon.gameObject;
+        Wire(giftIcon.onClick, gifts, "PressedGiftButton");
+        Wire(giftIcon.onClick, gifts.updateWindow, "SetActive", "true");
+
+        // The more-apps button, its page in the in-app browser and the page's messages back.
+        CrossPromo crossPromo = Child(canvas, "CrossPromo").AddComponent<CrossPromo>();
+        Button moreApps = ButtonAt(crossPromo.gameObject, "MoreApps");
+        moreApps.gameObject.AddComponent<Animator>();
+        crossPromo.buttonObject = moreApps.gameObject;
+        crossPromo.buttonGraphics = moreApps.GetComponent<Image>();
+        crossPromo.buttonGraphics.sprite = Resources.Load<Sprite>("GUI/MoreApps");
+        Wire(moreApps.onClick, crossPromo, "GoToMoreAppsPage");
+        GameObject browser = Root("InAppBrowserBridge");
+        browser.AddComponent<InAppBrowserBridge>();
+        browser.AddComponent<InAppBrowserCommuncation>();
+
+        // The older sound manager: it lives on after the menu when APP_SETTINGS says so.
+        GameObject olderAudio = Root("AudioManager");
+        AudioManager audioManager = olderAudio.AddComponent<AudioManager>();
+        audioManager.masterMixer = Resources.Load<UnityEngine.Audio.AudioMixer>("BC2_MasterMixer");
+        audioManager.music = Music(olderAudio, "Menu");
+        audioManager.sfx = olderAudio.AddComponent<AudioSource>();
+        audioManager.musicSnapshot = audioManager.masterMixer.FindSnapshot("Menu");
+        audioManager.noMusicSnapshot = audioManager.masterMixer.FindSnapshot("NoMusic");
 
         // The back button's listener updates after the profile screen's quit, so one Escape does one of them.
         eventSystem.AddComponent<AndroidBackButtonListener>();
-        Wake(audio, cameraObject, eventSystem, canvas);
+        Wake(audio, olderAudio, cameraObject, eventSystem, canvas, browser);
     }
 
     // The game: the world grid, the build, play and garage cameras, the parts tray and the general buttons.

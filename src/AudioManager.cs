@@ -49,8 +49,8 @@ public class AudioManager : MonoBehaviour
 
     void Start()
     {
-        masterMixer.SetFloat("sfxLevel", IxrinixSettingsWindow.GetStoredSfxLevel());
-        masterMixer.SetFloat("musicLevel", IxrinixSettingsWindow.GetStoredMusicLevel());
+        masterMixer.SetFloat("sfxLevel", VolumeConverter.LinearToDecibel(IxrinixSettingsWindow.GetStoredSfxLevel()));
+        masterMixer.SetFloat("musicLevel", VolumeConverter.LinearToDecibel(IxrinixSettingsWindow.GetStoredMusicLevel()));
 
     }
 

@@ -1,5 +1,7 @@
-// Stand-in for the InAppBrowser plug-in: InAppBrowser.OpenURL/ExecuteJS with DisplayOptions, and InAppBrowserBridge's JS callback (behaviour comes with issue 11).
+// Stand-in for the InAppBrowser plug-in, a web view over the game. It draws no pages: it keeps and prints the page it opened and the
+// scripts run in it, and the page's messages back come in through InAppBrowserBridge.SendJSMessage (the host's call line).
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -12,13 +14,23 @@ public static class InAppBrowser
         public string backButtonText;
     }
 
-    public static void OpenURL(string url, DisplayOptions options) { throw new NotImplementedException("InAppBrowser: issue 11"); }
+    public static string openedURL;
+    public static readonly List<string> executedJS = new List<string>();
+
+    public static void OpenURL(string url, DisplayOptions options)
+    {
+        openedURL = url;
+        Console.WriteLine("[InAppBrowser] " + (options.displayURLAsPageTitle ? url : options.pageTitle + " (" + url + ")") + " [" + options.backButtonText + "]");
+    }
     public static void OpenURL(string url) { OpenURL(url, new DisplayOptions()); }
-    public static void ExecuteJS(string js) { throw new NotImplementedException("InAppBrowser: issue 11"); }
+    public static void ExecuteJS(string js) { executedJS.Add(js); Console.WriteLine("[InAppBrowser] js: " + js); }
 }
 
 public class InAppBrowserBridge : MonoBehaviour
 {
     [Serializable] public class BrowserJSCallback : UnityEvent<string> { }
     public BrowserJSCallback onJSCallback = new BrowserJSCallback();
+
+    /// <summary>A message from the open page's script to the game.</summary>
+    public void SendJSMessage(string message) { onJSCallback.Invoke(message); }
 }

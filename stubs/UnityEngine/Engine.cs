@@ -264,6 +264,7 @@ namespace UnityEngine
             Time.deltaTime = scaled;
             RunStarts();
             Broadcast("Update");
+            Animator.StepAll(scaled);
             ResumeCoroutines(c => c.waitingFor == null || (c.waitingFor is WaitForSeconds && Time.time >= c.resumeTime - 1e-5f) || (c.waitingFor is CustomYieldInstruction y && !y.keepWaiting) || (c.waitingFor is Coroutine w && w.done));
             foreach (var inv in invokes.Where(i => Time.time >= i.time - 1e-5f).ToArray())
             {

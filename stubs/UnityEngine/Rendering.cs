@@ -116,9 +116,18 @@ namespace UnityEngine
             WriteInt(crc, 0, (int)(c ^ 0xffffffff));
             s.Write(len, 0, 4); s.Write(typed, 0, typed.Length); s.Write(crc, 0, 4);
         }
-        /// <summary>Takes the size from PNG data (there are no pixels in the stand-in); false for other data.</summary>
+        /// <summary>Takes the size from PNG or JPEG data (there are no pixels in the stand-in); false for other data.</summary>
         public bool LoadImage(byte[] data)
         {
+            // JPEG: the size is in the start-of-frame segment (markers C0-C2).
+            for (int i = 2; data.Length > 3 && data[0] == 0xFF && data[1] == 0xD8 && i + 8 < data.Length; i += 2 + ((data[i + 2] << 8) | data[i + 3]))
+            {
+                if (data[i] != 0xFF) return false;
+                if (data[i + 1] < 0xC0 || data[i + 1] > 0xC2) continue;
+                height = (data[i + 5] << 8) | data[i + 6];
+                width = (data[i + 7] << 8) | data[i + 8];
+                return true;
+            }
             if (data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
             height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
@@ -236,7 +245,33 @@ namespace UnityEngine
         public void SetTrigger(int id) { Set(id, "trigger"); }
         public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
         public bool IsTriggerSet(string name) { return Get(StringToHash(name)) is string; }
-        public void Play(string stateName) { currentState = stateName; }
+        public void Play(string stateName) { Enter(stateName); }
+        [NonSerialized] readonly List<KeyValuePair<string, float>> states = new List<KeyValuePair<string, float>>();
+        [NonSerialized] readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        [NonSerialized] float stateTime;
+        [NonSerialized] static readonly List<Animator> withStates = new List<Animator>();
+        /// <summary>The stand-in's controller, set by the scene: states played in order, each for its length in seconds (the last stays);
+        /// the object's activation starts the first again. Entering a state calls the behaviours' OnStateEnter on layer 0.</summary>
+        public void AddState(string stateName, float length) { states.Add(new KeyValuePair<string, float>(stateName, length)); if (!withStates.Contains(this)) withStates.Add(this); }
+        public void AddBehaviour(StateMachineBehaviour behaviour) { behaviours.Add(behaviour); }
+        void Enter(string stateName)
+        {
+            currentState = stateName;
+            stateTime = 0f;
+            foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateEnter(this, new AnimatorStateInfo { stateName = stateName }, 0);
+        }
+        internal static void StepAll(float dt)
+        {
+            withStates.RemoveAll(a => a.destroyed);
+            foreach (Animator a in withStates.ToArray())
+            {
+                if (!a.isActiveAndEnabled) { a.currentState = null; continue; }
+                if (a.currentState == null) { a.Enter(a.states[0].Key); continue; }
+                a.stateTime += dt * a.speed;
+                int i = a.states.FindIndex(p => p.Key == a.currentState);
+                if (i >= 0 && i + 1 < a.states.Count && a.stateTime >= a.states[i].Value) a.Enter(a.states[i + 1].Key);
+            }
+        }
         /// <summary>For the host's renderer: the bool parameters that are on and the triggers that are set.</summary>
         public string ActiveBools() { return string.Join(", ", parameters.Where(p => p.Value is bool b && b || p.Value is string).Select(p => names.TryGetValue(p.Key, out string n) ? n : p.Key.ToString())); }
         [NonSerialized] internal string currentState;

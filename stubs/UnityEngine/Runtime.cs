@@ -42,7 +42,9 @@ namespace UnityEngine
         internal static bool quitRequested;
         /// <summary>Asks the host to stop (PlayerLoop.QuitRequested).</summary>
         public static void Quit() { quitRequested = true; }
-        public static void OpenURL(string url) { throw new NotImplementedException("Application.OpenURL: issue 11"); }
+        /// <summary>The device's browser or store is the host's: the address is printed and kept in openedURLs.</summary>
+        public static void OpenURL(string url) { openedURLs.Add(url); Console.WriteLine("[OpenURL] " + url); }
+        public static readonly List<string> openedURLs = new List<string>();
     }
 
     /// <summary>Kept in a JSON file under Application.persistentDataPath, written on every change.</summary>

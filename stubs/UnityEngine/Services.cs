@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: SceneManagement, the legacy WWW networking and Analytics (their behaviour comes with the issues that use them).
+// Stand-in for the Unity engine: SceneManagement, the legacy WWW networking and Analytics.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
@@ -42,18 +43,71 @@ namespace UnityEngine
 {
     public class WWWForm
     {
-        public void AddField(string fieldName, string value) { throw new NotImplementedException("WWWForm: issue 11"); }
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
     }
 
+    /// <summary>
+    /// The legacy request over HTTP: GET, or POST of a form, with redirects not followed. The frame that checks keepWaiting waits
+    /// for the answer, so a run goes the same way each time. As in Unity, error is null on success and "404 Not Found" for an error
+    /// status, and responseHeaders have upper-case names with the status line under STATUS. The host setting redirectTo
+    /// (e.g. "http://127.0.0.1:8080") sends every request to that address with the URL's path; with no network
+    /// (Application.internetReachability) a request fails at once.
+    /// </summary>
     public class WWW : CustomYieldInstruction
     {
-        public WWW(string url) { throw new NotImplementedException("WWW: issue 11"); }
-        public WWW(string url, WWWForm form) { throw new NotImplementedException("WWW: issue 11"); }
-        public override bool keepWaiting { get { return false; } }
-        public string error { get; private set; }
-        public string text { get; private set; }
-        public Texture2D texture { get; private set; }
-        public Dictionary<string, string> responseHeaders { get; private set; }
+        public static string redirectTo;
+        static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient(
+            new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(10) };
+        readonly System.Threading.Tasks.Task<Tuple<System.Net.Http.HttpResponseMessage, byte[]>> request;
+        byte[] body;
+
+        public WWW(string url) : this(url, null) { }
+        public WWW(string url, WWWForm form)
+        {
+            if (Application.internetReachability == NetworkReachability.NotReachable) { Fail("Cannot resolve destination host"); return; }
+            Uri uri = new Uri(url);
+            if (redirectTo != null) uri = new Uri(new Uri(redirectTo), uri.PathAndQuery);
+            System.Net.Http.HttpRequestMessage message = new System.Net.Http.HttpRequestMessage(form == null ? System.Net.Http.HttpMethod.Get : System.Net.Http.HttpMethod.Post, uri);
+            if (form != null) message.Content = new System.Net.Http.FormUrlEncodedContent(form.fields);
+            request = System.Threading.Tasks.Task.Run(async () =>
+            {
+                System.Net.Http.HttpResponseMessage response = await client.SendAsync(message);
+                return Tuple.Create(response, await response.Content.ReadAsByteArrayAsync());
+            });
+        }
+
+        void Fail(string message) { error = message; responseHeaders = new Dictionary<string, string>(); body = new byte[0]; }
+
+        void Finish()
+        {
+            if (body != null) return;
+            try
+            {
+                Tuple<System.Net.Http.HttpResponseMessage, byte[]> answer = request.GetAwaiter().GetResult();
+                System.Net.Http.HttpResponseMessage response = answer.Item1;
+                body = answer.Item2;
+                responseHeaders = new Dictionary<string, string>();
+                foreach (var header in response.Headers.Concat(response.Content.Headers))
+                    responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
+                int code = (int)response.StatusCode;
+                responseHeaders["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + code + " " + response.ReasonPhrase;
+                if (code >= 400) error = code + " " + response.ReasonPhrase;
+            }
+            catch (Exception e)
+            {
+                Fail(e is System.Threading.Tasks.TaskCanceledException ? "Request timeout" : e.GetBaseException().Message);
+            }
+        }
+
+        public override bool keepWaiting { get { Finish(); return false; } }
+        string errorText;
+        Dictionary<string, string> headers;
+        public string error { get { Finish(); return errorText; } private set { errorText = value; } }
+        public string text { get { Finish(); return System.Text.Encoding.UTF8.GetString(body); } }
+        public byte[] bytes { get { Finish(); return body; } }
+        public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+        public Dictionary<string, string> responseHeaders { get { Finish(); return headers; } private set { headers = value; } }
     }
 }
 

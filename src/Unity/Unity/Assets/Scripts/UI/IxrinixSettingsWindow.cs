@@ -27,11 +27,31 @@ public class IxrinixSettingsWindow : MonoBehaviour
     }
 
     public Toggle deleteButtonsToggle;
+    public Slider musicSlider;
+    public Slider sfxSlider;
 
     void Start()
     {
         deleteButtonsToggle.isOn = AreDeleteButtonsEnabled();
         deleteButtonsToggle.onValueChanged.AddListener(SetDeleteButtonsVisible);
+        musicSlider.value = GetStoredMusicLevel();
+        musicSlider.onValueChanged.AddListener(SetMusicLevel);
+        sfxSlider.value = GetStoredSfxLevel();
+        sfxSlider.onValueChanged.AddListener(SetSfxLevel);
+    }
+
+    public void SetMusicLevel(float level)
+    {
+        PlayerPrefs.SetFloat(musicLevelKey, level);
+        PlayerPrefs.Save();
+        IxrinixAudioManager.Instance.masterMixer.SetFloat("musicLevel", VolumeConverter.LinearToDecibel(level));
+    }
+
+    public void SetSfxLevel(float level)
+    {
+        PlayerPrefs.SetFloat(sfxLevelKey, level);
+        PlayerPrefs.Save();
+        IxrinixAudioManager.Instance.masterMixer.SetFloat("sfxLevel", VolumeConverter.LinearToDecibel(level));
     }
 
     public void SetDeleteButtonsVisible(bool visible)
