@@ -36,6 +36,13 @@ public static class Scenes
         return go;
     }
 
+    static GameObject WorldChild(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
     static GameObject Prefab(GameObject parent, string path, string name)
     {
         GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path), parent.transform, false);
@@ -78,8 +85,9 @@ public static class Scenes
     static Button ButtonAt(GameObject parent, string name, bool active = true)
     {
         GameObject go = Child(parent, name, active);
-        go.AddComponent<Image>();
-        return go.AddComponent<Button>();
+        Button button = go.AddComponent<Button>();
+        button.targetGraphic = go.AddComponent<Image>();
+        return button;
     }
 
     static void Wire(UnityEventBase e, UnityEngine.Object target, string method, string argument = null)
@@ -103,6 +111,9 @@ public static class Scenes
         manager.buildMusic = Music(go, "Build");
         manager.sfx = new GameObject("SFX").AddComponent<AudioSource>();
         manager.sfx.transform.SetParent(go.transform, false);
+        // The frame counter lives on with the audio manager.
+        GameObject fps = Child(go, "FPS");
+        fps.AddComponent<HUDFPS>().uiText = fps.AddComponent<Text>();
         manager.menuMusicSnapshot = manager.masterMixer.FindSnapshot("Menu");
         manager.playMusicSnapshot = manager.masterMixer.FindSnapshot("Play");
         manager.buildMusicSnapshot = manager.masterMixer.FindSnapshot("Build");
@@ -134,6 +145,7 @@ public static class Scenes
         GameObject eventSystem = Root("EventSystem");
         EventSystem.current = eventSystem.AddComponent<EventSystem>();
         eventSystem.AddComponent<SceneLoader>();
+        eventSystem.AddComponent<DisableNavigationEvents>();
 
         GameObject canvas = Root("Canvas", true);
         canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
@@ -277,7 +289,7 @@ public static class Scenes
     {
         GameObject audio = Audio();
         GameObject game = Root("GameController");
-        game.AddComponent<GameController>();
+        GameController controller = game.AddComponent<GameController>();
         game.AddComponent<SceneLoader>();
         AndroidBackButton backToMenu = game.AddComponent<AndroidBackButton>();
         backToMenu._onEscapeClicked = new AndroidBackButton.EscapePressedEvent();
@@ -293,7 +305,10 @@ public static class Scenes
         buildCamera.gameObject.AddComponent<BuildModeRaycaster>().buildModeCameraObject = buildCamera.gameObject;
         Camera playCamera = CameraAt("PlayCamera", new Vector3(0f, 20f, -20f), new Vector3(45f, 0f, 0f), false);
         playCamera.gameObject.AddComponent<BuildModeRaycaster>().buildModeCameraObject = playCamera.gameObject;
+        playCamera.gameObject.AddComponent<EnableCameraDepthInForward>();
+        playCamera.gameObject.AddComponent<AudioListenerReference>().audioListener = playCamera.gameObject.AddComponent<AudioListener>();
         Camera stallCamera = CameraAt("TrainStallCamera", new Vector3(0f, 100f, -200f), new Vector3(90f, 0f, 0f), true);
+        stallCamera.gameObject.AddComponent<PinchZoom>();
         GameObject cameras = Root("CameraManager");
         CameraManager cameraManager = cameras.AddComponent<CameraManager>();
         cameraManager.playCamera = playCamera;
@@ -311,16 +326,31 @@ public static class Scenes
         EventSystem.current = eventSystem.AddComponent<EventSystem>();
         eventSystem.AddComponent<VisibilityManager>();
         eventSystem.AddComponent<SpecializedRaycaster>();
+        eventSystem.AddComponent<DisableNavigationEvents>();
 
         GameObject tray = Tray("BuildGUI", GameState.BuildMode, Tab("Buildings", "Green"), Tab("Characters", "Green"), Tab("Nature", "Green"), Tab("Tracks", "Blue"));
         GameObject garageTray = Tray("TrainStallGUI", GameState.TrainGarageMode, Tab("Cargo", "Green"), Tab("Trains", "Blue"));
+        Button garageHome = ButtonAt(garageTray, "HomeButton");
+        ((RectTransform)garageHome.transform).anchoredPosition = new Vector2(-580f, -300f);
+        Wire(garageHome.onClick, controller, "ClickedAHomeButton");
 
         GameObject gui = CanvasRoot("GeneralGUI");
+        UnityEngine.Object.DestroyImmediate(gui.GetComponent<GraphicRaycaster>());
+        gui.AddComponent<SortedGraphicsRaycaster>();
         GeneralGUI generalGUI = gui.AddComponent<GeneralGUI>();
         GameObject toggle = Image(gui, "GameModeToggle", new Vector2(-580f, 300f), new Vector2(80f, 80f));
         generalGUI.gameModeToggle = toggle.AddComponent<Toggle>();
         generalGUI.homeButton = Image(gui, "HomeButton", new Vector2(-580f, -300f), new Vector2(80f, 80f));
-        Wire(generalGUI.homeButton.AddComponent<Button>().onClick, generalGUI.homeButton.AddComponent<HomeButton>(), "GoHome");
+        // The home button goes to the menu, or out of the garage when it is open.
+        Button home = generalGUI.homeButton.AddComponent<Button>();
+        Wire(home.onClick, controller, "ClickedAHomeButton");
+        controller._onPlayBuildHomeButtonClicked = new GameController.ClickedBuildPlayHomeButtonEvent();
+        Wire(controller._onPlayBuildHomeButtonClicked, generalGUI.homeButton.AddComponent<HomeButton>(), "GoHome");
+        ButtonEffects homeEffects = generalGUI.homeButton.AddComponent<ButtonEffects>();
+        homeEffects.effectTarget = generalGUI.homeButton;
+        homeEffects.effectDuration = 0.5f;
+        homeEffects.punchScaleAmount = new Vector3(0.2f, 0.2f, 0f);
+        Wire(home.onClick, homeEffects, "PunchScale");
         generalGUI.joyMeterButton = Image(gui, "JoyMeter", new Vector2(0f, 320f), new Vector2(300f, 60f));
         JoyMeter joyMeter = generalGUI.joyMeterButton.AddComponent<JoyMeter>();
         joyMeter.joyMeterHUD = generalGUI.joyMeterButton.AddComponent<HUD>();
@@ -337,7 +367,8 @@ public static class Scenes
         animals.monkey = AnimalSounds("Monkey");
         GameObject trainButton = Image(gui, "TrainGarageButton", new Vector2(-580f, 200f), new Vector2(80f, 80f));
         trainButton.AddComponent<Button>();
-        trainButton.AddComponent<EnterExitTrainStallButton>();
+        controller._onTrainGarageHomeButtonClicked = new GameController.ClickedTrainGarageHomeButtonEvent();
+        Wire(controller._onTrainGarageHomeButtonClicked, trainButton.AddComponent<EnterExitTrainStallButton>(), "OnClickedButton");
         TrainSetButton trainSetButton = trainButton.AddComponent<TrainSetButton>();
         trainSetButton.touchShield = trainButton;
         trainSetButton.trainSetGroup = new GameObject("TrainSetGroup").transform;
@@ -349,7 +380,48 @@ public static class Scenes
         visualizer.rectTransfrom = (RectTransform)forbidden.transform;
         visualizer.image = forbidden.GetComponent<Image>();
 
-        Wake(audio, game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, garageTray, gui);
+        // The guide: it waves when tapped, shows the speech bubbles the game sends and plays its idle variants.
+        GameObject guide = Image(gui, "Guide", new Vector2(-440f, -280f), new Vector2(120f, 160f));
+        guide.AddComponent<Character2D>().speechBubbleContentGroup = Child(guide, "SpeechBubble").transform;
+        GameObject guideCharacter = Child(guide, "Character");
+        Animator guideAnimator = guideCharacter.AddComponent<Animator>();
+        guideAnimator.AddState("Idle", 4f);
+        guideAnimator.AddState("Random4", 0f);
+        guideAnimator.AddBehaviour(ScriptableObject.CreateInstance<Random4Behaviour>());
+        ParticleAnimationEvents guideParticles = guideCharacter.AddComponent<ParticleAnimationEvents>();
+        guideParticles.particleSystems = new System.Collections.Generic.List<ParticleSystem> { Child(guideCharacter, "Sparkles").AddComponent<ParticleSystem>() };
+        PlaySound guideVoice = guideCharacter.AddComponent<PlaySound>();
+        guideVoice.audioSource = guideCharacter.AddComponent<AudioSource>();
+        guideVoice.audioSource.clip = Resources.Load<AudioClip>("Sound/SFX/GUI/star");
+
+        // The hidden switch that unlocks every part: three quick taps show it.
+        Button cheat = ButtonAt(gui, "ItemUnlockCheatButton");
+        ((RectTransform)cheat.transform).anchoredPosition = new Vector2(0f, -330f);
+        cheat.image.color = new Color(1f, 1f, 1f, 0f);
+        Child(cheat.gameObject, "Text").AddComponent<Text>();
+        cheat.gameObject.AddComponent<ItemUnlockCheatButton>();
+
+        // The cover that fades away as the world opens.
+        GameObject loading = CanvasRoot("LoadingBarOverlay");
+        LoadingBarOverlay overlay = loading.AddComponent<LoadingBarOverlay>();
+        overlay.fadePanel = Image(loading, "FadePanel", Vector2.zero, new Vector2(Screen.width, Screen.height)).GetComponent<Image>();
+        overlay.fadePanel.raycastTarget = false;
+        overlay.Create(1f, 0.01f, 1f);
+
+        // Scenery beyond the world's edge: a pond whose water flows, a windmill, a sign that faces the play camera, a robot on its path.
+        GameObject scenery = Root("Scenery");
+        scenery.transform.position = new Vector3(0f, 0f, 30f);
+        GameObject pond = WorldChild(scenery, "Pond");
+        pond.AddComponent<MeshRenderer>().material = new Material(Resources.Load<Material>("Materials/Water"));
+        pond.AddComponent<AnimatedUV>().animationVector = new Vector2(0.1f, 0.05f);
+        WorldChild(WorldChild(scenery, "Windmill"), "Blades").AddComponent<ObjectRotator>();
+        WorldChild(scenery, "Sign").AddComponent<FaceCamera>().facingCameraTransform = playCamera.transform;
+        GameObject robotPath = WorldChild(scenery, "RobotPath");
+        foreach (float side in new[] { 1f, -1f })
+            WorldChild(robotPath, "Curve").AddComponent<BezierCurve>().points = new[] { new Vector3(-8f * side, 0f, 0f), new Vector3(-8f * side, 0f, 6f * side), new Vector3(8f * side, 0f, 6f * side), new Vector3(8f * side, 0f, 0f) };
+        WorldChild(scenery, "Robot").AddComponent<BezierTraveler>().bezierGroup = robotPath.transform;
+
+        Wake(audio, game, grid, buildCamera.gameObject, playCamera.gameObject, stallCamera.gameObject, cameras, light, eventSystem, tray, garageTray, gui, loading, scenery);
     }
 
     // A parts tray on the right of the screen: its tabs (the last is selected), its scroll area and its touch shield.
@@ -360,6 +432,7 @@ public static class Scenes
         buildGUI.showInGameState = state;
         buildGUI.animator = tray.AddComponent<Animator>();
         buildGUI.touchShield = Image(tray, "TouchShield", new Vector2(540f, 0f), new Vector2(200f, 720f));
+        buildGUI.touchShield.AddComponent<DragEventEater>();
         buildGUI.bg = (RectTransform)Image(tray, "Background", new Vector2(540f, 0f), new Vector2(200f, 720f)).transform;
         buildGUI.menuBorderImage = Image(tray, "Border", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
         buildGUI.menuBackGroundImage = Image(tray, "Color", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
@@ -377,6 +450,7 @@ public static class Scenes
         GameObject scroll = Child(tray, "Scroll");
         ((RectTransform)scroll.transform).anchoredPosition = new Vector2(540f, 250f);
         scroll.AddComponent<ScrollRect>();
+        scroll.AddComponent<AudioOnScrollRectValueChanged>();
         return tray;
     }
 

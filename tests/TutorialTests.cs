@@ -37,6 +37,10 @@ public class TutorialTests
         Assert.True(ended);
         Assert.False(Tutorial.TutorialInProgress);
         Assert.True(UserProfileManager.ActiveProfile.HascompletedTutorial);
+        // The guide, hidden through the tutorial, is back once play mode comes again.
+        Assert.False(Host.Find("GeneralGUI/Guide").activeSelf);
+        Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/GameModeToggle");
+        Assert.True(Host.Find("GeneralGUI/Guide").activeSelf);
 
         Run("click GeneralGUI/HomeButton", "wait 0.5");
         Assert.True(UserProfileManager.ActiveProfile.HasBeenAwardedMedal);

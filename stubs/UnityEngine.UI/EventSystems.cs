@@ -171,6 +171,7 @@ namespace UnityEngine.EventSystems
             PointerEventData data = Data(target, position, held.Count);
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? target;
             held.Add(data);
+            Input.Press(data.pointerId, position);
         }
 
         /// <summary>Lets go of the pointer pressed last.</summary>
@@ -179,6 +180,7 @@ namespace UnityEngine.EventSystems
             if (held.Count == 0) return;
             PointerEventData data = held[held.Count - 1];
             held.RemoveAt(held.Count - 1);
+            Input.Release(data.pointerId);
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
         }
 
@@ -202,6 +204,7 @@ namespace UnityEngine.EventSystems
             {
                 data.delta = points[i] - points[i - 1];
                 data.position = points[i];
+                Input.Move(data.pointerId, points[i]);
                 if (i == 1) ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IBeginDragHandler>(target), data, ExecuteEvents.beginDragHandler);
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
                 frame();
@@ -211,6 +214,6 @@ namespace UnityEngine.EventSystems
             data.dragging = false;
         }
 
-        public static void Reset() { held.Clear(); }
+        public static void Reset() { held.Clear(); Input.Reset(); }
     }
 }

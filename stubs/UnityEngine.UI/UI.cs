@@ -11,7 +11,22 @@ namespace UnityEngine.UI
         public bool raycastTarget = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { throw new NotImplementedException("Graphic.CrossFadeAlpha: issue 12"); }
+        [NonSerialized] Coroutine crossFade;
+        /// <summary>Fades the canvas renderer's alpha from where it is to alpha over duration seconds.</summary>
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+        {
+            if (crossFade != null) StopCoroutine(crossFade);
+            crossFade = StartCoroutine(CrossFade(canvasRenderer.GetAlpha(), alpha, duration, ignoreTimeScale));
+        }
+        System.Collections.IEnumerator CrossFade(float from, float to, float duration, bool ignoreTimeScale)
+        {
+            for (float t = 0f; t < duration; t += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime)
+            {
+                canvasRenderer.SetAlpha(Mathf.Lerp(from, to, t / duration));
+                yield return null;
+            }
+            canvasRenderer.SetAlpha(to);
+        }
     }
 
     public abstract class MaskableGraphic : Graphic { }

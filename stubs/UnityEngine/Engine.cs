@@ -235,8 +235,10 @@ namespace UnityEngine
                 if (ready.Length == 0) return;
                 foreach (MonoBehaviour mb in ready)
                 {
+                    // One that an earlier Start turned off keeps its Start for when it runs again.
+                    if (!Runs(mb)) continue;
                     pendingStart.Remove(mb);
-                    if (Runs(mb)) CallMessage(mb, "Start", null);
+                    CallMessage(mb, "Start", null);
                 }
             }
         }
@@ -275,6 +277,7 @@ namespace UnityEngine
             ResumeCoroutines(c => c.waitingFor is WaitForEndOfFrame);
             ProcessDestroyQueue();
             Input.keysDown.Clear();
+            Input.EndFrame();
             Input.typed = "";
             TouchScreenKeyboard.CloseIfDone();
         }

@@ -121,6 +121,9 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
+            // As in Unity, a box collider added beside a mesh takes the mesh's bounds.
+            MeshFilter filter = GetComponent<MeshFilter>();
+            if (c is BoxCollider box && filter != null && filter.mesh != null) { box.center = filter.mesh.bounds.center; box.size = filter.mesh.bounds.size; }
             Engine.ComponentAdded(c);
             return c;
         }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-        public static int GetMask(params string[] layerNames) { throw new NotImplementedException("LayerMask.GetMask"); }
     }
 
     public struct RaycastHit

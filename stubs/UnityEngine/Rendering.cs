@@ -64,7 +64,8 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static Shader Find(string name) { throw new NotImplementedException("Shader.Find: issue 12"); }
+        /// <summary>Every shader is in the stand-in's build.</summary>
+        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object

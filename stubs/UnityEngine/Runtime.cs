@@ -101,17 +101,39 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    /// <summary>Keys and typed text come from the host (PlayerLoop.PressKey, PlayerLoop.Type) and last one frame.</summary>
+    /// <summary>Keys and typed text come from the host (PlayerLoop.PressKey, PlayerLoop.Type) and last one frame; the mouse and
+    /// the touches are the host's held pointers (the UI stand-in's PointerInput), a press counting as a button down for a frame.</summary>
     public static class Input
     {
+        static readonly List<Touch> touches = new List<Touch>();
+        static Vector2 pointer;
+        static bool pressed;
+        internal static void Press(int id, Vector2 position) { touches.Add(new Touch { fingerId = id, position = position }); pointer = position; pressed = true; }
+        internal static void Move(int id, Vector2 position)
+        {
+            int i = touches.FindIndex(t => t.fingerId == id);
+            Touch touch = touches[i];
+            touch.deltaPosition += position - touch.position;
+            touch.position = position;
+            touch.phase = TouchPhase.Moved;
+            touches[i] = touch;
+            pointer = position;
+        }
+        internal static void Release(int id) { touches.RemoveAll(t => t.fingerId == id); }
+        internal static void EndFrame()
+        {
+            pressed = false;
+            for (int i = 0; i < touches.Count; i++) touches[i] = new Touch { fingerId = touches[i].fingerId, position = touches[i].position, phase = TouchPhase.Stationary };
+        }
+        internal static void Reset() { touches.Clear(); pressed = false; }
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static string typed = "";
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static string inputString { get { return typed; } }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static Vector3 mousePosition { get { throw new NotImplementedException("Input.mousePosition: issue 12"); } }
-        public static int touchCount { get { throw new NotImplementedException("Input: issue 12"); } }
-        public static Touch GetTouch(int index) { throw new NotImplementedException("Input: issue 12"); }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && pressed; }
+        public static Vector3 mousePosition { get { return pointer; } }
+        public static int touchCount { get { return touches.Count; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
     }
 
     public enum TouchScreenKeyboardType { Default = 0, NamePhonePad = 6 }

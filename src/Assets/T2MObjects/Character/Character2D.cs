@@ -37,6 +37,8 @@ public class Character2D : MonoBehaviour
 		if (Tutorial.TutorialInProgress && transform.root.GetComponent<TutorialCharacter>() == null)
 		{
 			gameObject.SetActive(false);
+			TutorialEventManager.Instance.onTutorialEndedEvent += HandleTutorialEndedEvent;
+			isListeningForTutorialEndedEvent = true;
 		}
 	}
 

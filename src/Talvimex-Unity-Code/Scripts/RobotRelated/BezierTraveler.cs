@@ -55,6 +55,7 @@ public class BezierTraveler : MonoBehaviour {
 
                 currentSpeed = DetermineSpeed();
                 yield return null;
+                elapsedTime += currentSpeed * Time.deltaTime;
             }
 
             currentIndex = GetNextIndex();
