@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI package: UnityEngine.EventSystems (the event system, pointer data, raycasters, handler interfaces, ExecuteEvents, EventTrigger).
-// The pointer and raycasts come with the menu issue; until then those members throw.
+// The host's pointer (PointerInput) presses, taps and drags; the raycasters find what is under it.
 using System;
 using System.Collections.Generic;
 using System.Linq;

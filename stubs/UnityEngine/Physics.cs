@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: colliders, rigidbodies, joints and the Physics queries (their behaviour comes with the build-mode issue).
+// Stand-in for the Unity engine: colliders, rigidbodies, joints and the Physics queries.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: cameras, canvases, renderers, materials, textures, sprites, meshes, particle systems and the Animator.
-// No pixels are drawn: these keep their values; projections come with the build-mode issue.
+// No pixels are drawn: these keep their values; cameras project, and the Animator plays the states a scene gives it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
