@@ -77,7 +77,7 @@ namespace UnityEngine
             });
         }
 
-        void Fail(string message) { error = message; responseHeaders = new Dictionary<string, string>(); body = new byte[0]; }
+        void Fail(string message) { errorText = message; headers = new Dictionary<string, string>(); body = new byte[0]; }
 
         void Finish()
         {
@@ -87,12 +87,12 @@ namespace UnityEngine
                 Tuple<System.Net.Http.HttpResponseMessage, byte[]> answer = request.GetAwaiter().GetResult();
                 System.Net.Http.HttpResponseMessage response = answer.Item1;
                 body = answer.Item2;
-                responseHeaders = new Dictionary<string, string>();
+                headers = new Dictionary<string, string>();
                 foreach (var header in response.Headers.Concat(response.Content.Headers))
-                    responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
+                    headers[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
                 int code = (int)response.StatusCode;
-                responseHeaders["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + code + " " + response.ReasonPhrase;
-                if (code >= 400) error = code + " " + response.ReasonPhrase;
+                headers["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + code + " " + response.ReasonPhrase;
+                if (code >= 400) errorText = code + " " + response.ReasonPhrase;
             }
             catch (Exception e)
             {
@@ -103,11 +103,10 @@ namespace UnityEngine
         public override bool keepWaiting { get { Finish(); return false; } }
         string errorText;
         Dictionary<string, string> headers;
-        public string error { get { Finish(); return errorText; } private set { errorText = value; } }
+        public string error { get { Finish(); return errorText; } }
         public string text { get { Finish(); return System.Text.Encoding.UTF8.GetString(body); } }
-        public byte[] bytes { get { Finish(); return body; } }
-        public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
-        public Dictionary<string, string> responseHeaders { get { Finish(); return headers; } private set { headers = value; } }
+        public Texture2D texture { get { Finish(); Texture2D t = new Texture2D(2, 2); t.LoadImage(body); return t; } }
+        public Dictionary<string, string> responseHeaders { get { Finish(); return headers; } }
     }
 }
 

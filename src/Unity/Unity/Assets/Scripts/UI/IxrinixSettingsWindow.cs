@@ -40,18 +40,16 @@ public class IxrinixSettingsWindow : MonoBehaviour
         sfxSlider.onValueChanged.AddListener(SetSfxLevel);
     }
 
-    public void SetMusicLevel(float level)
-    {
-        PlayerPrefs.SetFloat(musicLevelKey, level);
-        PlayerPrefs.Save();
-        IxrinixAudioManager.Instance.masterMixer.SetFloat("musicLevel", VolumeConverter.LinearToDecibel(level));
-    }
+    public void SetMusicLevel(float level) { StoreLevel(musicLevelKey, "musicLevel", level); }
 
-    public void SetSfxLevel(float level)
+    public void SetSfxLevel(float level) { StoreLevel(sfxLevelKey, "sfxLevel", level); }
+
+    // Keeps the level (0..1) and sets the mixer's parameter in decibels.
+    private static void StoreLevel(string key, string mixerParameter, float level)
     {
-        PlayerPrefs.SetFloat(sfxLevelKey, level);
+        PlayerPrefs.SetFloat(key, level);
         PlayerPrefs.Save();
-        IxrinixAudioManager.Instance.masterMixer.SetFloat("sfxLevel", VolumeConverter.LinearToDecibel(level));
+        IxrinixAudioManager.Instance.masterMixer.SetFloat(mixerParameter, VolumeConverter.LinearToDecibel(level));
     }
 
     public void SetDeleteButtonsVisible(bool visible)
