@@ -162,21 +162,30 @@ public static class Scenes
         GoBackFromLevelSelect goBackFromLevelSelect = levelSelect.AddComponent<GoBackFromLevelSelect>();
 
         transition.profilesGroup = Child(canvas, "Profiles");
-        AndroidBackButton quitOnEscape = transition.profilesGroup.AddComponent<AndroidBackButton>();
+        // Escape quits on the profiles screen; the camera's clips hide the quit as level select shows and hand Escape to it.
+        AndroidBackButton quitOnEscape = Child(transition.profilesGroup, "Quit").AddComponent<AndroidBackButton>();
         quitOnEscape._onEscapeClicked = new AndroidBackButton.EscapePressedEvent();
         Wire(quitOnEscape._onEscapeClicked, quitOnEscape, "QuitApplication");
+        Animator cameraAnimator = cameraObject.GetComponent<Animator>();
+        cameraAnimator.AddState("Profiles", "CameraDown", false);
+        cameraAnimator.AddState("Levels", "CameraDown", true);
+        foreach (bool down in new[] { false, true })
+        {
+            cameraAnimator.AddEvent(down ? "Levels" : "Profiles", quitOnEscape.gameObject, "SetActive", down ? "false" : "true");
+            cameraAnimator.AddEvent(down ? "Levels" : "Profiles", goBackFromLevelSelect, down ? "AddListener" : "RemoveListener");
+        }
         for (int i = 0; i < 3; i++)
         {
             GameObject slotObject = Child(transition.profilesGroup, "Slot" + i);
             slotObject.AddComponent<Image>();
-            Button select = slotObject.AddComponent<Button>();
-            Wire(select.onClick, goBackFromLevelSelect, "AddListener");
+            slotObject.AddComponent<Button>();
             ProfileSlot slot = slotObject.AddComponent<ProfileSlot>();
             slot.slotIndex = i;
             slot.activeProfile = Child(slotObject, "ActiveProfile");
             slot.emptyProfile = ButtonAt(slotObject, "EmptyProfile").gameObject;
-            slot.trashButton = ButtonAt(slotObject, "Trash", false);
-            slot.deactivatedTrashButton = ButtonAt(slotObject, "TrashDisabled");
+            slot.trashButton = ButtonAt(slot.activeProfile, "Trash", false);
+            slot.deactivatedTrashButton = ButtonAt(slot.activeProfile, "TrashDisabled");
+            Wire(slot.trashButton.onClick, slot, "DeleteProfile");
         }
 
         GameObject editorObject = Child(canvas, "ProfileEditor");
@@ -193,7 +202,6 @@ public static class Scenes
         editor.doneButton = ButtonAt(editorObject, "Done");
         editor.doneButton.gameObject.AddComponent<GoBackFromProfileMenu>();
         Wire(editor.doneButton.onClick, transition, "OnProfileEditorDone");
-        Wire(editor.doneButton.onClick, goBackFromLevelSelect, "AddListener");
         editor.trashButton = ButtonAt(editorObject, "Trash");
         editor.disabledTrashButton = ButtonAt(editorObject, "TrashDisabled");
 
@@ -202,11 +210,9 @@ public static class Scenes
         transition.selectedUser.isEditButton = true;
         Button editSelected = selectedUser.AddComponent<Button>();
         Wire(editSelected.onClick, transition, "StartProfileEditorFromLevelSelect");
-        Wire(editSelected.onClick, goBackFromLevelSelect, "RemoveListener");
         Button profileMenuButton = ButtonAt(levelSelect, "ProfileMenuButton");
         Wire(profileMenuButton.onClick, transition, "EndLevelSelect");
         Wire(profileMenuButton.onClick, menuCamera, "ShowLevelsView", "false");
-        Wire(profileMenuButton.onClick, goBackFromLevelSelect, "RemoveListener");
         SavedLevelsMenu worlds = levelSelect.AddComponent<SavedLevelsMenu>();
         worlds.content = Child(levelSelect, "Worlds").transform;
         worlds.levelEntry = ButtonAt(worlds.content.gameObject, "WorldEntry", false).gameObject;
@@ -219,24 +225,31 @@ public static class Scenes
         deleteProfileDialogue.mGameObject = deleteProfile;
         deleteProfileDialogue.avatarPortrait = Prefab(deleteProfile, "GUI/AvatarPortrait", "AvatarPortrait").GetComponent<AvatarPortrait>();
         Wire(ButtonAt(deleteProfile, "Delete").onClick, deleteProfileDialogue, "DeleteProfile");
-        Wire(ButtonAt(deleteProfile, "Cancel").onClick, deleteProfile, "SetActive", "false");
+        Button cancelDeleteProfile = ButtonAt(deleteProfile, "Cancel");
+        Wire(cancelDeleteProfile.onClick, deleteProfile, "SetActive", "false");
         editor.trashButton.onClick.persistentCalls.Insert(0, new PersistentCall { target = deleteProfile, methodName = "SetActive", argument = "true" });
 
         GameObject deleteWorld = Child(canvas, "DeleteWorldDialogue", false);
         transition.deleteWorldDialogue = deleteWorld.AddComponent<DeleteWorldDialogue>();
         transition.deleteWorldDialogue.worldIcon = Child(deleteWorld, "Icon").AddComponent<RawImage>();
         Wire(ButtonAt(deleteWorld, "Delete").onClick, transition.deleteWorldDialogue, "DestroyWorld");
-        Wire(ButtonAt(deleteWorld, "Cancel").onClick, transition.deleteWorldDialogue, "Close");
+        Button cancelDeleteWorld = ButtonAt(deleteWorld, "Cancel");
+        Wire(cancelDeleteWorld.onClick, transition.deleteWorldDialogue, "Close");
 
         transition.dialogActivateDeleteButtonLevels = Child(canvas, "TurnOnDeleteButtonsDialogue", false);
         Child(transition.dialogActivateDeleteButtonLevels, "Message").AddComponent<Text>().text = "Turn on the delete buttons in the settings";
-        Wire(ButtonAt(transition.dialogActivateDeleteButtonLevels, "Close").onClick, transition.dialogActivateDeleteButtonLevels, "SetActive", "false");
+        Button closeTurnOn = ButtonAt(transition.dialogActivateDeleteButtonLevels, "Close");
+        Wire(closeTurnOn.onClick, transition.dialogActivateDeleteButtonLevels, "SetActive", "false");
+        // Escape closes an open dialogue first, as its Cancel or Close does.
+        foreach (Button close in new[] { cancelDeleteProfile, cancelDeleteWorld, closeTurnOn }) close.gameObject.AddComponent<GoBackFromProfileMenu>();
 
         GameObject settings = Child(canvas, "Settings");
         IxrinixSettingsWindow settingsWindow = settings.AddComponent<IxrinixSettingsWindow>();
         GameObject deleteButtonsToggle = Child(settings, "DeleteButtons");
         deleteButtonsToggle.AddComponent<Image>();
         settingsWindow.deleteButtonsToggle = deleteButtonsToggle.AddComponent<Toggle>();
+        foreach (ProfileSlot slot in transition.profilesGroup.GetComponentsInChildren<ProfileSlot>(true))
+            Wire(settingsWindow.deleteButtonsToggle.onValueChanged, slot, "SetTrashButtonActive");
         settingsWindow.musicSlider = Image(settings, "Music", new Vector2(0f, -40f), new Vector2(200f, 30f)).AddComponent<Slider>();
         settingsWindow.sfxSlider = Image(settings, "Sounds", new Vector2(0f, -80f), new Vector2(200f, 30f)).AddComponent<Slider>();
 

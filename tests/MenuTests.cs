@@ -156,10 +156,15 @@ public class MenuTests
     }
 
     [Fact]
-    public void EscapeGoesBackFromTheTopScreen()
+    public void EscapeClosesTheTopDialogueOrScreenAndQuitsOnlyFromTheProfiles()
     {
         Start(Profile(0, "Mia"));
-        Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser", "click Canvas/ProfileEditor/Name", "type Ida", "key Escape");
+        Run("click Canvas/Settings/DeleteButtons", "click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser",
+            "click Canvas/ProfileEditor/Trash", "key Escape");
+        Assert.False(Active("Canvas/DeleteProfileDialogue"));
+        Assert.True(Active("Canvas/ProfileEditor"));
+
+        Run("click Canvas/ProfileEditor/Name", "type Ida", "key Escape");
         Assert.Equal("Ida", SavedProfiles().Single().userName);
         Assert.False(Active("Canvas/ProfileEditor"));
 
@@ -168,7 +173,44 @@ public class MenuTests
         Assert.Equal(0f, Camera.main.transform.position.y, 3);
         Assert.False(PlayerLoop.QuitRequested);
 
+        // Level select reached by a tap, and again as the menu opens on the way back from a world.
+        Run("click Canvas/Profiles/Slot0", "wait 1", "key Escape", "wait 1");
+        Assert.Equal(0f, Camera.main.transform.position.y, 3);
+        host.Start("LevelMenu");
+        Run("wait 1", "key Escape", "wait 1");
+        Assert.Equal(0f, Camera.main.transform.position.y, 3);
+        Assert.False(PlayerLoop.QuitRequested);
+
         Assert.False(host.Execute("key Escape"));
+    }
+
+    [Fact]
+    public void TheSlotsTrashFollowsTheStoredSwitchAndDeletesItsProfile()
+    {
+        Application.persistentDataPath = data;
+        PlayerPrefs.SetInt("DELETE_BUTTONS_ENABLED", 1);
+        Start(Profile(0, "Mia"), Profile(1, "Olle"));
+        Assert.True(Active("Canvas/Profiles/Slot1/ActiveProfile/Trash"));
+
+        Run("click Canvas/Profiles/Slot1/ActiveProfile/Trash");
+        Assert.Equal("Mia", SavedProfiles().Single().userName);
+        Assert.True(Active("Canvas/Profiles/Slot1/EmptyProfile"));
+
+        Run("click Canvas/Settings/DeleteButtons");
+        Assert.False(Active("Canvas/Profiles/Slot0/ActiveProfile/Trash"));
+        Assert.True(Active("Canvas/Profiles/Slot0/ActiveProfile/TrashDisabled"));
+    }
+
+    [Fact]
+    public void TheLevelSelectPortraitShowsTheMedalOfAFinishedTutorial()
+    {
+        UserProfile done = Profile(1, "Olle");
+        done.userID = 6;
+        Start(Profile(0, "Mia"), done);
+        done.OnCompletedTutorial();
+        Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/ProfileMenuButton", "click Canvas/Profiles/Slot1");
+
+        Assert.True(Active("Canvas/LevelSelect/SelectedUser/Medal"));
     }
 
     [Fact]

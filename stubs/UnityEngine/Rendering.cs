@@ -255,11 +255,21 @@ namespace UnityEngine
         /// the object's activation starts the first again. Entering a state calls the behaviours' OnStateEnter on layer 0.</summary>
         public void AddState(string stateName, float length) { states.Add(new KeyValuePair<string, float>(stateName, length)); if (!withStates.Contains(this)) withStates.Add(this); }
         public void AddBehaviour(StateMachineBehaviour behaviour) { behaviours.Add(behaviour); }
+        [NonSerialized] readonly Dictionary<string, KeyValuePair<string, bool>> conditions = new Dictionary<string, KeyValuePair<string, bool>>();
+        [NonSerialized] readonly List<KeyValuePair<string, Events.PersistentCall>> events = new List<KeyValuePair<string, Events.PersistentCall>>();
+        /// <summary>A state the controller goes to from any other while a bool parameter has the value, and stays in.</summary>
+        public void AddState(string stateName, string boolParameter, bool value) { AddState(stateName, float.PositiveInfinity); conditions[stateName] = new KeyValuePair<string, bool>(boolParameter, value); }
+        /// <summary>What the state's clip does as it starts: an animation event, or an object it shows or hides (method SetActive).</summary>
+        public void AddEvent(string stateName, Object target, string methodName, string argument = null)
+        {
+            events.Add(new KeyValuePair<string, Events.PersistentCall>(stateName, new Events.PersistentCall { target = target, methodName = methodName, argument = argument }));
+        }
         void Enter(string stateName)
         {
             currentState = stateName;
             stateTime = 0f;
             foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateEnter(this, new AnimatorStateInfo { stateName = stateName }, 0);
+            foreach (var e in events.Where(e => e.Key == stateName).ToArray()) e.Value.Invoke(new object[0]);
         }
         internal static void StepAll(float dt)
         {
@@ -267,7 +277,8 @@ namespace UnityEngine
             foreach (Animator a in withStates.ToArray())
             {
                 if (!a.isActiveAndEnabled) { a.currentState = null; continue; }
-                if (a.currentState == null) { a.Enter(a.states[0].Key); continue; }
+                string next = a.conditions.FirstOrDefault(c => c.Key != a.currentState && a.GetBool(c.Value.Key) == c.Value.Value).Key;
+                if (a.currentState == null || next != null) { a.Enter(next ?? a.states[0].Key); continue; }
                 a.stateTime += dt * a.speed;
                 int i = a.states.FindIndex(p => p.Key == a.currentState);
                 if (i >= 0 && i + 1 < a.states.Count && a.stateTime >= a.states[i].Value) a.Enter(a.states[i + 1].Key);

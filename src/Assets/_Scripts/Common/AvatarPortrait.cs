@@ -30,6 +30,7 @@ public class AvatarPortrait : MonoBehaviour
 
         if (userProfile.HascompletedTutorial)
         {
+            medal.SetActive(true);
             //the medal will have an animation playing by default
             //so if the user already has it this is not needed
             if (isEditButton && !userProfile.HasBeenAwardedMedal)

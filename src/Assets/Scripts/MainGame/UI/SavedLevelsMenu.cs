@@ -83,7 +83,7 @@ public class SavedLevelsMenu : MonoBehaviour
         }
         if (profile.IsTutorial(levelIndex))
         {
-            return "Tutorial";
+            return Localization.Instance.Localize(LocalizationKeys.Tutorial);
         }
         if (profile.IsPredefinedLevel(levelIndex))
         {
