@@ -50,10 +50,12 @@ public static class Renderer
         }
     }
 
-    /// <summary>Where an object is on the screen: UI objects are placed in screen pixels, others through the main camera.</summary>
+    /// <summary>Where an object is on the screen: UI objects are placed in screen pixels, others through the main camera
+    /// (the middle of their collider where they have one).</summary>
     public static Vector2 ScreenPoint(GameObject go)
     {
         if (go.transform is RectTransform || Camera.main == null) return go.transform.position;
-        return Camera.main.WorldToScreenPoint(go.transform.position);
+        Collider collider = go.GetComponent<Collider>();
+        return Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
     }
 }

@@ -386,8 +386,11 @@ public static class Scenes
         trainSetButton.touchShield = trainButton;
         trainSetButton.trainSetGroup = new GameObject("TrainSetGroup").transform;
         trainSetButton.trainSetGroup.SetParent(buildCamera.transform, false);
-        trainSetButton.trainSetGroup.localPosition = new Vector3(-110f, -7f, 0f);
-        Wire(ButtonAt(gui, "DeleteAutoSaveButton").onClick, gui.AddComponent<DeleteLevel>(), "DeleteAutoSave");
+        // Scaled to the screen's pixels, where the button's width is: a train rolls in from the left edge to just under the button,
+        // and the longest set the garage makes lies within the view.
+        trainSetButton.trainSetGroup.localScale = Vector3.one * (2f * buildCamera.orthographicSize / Screen.height);
+        trainSetButton.trainSetGroup.localPosition = new Vector3(-19.6f, 3.2f, 0f);
+        Wire(Image(gui, "DeleteAutoSaveButton", new Vector2(-460f, 300f), new Vector2(60f, 60f)).AddComponent<Button>().onClick, gui.AddComponent<DeleteLevel>(), "DeleteAutoSave");
         GameObject forbidden = Image(gui, "ForbiddenAction", Vector2.zero, new Vector2(60f, 60f));
         ForbiddenActionVisualizer visualizer = forbidden.AddComponent<ForbiddenActionVisualizer>();
         visualizer.rectTransfrom = (RectTransform)forbidden.transform;
@@ -451,6 +454,11 @@ public static class Scenes
         buildGUI.menuBackGroundImage = Image(tray, "Color", new Vector2(540f, 0f), new Vector2(200f, 720f)).GetComponent<Image>();
         buildGUI.menuFrameTopImage = Image(tray, "FrameTop", new Vector2(540f, 330f), new Vector2(200f, 60f)).GetComponent<Image>();
         foreach (Image image in new[] { buildGUI.bg.GetComponent<Image>(), buildGUI.menuBorderImage, buildGUI.menuBackGroundImage, buildGUI.menuFrameTopImage }) image.raycastTarget = false;
+        // The frame in the colour of the tab shown first (the last).
+        string color = tabs[tabs.Length - 1][1];
+        buildGUI.menuBorderImage.sprite = Resources.Load<Sprite>("GUI/PartsMenu/PartsMenuFrame" + color);
+        buildGUI.menuBackGroundImage.sprite = Resources.Load<Sprite>("GUI/PartsMenu/PartsMenuColor" + color);
+        buildGUI.menuFrameTopImage.sprite = Resources.Load<Sprite>("GUI/PartsMenu/PartsMenuFrameTop" + color);
         GameObject tabGroup = Child(tray, "Tabs");
         buildGUI.tabs = new MenuTab[tabs.Length];
         for (int i = 0; i < tabs.Length; i++)

@@ -154,6 +154,14 @@ public class BuildModeTests
 
         Assert.Empty(Parts("Curve4"));
         Assert.Equal("8", Count(Curve));
+
+        // A new world's tree, whose tab was never opened.
+        UserProfileManager.ActiveProfile = new UserProfile { levels = new List<string> { "TUTORIAL" }, selectedLevelIndex = 1, userPartDataMods = new List<PartDataUserMod>() };
+        host.Start("BuildScene");
+        const string tree = "BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)";
+        Assert.Equal("2", Count(tree));
+        Run("drag PartsGroup/Tree 900 400 1180 400", "wait 0.1");
+        Assert.Equal("3", Count(tree));
     }
 
     [Fact]
@@ -193,7 +201,7 @@ public class BuildModeTests
     {
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
-        string hold = string.Join(" ", Enumerable.Range(0, 60).Select(i => (40f - i * 0.1f).ToString(CultureInfo.InvariantCulture) + " 360"));
+        string hold = string.Join(" ", Enumerable.Repeat("40 360", 60));
         Run("drag PartsGroup/Straight4 300 360 100 360 " + hold);
 
         Assert.True(Camera.main.transform.position.x < -3f);
@@ -201,20 +209,18 @@ public class BuildModeTests
     }
 
     [Fact]
-    public void APointerOnNoPartIsHandedToTheBuildCamera()
+    public void APressGoesToThePartUnderItOrElseToTheBuildCamera()
     {
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
-        List<RaycastResult> hits = new List<RaycastResult>();
-        PointerEventData pointer = new PointerEventData(EventSystem.current);
 
-        pointer.position = Camera.main.WorldToScreenPoint(new Vector3(8f, 0f, 8f));
-        EventSystem.current.RaycastAll(pointer, hits);
-        Assert.Equal("BuildCamera", hits.Single().gameObject.name);
+        Run("drag BuildCamera " + At(8f, 0f), "wait 0.1");
+        Near(new Vector3(8f, 0f, 0f), Parts("Straight4").Single().Transform.position);
+        Assert.Equal(0f, Camera.main.transform.position.x, 3);
 
-        pointer.position = Camera.main.WorldToScreenPoint(Vector3.zero);
-        EventSystem.current.RaycastAll(pointer, hits);
-        Assert.Contains(hits, h => ReferenceManager.GetPart(h.gameObject.GetComponent<Collider>()) == Parts("Straight4").Single());
+        Run("drag BuildCamera 600 360 500 360");
+        Assert.True(Camera.main.transform.position.x > 2f);
+        Near(new Vector3(8f, 0f, 0f), Parts("Straight4").Single().Transform.position);
     }
 
     [Fact]

@@ -150,8 +150,8 @@ public class CargoAndCharacterTests
         PartStateData loco = world.Train(0f, 0f, 1, 0.4f, "PassengerWagon");
         world.Contain(world.Wagon(loco, 0), "Girl", "Characters", 0);
         world.Open();
-        world.Run("wait 1");
-        Assert.False(One("Girl").touchCollider.enabled);
+        world.Run("wait 1", "drag PartsGroup/Locomotive/PassengerWagon/Seats/Seat1/Girl 600 300 " + At(6f, 0f));
+        Assert.NotNull(One("Girl").Character.Slot);
     }
 
     [Fact]

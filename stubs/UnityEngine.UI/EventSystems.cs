@@ -70,16 +70,21 @@ namespace UnityEngine.EventSystems
         public bool sendNavigationEvents = true;
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        /// <summary>What is under the pointer's position: every active raycaster's hits, the UI's (topmost first) before the world's.</summary>
+        /// <summary>What is under the pointer's position: every active raycaster's hits, the UI's (topmost first) before the world's;
+        /// as Unity sorts them, a raycaster's hits nearest along the ray first, the order it gave them breaking ties.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            foreach (BaseRaycaster r in FindObjectsOfType<BaseRaycaster>().OrderBy(r => r is PhysicsRaycaster).ThenByDescending(r => r.sortOrderPriority))
+            List<BaseRaycaster> raycasters = FindObjectsOfType<BaseRaycaster>().OrderBy(r => r is PhysicsRaycaster).ThenByDescending(r => r.sortOrderPriority).ToList();
+            foreach (BaseRaycaster r in raycasters)
             {
                 Camera camera = r.eventCamera;
                 if (r is PhysicsRaycaster && (camera == null || !camera.isActiveAndEnabled)) continue;
                 r.Raycast(eventData, raycastResults);
             }
+            List<RaycastResult> sorted = raycastResults.OrderBy(h => raycasters.IndexOf(h.module)).ThenBy(h => h.distance).ThenBy(h => h.index).ToList();
+            raycastResults.Clear();
+            raycastResults.AddRange(sorted);
         }
     }
 
@@ -154,21 +159,32 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>The host's pointers (the touch screen's stand-in): presses, taps and drags reach an object's handlers
-    /// as the EventSystem delivers them after its raycast. A press that is held gives the next press the next pointer id.</summary>
+    /// as the EventSystem delivers them after its raycast. A press that is held gives the next press the next pointer id.
+    /// A UI object gets its own press; a press on a world object or a camera goes, as in Unity's input module, to the first
+    /// hit of EventSystem.current.RaycastAll at the press's screen point (to nothing when nothing is hit).</summary>
     public static class PointerInput
     {
         static readonly List<PointerEventData> held = new List<PointerEventData>();
 
         static PointerEventData Data(GameObject target, Vector2 position, int pointerId)
         {
+            PointerEventData data = new PointerEventData(EventSystem.current) { pointerId = pointerId, position = position, pressPosition = position };
             RaycastResult hit = new RaycastResult { gameObject = target, index = 0 };
-            return new PointerEventData(EventSystem.current) { pointerId = pointerId, position = position, pressPosition = position, pointerCurrentRaycast = hit, pointerPressRaycast = hit };
+            if (!(target.transform is RectTransform) && EventSystem.current != null)
+            {
+                List<RaycastResult> hits = new List<RaycastResult>();
+                EventSystem.current.RaycastAll(data, hits);
+                hit = hits.FirstOrDefault();
+            }
+            data.pointerCurrentRaycast = data.pointerPressRaycast = hit;
+            return data;
         }
 
         /// <summary>Presses on the target and holds.</summary>
         public static void Down(GameObject target, Vector2 position)
         {
             PointerEventData data = Data(target, position, held.Count);
+            target = data.pointerPressRaycast.gameObject;
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? target;
             held.Add(data);
             Input.Press(data.pointerId, position);
@@ -189,7 +205,7 @@ namespace UnityEngine.EventSystems
             Down(target, position);
             PointerEventData data = held[held.Count - 1];
             Up();
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.ExecuteHierarchy(data.pointerPressRaycast.gameObject, data, ExecuteEvents.pointerClickHandler);
         }
 
         /// <summary>Presses at the first point, drags through the others and lets go at the last; frame runs once per step.</summary>
@@ -197,6 +213,7 @@ namespace UnityEngine.EventSystems
         {
             Down(target, points[0]);
             PointerEventData data = held[held.Count - 1];
+            target = data.pointerPressRaycast.gameObject;
             frame();
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(target);
             data.dragging = true;
@@ -206,7 +223,8 @@ namespace UnityEngine.EventSystems
                 data.position = points[i];
                 Input.Move(data.pointerId, points[i]);
                 if (i == 1) ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IBeginDragHandler>(target), data, ExecuteEvents.beginDragHandler);
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+                // As in Unity, no drag event while the pointer holds still.
+                if (data.delta != Vector2.zero) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
                 frame();
             }
             ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IEndDragHandler>(target), data, ExecuteEvents.endDragHandler);

@@ -231,7 +231,9 @@ namespace UnityEngine
         {
             while (true)
             {
-                MonoBehaviour[] ready = pendingStart.Where(Runs).ToArray();
+                // Unity never starts a behaviour that is destroyed before its Start.
+                MonoBehaviour[] ready = pendingStart.Where(mb => Runs(mb) && !destroyQueue.Any(d => d.time <= Time.time + 1e-5f
+                    && (d.obj == mb || d.obj is GameObject g && mb.transform.IsChildOf(g.transform)))).ToArray();
                 if (ready.Length == 0) return;
                 foreach (MonoBehaviour mb in ready)
                 {

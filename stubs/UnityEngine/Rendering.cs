@@ -187,6 +187,8 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer
     {
+        /// <summary>As in Unity, a sprite renderer starts with the default sprite material.</summary>
+        public SpriteRenderer() { sharedMaterial = new Material(Shader.Find("Sprites/Default")); }
         public Sprite sprite;
         public Color color = Color.white;
     }

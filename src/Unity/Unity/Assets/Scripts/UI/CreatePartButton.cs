@@ -74,7 +74,7 @@ public class CreatePartButton : MonoBehaviour, UnityEngine.EventSystems.IBeginDr
 		return button;
 	}
 
-	void Start() 
+	void Awake() 
 	{
 		GameEventManager.onDestroyedPart += HandleDestroyedPartEvent;
 	}
