@@ -173,5 +173,13 @@ public class CargoAndCharacterTests
         Assert.False(TrainSetButton.IsPartOfSet(One("Locomotive")));
         world.Run("click GeneralGUI/GameModeToggle", "wait 1");
         Assert.True(Loco().CurrentSpeed > 0.1f);
+
+        // Dropped on the garage button, the train goes back into the garage and comes out again.
+        world.Run("click GeneralGUI/GameModeToggle", "drag VehiclesGroup/Locomotive 60 560", "wait 0.5");
+        Assert.True(GameController.InTrainGarageMode);
+        Assert.Equal("TrainGarage", One("PassengerWagon").Transform.parent.name);
+        world.Run("click GeneralGUI/TrainGarageButton", "wait 1.5");
+        Assert.True(TrainSetButton.IsPartOfSet(One("Locomotive")));
+        Assert.True(TrainSetManager.ArePartOfSameSet(One("Locomotive"), One("PassengerWagon")));
     }
 }

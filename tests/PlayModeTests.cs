@@ -67,6 +67,29 @@ public class PlayModeTests
     }
 
     [Fact]
+    public void ATrainKeepsItsWagonWhenItBacksUpOrRunsFlipped()
+    {
+        World world = Line(3);
+        world.Train(0f, 4f, 1, 0.8f);
+        world.Open();
+        world.Run("wait 2");
+        Loco().RequestTargetSpeed(-0.5f);
+        world.Run("wait 7");
+        Assert.True(Loco().Transform.position.z < 2f);
+        Assert.Equal(2.4f, Loco().Transform.position.z - Loco().FollowerAIs[0].Part.Transform.position.z, 2);
+
+        // Flipped in build mode, the locomotive takes the wagon's end and runs the other way.
+        world = Line(3);
+        world.Train(0f, 4f, 1, 0f);
+        world.Open();
+        world.Run("click GeneralGUI/GameModeToggle", "click PartsGroup/Locomotive", "click GeneralGUI/GameModeToggle");
+        Loco().RequestTargetSpeed(0.8f);
+        world.Run("wait 3");
+        Assert.True(Loco().Transform.position.z < -1f);
+        Assert.Equal(2.4f, Loco().FollowerAIs[0].Part.Transform.position.z - Loco().Transform.position.z, 2);
+    }
+
+    [Fact]
     public void ATrainStopsBehindAnotherTrain()
     {
         World world = Line(5);

@@ -44,6 +44,22 @@ public static class TrainGarage
         return train;
     }
 
+    /// <summary>A train waiting by the garage button comes in as the garage opens: out of its set, its parts in the line again.</summary>
+    public static void TakeIn(Part[] waiting)
+    {
+        if (waiting == null)
+        {
+            return;
+        }
+        ((MotorizedVehicle)waiting[0].Vehicle).ClearFollowers();
+        TrainSetManager.UnregisterTrainSet(waiting);
+        TrainSetButton.Reset();
+        foreach (Part part in waiting)
+        {
+            AddPartToSet(part);
+        }
+    }
+
     // Head first along +x, each vehicle behind the one before, under the garage's own object (not part of the world).
     private static void LineUp()
     {
@@ -56,6 +72,7 @@ public static class TrainGarage
         {
             Vehicle vehicle = set[i].Vehicle;
             set[i].Transform.parent = garage;
+            set[i].Transform.localScale = Vector3.one;
             set[i].Transform.rotation = Quaternion.Euler(0f, 90f, 0f);
             x -= vehicle.FrontLength;
             set[i].Transform.position = floor + Vector3.right * x;

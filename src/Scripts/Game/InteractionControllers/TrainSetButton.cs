@@ -39,6 +39,8 @@ public class TrainSetButton : MonoBehaviour {
 				TrainSetManager.RegisterTrainSet(trainSet);
 				StartCoroutine(RollOutTrain());
 			}
+		} else if(newGameState == GameState.TrainGarageMode) {
+			TrainGarage.TakeIn(GetWaitingTrainSet());
 		}
 	}
 

@@ -75,8 +75,8 @@ public class SnapPoint : MonoBehaviour
     }
 
     /// <summary>
-    /// The path of the connected part that ends at the connected point, which a wagon behind the leader is on;
-    /// where several end there (a switch), the one the switch is set to.
+    /// The path of the connected part that ends at the connected point, which a wagon behind the leader is on (the one that
+    /// starts there while the leader runs against its path's direction); where several do (a switch), the one the switch is set to.
     /// </summary>
     public Ixrinix.Path GetTrailingPath(PathingAI leader)
     {
@@ -85,12 +85,13 @@ public class SnapPoint : MonoBehaviour
         {
             return null;
         }
+        bool backwards = leader.CurrentDir * leader.CurrentFlip < 0;
         Ixrinix.Path result = null;
         foreach (SnapPoint point in connected.Part.snapPoints)
         {
             foreach (Ixrinix.Path path in point.paths)
             {
-                bool endsHere = (path.isReversed ? path.from : path.to) == connected;
+                bool endsHere = (path.isReversed != backwards ? path.from : path.to) == connected;
                 if (endsHere && (result == null || (connected.CurrentPath != null && path.curve == connected.CurrentPath.curve)))
                 {
                     result = path;
