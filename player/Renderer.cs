@@ -54,7 +54,8 @@ public static class Renderer
     /// (the middle of their collider where they have one).</summary>
     public static Vector2 ScreenPoint(GameObject go)
     {
-        if (go.transform is RectTransform || Camera.main == null) return go.transform.position;
+        if (go.transform is RectTransform) return RectTransformUtility.WorldToScreenPoint(go.GetComponentInParent<GraphicRaycaster>()?.eventCamera, go.transform.position);
+        if (Camera.main == null) return go.transform.position;
         Collider collider = go.GetComponent<Collider>();
         return Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
     }

@@ -348,6 +348,9 @@ public static class Scenes
         Wire(garageHome.onClick, controller, "ClickedAHomeButton");
 
         GameObject gui = CanvasRoot("GeneralGUI");
+        // The general buttons' canvas is drawn by the play camera (the joy stars fly to the meter through its projection).
+        gui.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+        gui.GetComponent<Canvas>().worldCamera = playCamera;
         UnityEngine.Object.DestroyImmediate(gui.GetComponent<GraphicRaycaster>());
         gui.AddComponent<SortedGraphicsRaycaster>();
         GeneralGUI generalGUI = gui.AddComponent<GeneralGUI>();

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -30,7 +31,10 @@ public class JoyTests
         Assert.Equal(0.9f, Host.Find("GeneralGUI/JoyMeter/Meter").GetComponent<Slider>().value, 2);
 
         World.Parts("Locomotive").Single().GetComponent<PathingAI>().RequestTargetSpeed(0.4f);
-        world.Run("wait 6");
+        world.Run("wait 4");
+        // The stars fly from the rider to the meter.
+        Assert.True((((RectTransform)Host.Find("GeneralGUI/JoyMeter").transform).anchoredPosition - ((RectTransform)Host.Find("GeneralGUI/Star0").transform).anchoredPosition).magnitude < 1f);
+        world.Run("wait 2");
 
         Assert.Equal(2, UserProfileManager.ActiveProfile.profileLevel);
         Assert.Equal("2", Host.Find("GeneralGUI/JoyMeter/Level").GetComponent<Text>().text);
@@ -97,6 +101,20 @@ public class JoyTests
         Assert.IsType<FeedAnimalMission>(One("Cow").Mission);
         LoadCargoMission monkeyMission = Assert.IsType<LoadCargoMission>(One("Monkey").Mission);
         Assert.Equal("HayBale", monkeyMission.targetCargoName);
+    }
+
+    [Fact]
+    public void ATappedMonkeyReactsAgainOnlyOnceItsAnimationHasEnded()
+    {
+        World world = LineWith(null);
+        world.Add("Monkey", "Nature", -6f, 0f);
+        world.Open();
+        StringWriter printed = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(printed);
+        world.Run("click PartsGroup/Monkey", "click PartsGroup/Monkey", "call PartsGroup/Monkey ThievingMonkey OnAnimationEnded", "click PartsGroup/Monkey");
+        System.Console.SetOut(console);
+        Assert.Equal(2, printed.ToString().Split("MonkeyIdle").Length - 1);
     }
 
     [Fact]

@@ -120,12 +120,16 @@ public class RoundTripTests
         Vector3 locoAt = World.Parts("Locomotive").Single().Transform.position;
 
         world.Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/GameModeToggle");
+        LevelData saved = WonderIO.LoadObject<LevelData>("5_LEVEL_1");
+        Assert.Equal(2, saved.containedObjects.Count(c => c.containedPart.partCategory == "Characters"));
+        Assert.Empty(saved.parts.Single(p => p.partPrefabName == "Locomotive").indexesOfContainedCargo);
         world.Host.Start("BuildScene");
 
         PathingAI train = World.Parts("Locomotive").Single().GetComponent<PathingAI>();
         Assert.True((train.Transform.position - locoAt).magnitude < 0.1f);
         Assert.Equal(new[] { "CargoWagon", "PassengerWagon" }, train.FollowerAIs.Select(f => f.Part.name));
         Assert.Equal("Crate", train.FollowerAIs[0].Part.CargoContainer.GetCargoInSlot(0).name);
+        Assert.Single(World.Parts("Girl"));
         Assert.Equal("Girl", train.FollowerAIs[1].Part.CharacterContainer.characterSlots[1].GetCharacter().name);
         Assert.Equal("Boy", World.Parts("Station").Single().CharacterContainer.characterSlots[0].GetCharacter().name);
         Assert.Equal("SnapPointBranch", World.Parts("SwitchRight").Single().snapPoints[0].CurrentPath.to.name);

@@ -88,7 +88,8 @@ namespace UnityEngine.UI
             Vector3[] corners = new Vector3[4];
             ((RectTransform)transform).GetWorldCorners(corners);
             int axis = direction == Direction.BottomToTop ? 1 : 0;
-            float t = Mathf.InverseLerp(corners[0][axis], corners[2][axis], position[axis]);
+            Camera cam = GetComponentInParent<GraphicRaycaster>()?.eventCamera;
+            float t = Mathf.InverseLerp(RectTransformUtility.WorldToScreenPoint(cam, corners[0])[axis], RectTransformUtility.WorldToScreenPoint(cam, corners[2])[axis], position[axis]);
             value = Mathf.Lerp(minValue, maxValue, t);
         }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
@@ -120,6 +121,8 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : BaseRaycaster
     {
+        public override Camera eventCamera { get { Canvas canvas = GetComponent<Canvas>(); return canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null; } }
+
         /// <summary>The canvas's raycast targets whose screen rectangle holds the point, topmost (last drawn) first.</summary>
         public override void Raycast(PointerEventData eventData, System.Collections.Generic.List<RaycastResult> resultAppendList)
         {
@@ -130,8 +133,8 @@ namespace UnityEngine.UI
                 if (!graphics[i].raycastTarget || !graphics[i].isActiveAndEnabled || rt == null) continue;
                 Vector3[] corners = new Vector3[4];
                 rt.GetWorldCorners(corners);
-                Vector2 p = eventData.position;
-                if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
+                Vector2 p = eventData.position, min = RectTransformUtility.WorldToScreenPoint(eventCamera, corners[0]), max = RectTransformUtility.WorldToScreenPoint(eventCamera, corners[2]);
+                if (p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y)
                     resultAppendList.Add(new RaycastResult { gameObject = graphics[i].gameObject, module = this, index = resultAppendList.Count });
             }
         }

@@ -252,6 +252,7 @@ namespace UnityEngine
             Time.frameCount++;
             float scaled = dt * Time.timeScale;
             SceneManagement.SceneManager.LoadPending();
+            Canvas.PlaceCameraCanvases();
             RunStarts();
             fixedAccumulator += scaled;
             float frameStart = Time.time;

@@ -17,6 +17,9 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public DepthTextureMode depthTextureMode;
+        public RenderTexture targetTexture;
+        /// <summary>Draws nothing: the stand-in has no renderer.</summary>
+        public void Render() { }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
         /// <summary>The first enabled camera tagged MainCamera.</summary>
@@ -47,12 +50,33 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A screen-space camera canvas stands planeDistance in front of its camera, facing it, a canvas unit to a screen
+    /// pixel, so that its elements' world positions project to where they are on the screen; the others keep screen pixels.</summary>
     public class Canvas : Behaviour
     {
         public RenderMode renderMode;
         public Camera worldCamera;
+        public float planeDistance = 100f;
         public float scaleFactor = 1f;
         public int sortingOrder;
+
+        internal static void PlaceCameraCanvases()
+        {
+            foreach (Canvas canvas in FindObjectsOfType<Canvas>())
+            {
+                if (canvas.renderMode != RenderMode.ScreenSpaceCamera || canvas.worldCamera == null) continue;
+                Vector3 center = new Vector3(Screen.width / 2f, Screen.height / 2f, canvas.planeDistance);
+                canvas.transform.position = canvas.worldCamera.ScreenToWorldPoint(center);
+                canvas.transform.rotation = canvas.worldCamera.transform.rotation;
+                canvas.transform.localScale = Vector3.one * (canvas.worldCamera.ScreenToWorldPoint(center + Vector3.right) - canvas.transform.position).magnitude;
+            }
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>Where a UI element's world point is on the screen: through the canvas's camera, or as it is with none.</summary>
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { return cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint); }
     }
 
     public class CanvasRenderer : Component
@@ -87,9 +111,19 @@ namespace UnityEngine
         public int height { get; protected set; }
     }
 
+    /// <summary>A camera's target; with no renderer it stays blank.</summary>
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active;
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+    }
+
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        /// <summary>Reads the active render texture's pixels, which are blank in the stand-in.</summary>
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
         /// <summary>A PNG of the texture's size; the stand-in has no pixels, so it is blank (transparent).</summary>
         public byte[] EncodeToPNG()
         {

@@ -230,7 +230,7 @@ public class Part : MonoBehaviour
         partStateData.partCategory = category;
         partStateData.position = new SerializableVector3(Transform.position);
         partStateData.rotation = new SerializableQuaternion(Transform.rotation);
-        PartComponent[] components = GetComponentsInChildren<PartComponent>(true);
+        PartComponent[] components = OwnComponents();
         for (int i = 0; i < components.Length; i++)
         {
             components[i].AddStateData(partStateData, levelData);
@@ -240,11 +240,17 @@ public class Part : MonoBehaviour
 
     public void ApplyStateData(PartStateData partStateData, LevelData levelData)
     {
-        PartComponent[] components = GetComponentsInChildren<PartComponent>(true);
+        PartComponent[] components = OwnComponents();
         for (int i = 0; i < components.Length; i++)
         {
             components[i].ApplyStateData(partStateData, levelData);
         }
+    }
+
+    // The part's own components, not those of the parts it holds (riders, cargo, wagons), which save and apply their own.
+    private PartComponent[] OwnComponents()
+    {
+        return System.Array.FindAll(GetComponentsInChildren<PartComponent>(true), component => component.Part == this);
     }
 
     // A part that leaves the world gives its place in the tray back (a part that is replaced, such as a flipped one, does not).

@@ -58,10 +58,27 @@ public static class SaveLoadManager
         WonderIO.SaveObject(levelData, levelName);
         if (savePreview)
         {
-            WonderIO.SaveImagePNG(new Texture2D(Screen.width / 4, Screen.height / 4), levelName + "_PREVIEW");
+            WonderIO.SaveImagePNG(TakePreview(Screen.width / 4, Screen.height / 4), levelName + "_PREVIEW");
         }
         profile.UpdateInventory();
         UserProfileManager.SaveUserProfile(profile, false);
+    }
+
+    // The world as the build camera sees it, rendered into a texture and read back.
+    private static Texture2D TakePreview(int width, int height)
+    {
+        Camera camera = CameraManager.GetCameraMatchingGameState(GameState.BuildMode);
+        RenderTexture target = new RenderTexture(width, height, 24);
+        camera.targetTexture = target;
+        camera.Render();
+        RenderTexture.active = target;
+        Texture2D preview = new Texture2D(width, height);
+        preview.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
+        preview.Apply();
+        camera.targetTexture = null;
+        RenderTexture.active = null;
+        Object.Destroy(target);
+        return preview;
     }
 
     // What a level takes from the tray: for each limited part, minus the number the level holds.

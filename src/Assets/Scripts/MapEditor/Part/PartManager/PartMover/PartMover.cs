@@ -131,6 +131,10 @@ public abstract class PartMover : PartComponent, IPointerClickHandler, IBeginDra
             {
                 part.TrackSwitch.Switch();
             }
+            if (part.ThievingMonkey != null)
+            {
+                part.ThievingMonkey.OnClick();
+            }
             SetEventTarget();
             Part target = eventTarget != null ? eventTarget : part;
             CameraView view;
