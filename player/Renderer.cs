@@ -21,6 +21,7 @@ public static class Renderer
         if (!go.activeSelf) { text.AppendLine(" (inactive)"); return; }
         Transform t = go.transform;
         text.Append(" at ").Append(t is RectTransform rt ? Format(rt.anchoredPosition) : t.position.ToString());
+        if (!(t is RectTransform) && t.localRotation != Quaternion.identity) text.Append(" turned ").Append(Format(t.localEulerAngles));
         foreach (Component c in go.GetComponents<Component>()) text.Append(Describe(c));
         text.AppendLine();
         foreach (Transform child in t) Append(text, child.gameObject, depth + 1);
@@ -32,6 +33,8 @@ public static class Renderer
     }
 
     static string Format(Vector2 v) { return string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0})", v.x, v.y); }
+
+    static string Format(Vector3 v) { return string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0}, {2:F0})", v.x, v.y, v.z); }
 
     static string Describe(Component c)
     {
@@ -46,6 +49,10 @@ public static class Renderer
             case Camera cam: return !cam.enabled ? " camera off" : cam.orthographic ? " camera size " + cam.orthographicSize.ToString("F1", CultureInfo.InvariantCulture) : " camera";
             case AudioSource au: return au.isPlaying ? " playing " + au.clip?.name : "";
             case Animator a: string on = a.ActiveBools(); return on.Length > 0 ? " animator [" + on + "]" : "";
+            case CanvasRenderer cr: return cr.GetAlpha() < 1f ? " alpha " + cr.GetAlpha().ToString("F2", CultureInfo.InvariantCulture) : "";
+            case ParticleSystem p: return p.isPlaying ? " particles playing" : "";
+            case UnityEngine.Renderer r: Vector2 offset = r.material != null ? r.material.GetTextureOffset("_MainTex") : Vector2.zero;
+                return offset != Vector2.zero ? string.Format(CultureInfo.InvariantCulture, " texture offset ({0:F2}, {1:F2})", offset.x, offset.y) : "";
             default: return "";
         }
     }

@@ -321,7 +321,8 @@ public static class Scenes
         playCamera.gameObject.AddComponent<EnableCameraDepthInForward>();
         playCamera.gameObject.AddComponent<AudioListenerReference>().audioListener = playCamera.gameObject.AddComponent<AudioListener>();
         Camera stallCamera = CameraAt("TrainStallCamera", new Vector3(0f, 100f, -200f), new Vector3(90f, 0f, 0f), true);
-        stallCamera.gameObject.AddComponent<PinchZoom>();
+        // A pinch zooms by a usable step: 40 px of spread to a unit of the camera's size.
+        stallCamera.gameObject.AddComponent<PinchZoom>().orthoZoomSpeed = 0.025f;
         GameObject cameras = Root("CameraManager");
         CameraManager cameraManager = cameras.AddComponent<CameraManager>();
         cameraManager.playCamera = playCamera;

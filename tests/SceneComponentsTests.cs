@@ -87,16 +87,25 @@ public class SceneComponentsTests
     }
 
     [Fact]
-    public void TheRobotTravelsItsPathAndTheWaterFlows()
+    public void TheRobotRunsOnAlongItsPathBothWaysAndTheWaterFlows()
     {
         Transform robot = Host.Find("Scenery/Robot").transform;
-        BezierCurve first = Get<BezierCurve>("Scenery/RobotPath/Curve#0");
-        world.Run("wait 1");
-        Vector3 before = robot.position;
-        world.Run("wait 1");
-        Assert.True(Vector3.Distance(before, robot.position) > 0.5f);
-        world.Run("wait 3");
-        Assert.True(Vector3.Distance(robot.position, first.GetPoint(0.5f)) > 1f);
+        BezierTraveler traveler = robot.GetComponent<BezierTraveler>();
+        // Over the changes of curve, forwards and then backwards, it moves on in steps with no jump.
+        foreach (float speed in new[] { 0.4f, -0.4f })
+        {
+            traveler.targetSpeed = speed;
+            float travelled = 0f, longestStep = 0f;
+            for (int frame = 0; frame < 300; frame++)
+            {
+                Vector3 before = robot.position;
+                PlayerLoop.Frame(Host.FrameTime);
+                travelled += Vector3.Distance(before, robot.position);
+                longestStep = Mathf.Max(longestStep, Vector3.Distance(before, robot.position));
+            }
+            Assert.True(travelled > 40f);
+            Assert.True(longestStep < 0.5f);
+        }
 
         Material water = Host.Find("Scenery/Pond").GetComponent<UnityEngine.Renderer>().material;
         Vector2 offset = water.GetTextureOffset("_MainTex");

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: AudioSource, AudioClip, AudioListener and UnityEngine.Audio's mixer. They keep their state;
-// each sound that starts is printed (the speaker's stand-in). Blank clips last no time, so only looping sources keep playing.
+// each sound that starts, each mixer level set and each snapshot moved to is printed (the speaker's stand-in). Blank clips
+// last no time, so only looping sources keep playing.
 using System;
 using System.Collections.Generic;
 
@@ -44,7 +45,7 @@ namespace UnityEngine.Audio
     public class AudioMixerSnapshot : Object
     {
         internal AudioMixer mixer;
-        public void TransitionTo(float timeToReach) { mixer.currentSnapshot = this; }
+        public void TransitionTo(float timeToReach) { mixer.currentSnapshot = this; Console.WriteLine("[Mixer] snapshot " + name); }
     }
 
     public class AudioMixer : Object
@@ -53,7 +54,12 @@ namespace UnityEngine.Audio
         [NonSerialized] readonly Dictionary<string, Object> children = new Dictionary<string, Object>();
         [NonSerialized] internal AudioMixerSnapshot currentSnapshot;
 
-        public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+        public bool SetFloat(string name, float value)
+        {
+            parameters[name] = value;
+            Console.WriteLine("[Mixer] " + name + " " + value.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + " dB");
+            return true;
+        }
         public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name, out value); }
         public AudioMixerSnapshot FindSnapshot(string name) { return Child<AudioMixerSnapshot>("snapshot:" + name, name); }
         public AudioMixerGroup[] FindMatchingGroups(string subPath) { return new[] { Child<AudioMixerGroup>("group:" + subPath, subPath) }; }

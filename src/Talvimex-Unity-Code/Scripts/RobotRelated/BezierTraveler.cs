@@ -43,7 +43,7 @@ public class BezierTraveler : MonoBehaviour {
         {
             BezierCurve currentCurve = _curves[currentIndex];
 
-            float elapsedTime = 0.5f;
+            float elapsedTime = currentSpeed < 0 ? 1f : 0f;
             while (elapsedTime <= 1f && elapsedTime >= 0)
             {
                 _transform.position = currentCurve.GetPoint(elapsedTime);
