@@ -143,7 +143,7 @@ public static class Scenes
         cameraObject.transform.position = menuCamera.profilesViewPosition;
 
         GameObject eventSystem = Root("EventSystem");
-        EventSystem.current = eventSystem.AddComponent<EventSystem>();
+        eventSystem.AddComponent<EventSystem>();
         eventSystem.AddComponent<SceneLoader>();
         eventSystem.AddComponent<DisableNavigationEvents>();
 
@@ -337,7 +337,7 @@ public static class Scenes
         lightLogic.trainGarageLightDirection.rotation = Quaternion.Euler(60f, 90f, 0f);
 
         GameObject eventSystem = Root("EventSystem");
-        EventSystem.current = eventSystem.AddComponent<EventSystem>();
+        eventSystem.AddComponent<EventSystem>();
         eventSystem.AddComponent<VisibilityManager>();
         eventSystem.AddComponent<SpecializedRaycaster>();
         eventSystem.AddComponent<DisableNavigationEvents>();
@@ -426,7 +426,8 @@ public static class Scenes
         LoadingBarOverlay overlay = loading.AddComponent<LoadingBarOverlay>();
         overlay.fadePanel = Image(loading, "FadePanel", Vector2.zero, new Vector2(Screen.width, Screen.height)).GetComponent<Image>();
         overlay.fadePanel.raycastTarget = false;
-        overlay.Create(1f, 0.01f, 1f);
+        overlay.fromAlpha = 1f;
+        overlay.toAlpha = 0.01f;
 
         // Scenery beyond the world's edge: a pond whose water flows, a windmill, a sign that faces the play camera, a robot on its path.
         GameObject scenery = Root("Scenery");

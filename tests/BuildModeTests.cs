@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 public class BuildModeTests
 {
@@ -14,31 +15,19 @@ public class BuildModeTests
     const string Straight = Tracks + "\"", Curve = Tracks + "#1\"", Switch = Tracks + "#2\"";
     readonly Host host = new Host(Directory.CreateTempSubdirectory().FullName, true);
 
-    void Run(params string[] lines)
-    {
-        foreach (string line in lines) host.Execute(line);
-    }
-
     // A new world (no profile): build mode and an empty grid.
     void StartNewWorld()
     {
         host.Start("BuildScene");
     }
 
-    static string At(float x, float z)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
-        return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", p.x, p.y);
-    }
-
     // Drags a part out of the tray to the world point (x, z).
     void DragOut(string button, float x, float z)
     {
-        Run("drag " + button + " 1000 440 800 400 " + At(x, z));
+        host.Run("drag " + button + " 1000 440 800 400 " + At(x, z));
     }
 
     static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
-    static Part[] Parts(string name) { return Object.FindObjectsOfType<Part>().Where(p => p.name == name).ToArray(); }
     static string Count(string button) { return Host.Find(button.Trim('"') + "/Counter/Text").GetComponent<Text>().text; }
 
     [Fact]
@@ -70,7 +59,7 @@ public class BuildModeTests
         Assert.Equal("8", Count(Curve));
         Assert.False(Host.Find(Straight.Trim('"') + "/Counter").activeSelf);
 
-        Run("click BuildGUI/Tabs/Nature");
+        host.Run("click BuildGUI/Tabs/Nature");
 
         Assert.False(Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#3").activeSelf);
         GameObject nature = Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#2");
@@ -104,7 +93,7 @@ public class BuildModeTests
         DragOut(Straight, 5.5f, 6.8f);
         Part second = Parts("Straight4").Single(p => p != straight);
         Assert.Same(curve.snapPoints[1], second.snapPoints[0].ConnectedSnapPoint);
-        Assert.Equal(90f, second.Transform.eulerAngles.y, 3);
+        Assert.Equal(90f, second.Transform.rotation.eulerAngles.y, 3);
     }
 
     [Fact]
@@ -112,15 +101,15 @@ public class BuildModeTests
     {
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
-        Run("click BuildGUI/Tabs/Nature");
+        host.Run("click BuildGUI/Tabs/Nature");
         string tree = "\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)\"";
         DragOut(tree, 0f, 0.5f);
-        Run("wait 0.1");
+        host.Run("wait 0.1");
         Assert.Empty(Parts("Tree"));
         Assert.Equal("3", Count(tree));
 
         DragOut(tree, 6f, 0f);
-        Run("drag PartsGroup/Tree " + At(3f, 0f) + " " + At(0f, 0f), "wait 0.1");
+        host.Run("drag PartsGroup/Tree " + At(3f, 0f) + " " + At(0f, 0f), "wait 0.1");
         Near(new Vector3(6f, 0f, 0f), Parts("Tree").Single().Transform.position);
     }
 
@@ -129,12 +118,12 @@ public class BuildModeTests
     {
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
-        Run("click PartsGroup/Straight4");
-        Assert.Equal(90f, Parts("Straight4").Single().Transform.eulerAngles.y, 3);
-        Run("click PartsGroup/Straight4");
+        host.Run("click PartsGroup/Straight4");
+        Assert.Equal(90f, Parts("Straight4").Single().Transform.rotation.eulerAngles.y, 3);
+        host.Run("click PartsGroup/Straight4");
 
         DragOut(Curve, 0.4f, 4.3f);
-        Run("click PartsGroup/Curve4", "wait 0.1");
+        host.Run("click PartsGroup/Curve4", "wait 0.1");
 
         Part flipped = Parts("Curve4Flipped").Single();
         Assert.Empty(Parts("Curve4"));
@@ -150,7 +139,7 @@ public class BuildModeTests
         DragOut(Curve, 0f, 0f);
         Assert.Equal("7", Count(Curve));
 
-        Run("drag PartsGroup/Curve4 900 400 1180 400", "wait 0.1");
+        host.Run("drag PartsGroup/Curve4 900 400 1180 400", "wait 0.1");
 
         Assert.Empty(Parts("Curve4"));
         Assert.Equal("8", Count(Curve));
@@ -160,7 +149,7 @@ public class BuildModeTests
         host.Start("BuildScene");
         const string tree = "BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)";
         Assert.Equal("2", Count(tree));
-        Run("drag PartsGroup/Tree 900 400 1180 400", "wait 0.1");
+        host.Run("drag PartsGroup/Tree 900 400 1180 400", "wait 0.1");
         Assert.Equal("3", Count(tree));
     }
 
@@ -185,14 +174,14 @@ public class BuildModeTests
     public void TheBuildCameraPansWithinItsBoundsAndPinchZooms()
     {
         StartNewWorld();
-        Run("drag BuildCamera 600 360 500 360");
+        host.Run("drag BuildCamera 600 360 500 360");
         float panned = Camera.main.transform.position.x;
         Assert.True(panned > 2f);
 
-        Run("drag BuildCamera 100 360 1000 360 100 360 1000 360 100 360 1000 360 100 360", "wait 2");
+        host.Run("drag BuildCamera 100 360 1000 360 100 360 1000 360 100 360 1000 360 100 360", "wait 2");
         Assert.True(Camera.main.transform.position.x < 30f);
 
-        Run("down BuildCamera 500 360", "drag BuildCamera 700 360 800 360", "up");
+        host.Run("down BuildCamera 500 360", "drag BuildCamera 700 360 800 360", "up");
         Assert.Equal(5f, Camera.main.orthographicSize, 3);
     }
 
@@ -202,7 +191,7 @@ public class BuildModeTests
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
         string hold = string.Join(" ", Enumerable.Repeat("40 360", 60));
-        Run("drag PartsGroup/Straight4 300 360 100 360 " + hold);
+        host.Run("drag PartsGroup/Straight4 300 360 100 360 " + hold);
 
         Assert.True(Camera.main.transform.position.x < -3f);
         Assert.True(Parts("Straight4").Single().Transform.position.x < -10f);
@@ -214,11 +203,11 @@ public class BuildModeTests
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
 
-        Run("drag BuildCamera " + At(8f, 0f), "wait 0.1");
+        host.Run("drag BuildCamera " + At(8f, 0f), "wait 0.1");
         Near(new Vector3(8f, 0f, 0f), Parts("Straight4").Single().Transform.position);
         Assert.Equal(0f, Camera.main.transform.position.x, 3);
 
-        Run("drag BuildCamera 600 360 500 360");
+        host.Run("drag BuildCamera 600 360 500 360");
         Assert.True(Camera.main.transform.position.x > 2f);
         Near(new Vector3(8f, 0f, 0f), Parts("Straight4").Single().Transform.position);
     }
@@ -227,7 +216,7 @@ public class BuildModeTests
     public void EscapeInTheGameGoesBackToTheMenu()
     {
         StartNewWorld();
-        Run("key Escape", "wait 0.1");
+        host.Run("key Escape", "wait 0.1");
         Assert.Equal("LevelMenu", SceneManager.GetActiveScene().name);
     }
 }

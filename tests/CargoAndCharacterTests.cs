@@ -2,33 +2,16 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
 public class CargoAndCharacterTests
 {
-    // A straight line with a building part at z = 8.
-    static World LineWith(string building)
-    {
-        World world = new World();
-        for (int i = 0; i <= 6; i++)
-        {
-            if (i == 3) world.Add(building, "Buildings", 0f, 8f); else world.Track("Straight4", 0f, -4f + 4f * i);
-        }
-        return world;
-    }
-
-    static string At(float x, float z)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
-        return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", p.x, p.y);
-    }
-
-    static Part One(string name) { return World.Parts(name).Single(); }
     static PathingAI Loco() { return One("Locomotive").GetComponent<PathingAI>(); }
 
     [Fact]
     public void ATrainDocksAtAStationWaitsWhileWatchedAndGoSendsItOn()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         world.Train(0f, 0f, 1, 0.4f, "PassengerWagon");
         world.Open();
         world.Run("wait 13");
@@ -50,7 +33,7 @@ public class CargoAndCharacterTests
     [Fact]
     public void AnUnwatchedTrainLeavesTheStationByItself()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         world.Train(0f, 0f, 1, 0.4f, "PassengerWagon");
         world.Open();
         world.Run("wait 13");
@@ -63,7 +46,7 @@ public class CargoAndCharacterTests
     [Fact]
     public void TheCraneLiftsCargoOffTheDockedWagonAndSetsItDown()
     {
-        World world = LineWith("Crane");
+        World world = Line(5, "Crane");
         PartStateData loco = world.Train(0f, 0f, 1, 0.4f, "CargoWagon");
         world.Contain(world.Wagon(loco, 0), "Crate", "Cargo", 0);
         world.Open();
@@ -83,7 +66,7 @@ public class CargoAndCharacterTests
     [Fact]
     public void CargoGoesIntoAWagonThatHasRoomForIt()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         PartStateData loco = world.Train(0f, 0f, 1, 0f, "CargoWagon");
         PartStateData wagonState = world.Wagon(loco, 0);
         world.Contain(wagonState, "Crate", "Cargo", 0);
@@ -105,7 +88,7 @@ public class CargoAndCharacterTests
     [Fact]
     public void HayFromAWagonFeedsTheAnimalItIsDroppedOn()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         PartStateData loco = world.Train(0f, 0f, 1, 0f, "CargoWagon");
         world.Contain(world.Wagon(loco, 0), "HayBale", "Cargo", 0);
         world.Add("Cow", "Characters", 4f, 0f);
@@ -115,7 +98,7 @@ public class CargoAndCharacterTests
 
         world.Run(string.Format(CultureInfo.InvariantCulture, "drag PartsGroup/Locomotive/CargoWagon/Slots/Slot1/HayBale 600 300 {0:F0} {1:F0}", cowOnScreen.x, cowOnScreen.y), "wait 0.1");
 
-        Assert.True(cow.Character.animator.IsTriggerSet("Eat"));
+        Assert.Contains("Eat", Shown(cow.Character.animator));
         Assert.Empty(World.Parts("Hay"));
         Assert.NotNull(One("HayBale"));
     }
@@ -123,7 +106,7 @@ public class CargoAndCharacterTests
     [Fact]
     public void ACharacterGoesIntoAFreeSlotThatFitsItOrOnTheGround()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         world.Add("Boy", "Characters", 6f, -4f);
         world.Add("Cow", "Characters", 6f, 0f);
         world.Open();
@@ -146,7 +129,7 @@ public class CargoAndCharacterTests
     [Fact]
     public void CharactersInAMovingTrainCannotBePickedUp()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         PartStateData loco = world.Train(0f, 0f, 1, 0.4f, "PassengerWagon");
         world.Contain(world.Wagon(loco, 0), "Girl", "Characters", 0);
         world.Open();
@@ -157,7 +140,7 @@ public class CargoAndCharacterTests
     [Fact]
     public void ATrainAssembledInTheGarageRollsOutAndIsDraggedOntoTheTrack()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         world.Open();
         world.Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/TrainGarageButton");
         const string trains = "\"TrainStallGUI/Scroll/ButtonPanel(Clone)#1/CreatePartButtonSmall(Clone)";

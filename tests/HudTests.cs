@@ -3,16 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 public class HudTests
 {
-    static World Line(int length)
-    {
-        World world = new World();
-        for (int i = 0; i <= length + 1; i++) world.Track("Straight4", 0f, -4f + 4f * i);
-        return world;
-    }
-
     static PathingAI Loco() { return World.Parts("Locomotive").Single().GetComponent<PathingAI>(); }
     static CameraMover PlayCamera { get { return CameraManager.PlayCameraMover; } }
 
@@ -87,6 +81,6 @@ public class HudTests
 
         Assert.True(car.Transform.position.z > 1f);
         world.Run("down CarTestHud(Clone)/Gas", "drag CarTestHud(Clone)/Wheel 190 160 290 260 320 300", "up", "wait 0.5");
-        Assert.NotEqual(0f, car.Transform.eulerAngles.y);
+        Assert.NotEqual(0f, car.Transform.rotation.eulerAngles.y);
     }
 }

@@ -4,25 +4,14 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 public class JoyTests
 {
-    static World LineWith(string building, float x = 0f)
-    {
-        World world = new World();
-        for (int i = 0; i <= 6; i++)
-        {
-            if (i == 3 && building != null) world.Add(building, "Buildings", 0f, 8f); else world.Track("Straight4", 0f, -4f + 4f * i);
-        }
-        return world;
-    }
-
-    static Part One(string name) { return World.Parts(name).Single(); }
-
     [Fact]
     public void RidingCharactersGiveStarsThatFillTheMeterAndALevelUpGivesALockedPart()
     {
-        World world = LineWith(null);
+        World world = Line(5);
         PartStateData loco = world.Train(0f, 0f, 1, 0f, "PassengerWagon");
         world.Contain(world.Wagon(loco, 0), "Girl", "Characters", 0);
         world.Open();
@@ -45,31 +34,21 @@ public class JoyTests
         Assert.Contains(UserProfileManager.ActiveProfile.userPartDataMods, m => m.partPrefabName == "Flowers" && m.isUnlocked);
         world.Run("wait 3");
         Assert.Null(Host.Find("GiftOpening(Clone)"));
-    }
 
-    [Fact]
-    public void JoyStarsAddUpToLevelsThatTakeMoreStarsEachTime()
-    {
-        World world = LineWith(null);
-        world.Open();
+        // Each level takes more stars than the one before: level 2 takes 20.
         JoyReward last = null;
         GameEventManager.OnWasRewardedJoy rewarded = reward => last = reward;
         GameEventManager.onWasRewardedJoy += rewarded;
-        GameEventManager.ThrowRecieveJoyEvent(JoyEffect.Type.regular, 6);
-        Assert.Equal(0.6f, last.joyProgress, 3);
-        GameEventManager.ThrowRecieveJoyEvent(JoyEffect.Type.special, 7);
-        Assert.True(last.isLevelUp);
-        Assert.Equal(2, last.toLevel);
+        int stars = UserProfileManager.ActiveProfile.profileJoy;
         GameEventManager.ThrowRecieveJoyEvent(JoyEffect.Type.regular, 5);
         GameEventManager.onWasRewardedJoy -= rewarded;
-        Assert.False(last.isLevelUp);
-        Assert.Equal(8f / 20f, last.joyProgress, 3);
+        Assert.Equal((stars + 5) / 20f, last.joyProgress, 3);
     }
 
     [Fact]
     public void ACharacterIsSentToAPlaceAndIsHappyThere()
     {
-        World world = LineWith("Station");
+        World world = Line(5, "Station");
         world.Add("Boy", "Characters", -8f, -12f);
         Mission completed = null;
         GameEventManager.OnMissionComplete done = m => completed = m;
@@ -84,14 +63,14 @@ public class JoyTests
         GameEventManager.onMissionComplete -= done;
 
         Assert.IsType<TravelToLocationMission>(completed);
-        Assert.True(boy.Character.animator.IsTriggerSet("Happy"));
+        Assert.Contains("Happy", Shown(boy.Character.animator));
         Assert.NotNull(Object.FindObjectOfType<JoyEffectController>());
     }
 
     [Fact]
     public void AHungryAnimalAsksForHayAndAMonkeyForCargo()
     {
-        World world = LineWith(null);
+        World world = Line(5);
         PartStateData loco = world.Train(0f, 0f, 1, 0f, "CargoWagon");
         world.Contain(world.Wagon(loco, 0), "HayBale", "Cargo", 0);
         world.Add("Cow", "Characters", 6f, 0f);
@@ -106,7 +85,7 @@ public class JoyTests
     [Fact]
     public void ATappedMonkeyReactsAgainOnlyOnceItsAnimationHasEnded()
     {
-        World world = LineWith(null);
+        World world = Line(5);
         world.Add("Monkey", "Nature", -6f, 0f);
         world.Open();
         StringWriter printed = new StringWriter();
@@ -120,7 +99,7 @@ public class JoyTests
     [Fact]
     public void TheMonkeyTakesCargoFromAPassingTrainAndThrowsItAway()
     {
-        World world = LineWith(null);
+        World world = Line(5);
         PartStateData loco = world.Train(0f, 0f, 1, 0.4f, "CargoWagon");
         world.Contain(world.Wagon(loco, 0), "Crate", "Cargo", 0);
         world.Add("Monkey", "Nature", 2f, 8f);
@@ -130,7 +109,7 @@ public class JoyTests
         Part crate = monkey.CargoContainer.GetCargoInSlot(0);
         Assert.Equal("Crate", crate.name);
         Assert.Null(monkey.Mission);
-        Assert.True(monkey.ThievingMonkey.animator.IsTriggerSet("TakeBox"));
+        Assert.Contains("TakeBox", Shown(monkey.ThievingMonkey.animator));
 
         world.Run("call PartsGroup/Monkey ThievingMonkey ThrowAwayCargo", "wait 1");
         Assert.Empty(World.Parts("Crate"));

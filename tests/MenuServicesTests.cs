@@ -97,8 +97,7 @@ public class MenuServicesTests : IDisposable
         host.Execute("click Canvas/GiftIcon");
         Sprite picture = Host.Find("Canvas/UpdateWindow/Window/Main/DownloadedImage").GetComponent<Image>().sprite;
         Assert.Equal(400, picture.texture.width);
-        host.Execute("click Canvas/UpdateWindow/Upgrade");
-        Assert.StartsWith("https://www.microsoft.com/store/apps/", Application.openedURLs.Last());
+        Assert.Contains("[OpenURL] https://www.microsoft.com/store/apps/", host.Printed("click Canvas/UpdateWindow/Upgrade"));
     }
 
     [Theory]
@@ -122,15 +121,12 @@ public class MenuServicesTests : IDisposable
         Assert.True(Active("Canvas/CrossPromo/MoreApps"));
         Assert.True(Badge.GetBool("NotificationActive"));
 
-        host.Execute("click Canvas/CrossPromo/MoreApps");
-        Assert.Equal("https://xp.promo-service.example/?app=BC2_TrainSet_en&campaign=winter", InAppBrowser.openedURL);
+        Assert.Contains("[InAppBrowser] Zenvotia (https://xp.promo-service.example/?app=BC2_TrainSet_en&campaign=winter)", host.Printed("click Canvas/CrossPromo/MoreApps"));
         Assert.Equal("winter", PlayerPrefs.GetString("XP_Notification"));
         Assert.False(Badge.GetBool("NotificationActive"));
 
-        host.Execute("call InAppBrowserBridge InAppBrowserBridge SendJSMessage checknative");
-        Assert.Equal("SetNativeToTrue()", InAppBrowser.executedJS.Last());
-        host.Execute("call InAppBrowserBridge InAppBrowserBridge SendJSMessage google=com.example.trains");
-        Assert.Equal("market://details?id=com.example.trains", Application.openedURLs.Last());
+        Assert.Contains("js: SetNativeToTrue()", host.Printed("call InAppBrowserBridge InAppBrowserBridge SendJSMessage checknative"));
+        Assert.Contains("[OpenURL] market://details?id=com.example.trains", host.Printed("call InAppBrowserBridge InAppBrowserBridge SendJSMessage google=com.example.trains"));
 
         // A campaign already seen shows no badge.
         Start();
@@ -177,16 +173,12 @@ public class MenuServicesTests : IDisposable
     public void TheStoredVolumesReachTheMixerAndTheOlderManagerPlaysThroughItsPool()
     {
         Start(false);
-        host.Execute("click Canvas/Settings/Music");
-        float level;
-        IxrinixAudioManager.Instance.masterMixer.GetFloat("musicLevel", out level);
-        Assert.Equal(-6.02f, level, 2);
+        Assert.Contains("[Mixer] musicLevel -6.0 dB", host.Printed("click Canvas/Settings/Music"));
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("MUSIC_LEVEL"));
 
-        Start(false);
-        AudioMixer mixer = AudioManager.Instance.masterMixer;
-        mixer.GetFloat("musicLevel", out level);
-        Assert.Equal(-6.02f, level, 2);
+        // The stored level reaches the mixer as the game starts again.
+        host = new Host(data, true);
+        Assert.Contains("[Mixer] musicLevel -6.0 dB", host.Printed("scene LevelMenu", "wait 0.2"));
         Assert.Equal(0.5f, Host.Find("Canvas/Settings/Music").GetComponent<Slider>().value);
 
         host.Execute("scene BuildScene");

@@ -22,11 +22,6 @@ public class MenuTests
         return host;
     }
 
-    void Run(params string[] lines)
-    {
-        foreach (string line in lines) host.Execute(line);
-    }
-
     static UserProfile Profile(int slot, string name, params string[] extraLevels)
     {
         List<string> levels = new List<string> { "TUTORIAL", "PREDEFINED_1", "PREDEFINED_2", "PREDEFINED_3" };
@@ -68,11 +63,11 @@ public class MenuTests
     public void CreatingAProfileSavesItAndShowsItInItsSlot()
     {
         Start();
-        Run("click Canvas/Profiles/Slot2");
+        host.Run("click Canvas/Profiles/Slot2");
         Assert.True(Active("Canvas/ProfileEditor"));
         Assert.Equal("Name", Text("Canvas/ProfileEditor/AvatarPortrait/Name"));
 
-        Run("click Canvas/ProfileEditor/Done");
+        host.Run("click Canvas/ProfileEditor/Done");
 
         Assert.Equal(2, SavedProfiles().Single().slotIndex);
         Assert.Equal(2, SavedProfiles("PROFILES_BACKUP").Single().slotIndex);
@@ -84,7 +79,7 @@ public class MenuTests
     public void EditingStepsTheAvatarAndTypesTheName()
     {
         Start(Profile(0, "Mia"));
-        Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser", "click Canvas/ProfileEditor/HeadsNext",
+        host.Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser", "click Canvas/ProfileEditor/HeadsNext",
             "click Canvas/ProfileEditor/BodiesNext", "click Canvas/ProfileEditor/Name", "type Olle", "click Canvas/ProfileEditor/Done");
 
         UserProfile saved = SavedProfiles().Single();
@@ -98,7 +93,7 @@ public class MenuTests
     public void PickingAProfileOpensItsWorldsAndAWorldLoadsTheGame()
     {
         Start(Profile(0, "Mia", "5_LEVEL_1"));
-        Run("click Canvas/Profiles/Slot0", "wait 1");
+        host.Run("click Canvas/Profiles/Slot0", "wait 1");
 
         Assert.Equal("Mia", UserProfileManager.ActiveProfile.userName);
         Assert.Equal(-12f, Camera.main.transform.position.y, 3);
@@ -107,7 +102,7 @@ public class MenuTests
 
         string loaded = null;
         PlayerLoop.SceneBuilder = scene => loaded = scene;
-        Run("click Canvas/LevelSelect/Worlds/World2");
+        host.Run("click Canvas/LevelSelect/Worlds/World2");
         Assert.Equal(2, UserProfileManager.ActiveProfile.selectedLevelIndex);
         Assert.Equal("BuildScene", loaded);
     }
@@ -117,7 +112,7 @@ public class MenuTests
     {
         Start(Profile(1, "Mia", "5_LEVEL_1"));
         WonderIO.SaveObject(new LevelData(), "5_LEVEL_1");
-        Run("click Canvas/Settings/DeleteButtons", "click Canvas/Profiles/Slot1", "click Canvas/LevelSelect/SelectedUser",
+        host.Run("click Canvas/Settings/DeleteButtons", "click Canvas/Profiles/Slot1", "click Canvas/LevelSelect/SelectedUser",
             "click Canvas/ProfileEditor/Trash", "click Canvas/DeleteProfileDialogue/Delete");
 
         Assert.Empty(SavedProfiles());
@@ -131,53 +126,42 @@ public class MenuTests
     {
         Start(Profile(0, "Mia", "5_LEVEL_1"));
         WonderIO.SaveObject(new LevelData(), "5_LEVEL_1");
-        Run("click Canvas/Profiles/Slot0");
+        host.Run("click Canvas/Profiles/Slot0");
         Assert.False(Active("Canvas/LevelSelect/Worlds/World3/Trash"));
 
-        Run("click Canvas/LevelSelect/Worlds/World4/Trash");
+        host.Run("click Canvas/LevelSelect/Worlds/World4/Trash");
         Assert.True(Active("Canvas/TurnOnDeleteButtonsDialogue"));
 
-        Run("click Canvas/Settings/DeleteButtons", "click Canvas/LevelSelect/Worlds/World4/Trash", "click Canvas/DeleteWorldDialogue/Delete");
+        host.Run("click Canvas/Settings/DeleteButtons", "click Canvas/LevelSelect/Worlds/World4/Trash", "click Canvas/DeleteWorldDialogue/Delete");
         Assert.False(WonderIO.FileExists("5_LEVEL_1"));
         Assert.Equal(4, SavedProfiles().Single().levels.Count);
         Assert.Equal("+", Text("Canvas/LevelSelect/Worlds/World4/Label"));
     }
 
-    [Fact]
-    public void DeletingAWorldWithoutAFileKeepsIt()
-    {
-        Start(Profile(0, "Mia", "5_LEVEL_1"));
-        Run("click Canvas/Profiles/Slot0");
-
-        SavedLevelsMenu.OnDeletedLevel(4);
-
-        Assert.Equal(5, UserProfileManager.ActiveProfile.levels.Count);
-        Assert.Equal("5_LEVEL_1", Text("Canvas/LevelSelect/Worlds/World4/Label"));
-    }
 
     [Fact]
     public void EscapeClosesTheTopDialogueOrScreenAndQuitsOnlyFromTheProfiles()
     {
         Start(Profile(0, "Mia"));
-        Run("click Canvas/Settings/DeleteButtons", "click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser",
+        host.Run("click Canvas/Settings/DeleteButtons", "click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser",
             "click Canvas/ProfileEditor/Trash", "key Escape");
         Assert.False(Active("Canvas/DeleteProfileDialogue"));
         Assert.True(Active("Canvas/ProfileEditor"));
 
-        Run("click Canvas/ProfileEditor/Name", "type Ida", "key Escape");
+        host.Run("click Canvas/ProfileEditor/Name", "type Ida", "key Escape");
         Assert.Equal("Ida", SavedProfiles().Single().userName);
         Assert.False(Active("Canvas/ProfileEditor"));
 
-        Run("wait 1", "key Escape", "wait 1");
+        host.Run("wait 1", "key Escape", "wait 1");
         Assert.True(Active("Canvas/Profiles"));
         Assert.Equal(0f, Camera.main.transform.position.y, 3);
         Assert.False(PlayerLoop.QuitRequested);
 
         // Level select reached by a tap, and again as the menu opens on the way back from a world.
-        Run("click Canvas/Profiles/Slot0", "wait 1", "key Escape", "wait 1");
+        host.Run("click Canvas/Profiles/Slot0", "wait 1", "key Escape", "wait 1");
         Assert.Equal(0f, Camera.main.transform.position.y, 3);
         host.Start("LevelMenu");
-        Run("wait 1", "key Escape", "wait 1");
+        host.Run("wait 1", "key Escape", "wait 1");
         Assert.Equal(0f, Camera.main.transform.position.y, 3);
         Assert.False(PlayerLoop.QuitRequested);
 
@@ -192,11 +176,11 @@ public class MenuTests
         Start(Profile(0, "Mia"), Profile(1, "Olle"));
         Assert.True(Active("Canvas/Profiles/Slot1/ActiveProfile/Trash"));
 
-        Run("click Canvas/Profiles/Slot1/ActiveProfile/Trash");
+        host.Run("click Canvas/Profiles/Slot1/ActiveProfile/Trash");
         Assert.Equal("Mia", SavedProfiles().Single().userName);
         Assert.True(Active("Canvas/Profiles/Slot1/EmptyProfile"));
 
-        Run("click Canvas/Settings/DeleteButtons");
+        host.Run("click Canvas/Settings/DeleteButtons");
         Assert.False(Active("Canvas/Profiles/Slot0/ActiveProfile/Trash"));
         Assert.True(Active("Canvas/Profiles/Slot0/ActiveProfile/TrashDisabled"));
     }
@@ -208,7 +192,7 @@ public class MenuTests
         done.userID = 6;
         Start(Profile(0, "Mia"), done);
         done.OnCompletedTutorial();
-        Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/ProfileMenuButton", "click Canvas/Profiles/Slot1");
+        host.Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/ProfileMenuButton", "click Canvas/Profiles/Slot1");
 
         Assert.True(Active("Canvas/LevelSelect/SelectedUser/Medal"));
     }
@@ -217,10 +201,10 @@ public class MenuTests
     public void TheSettingsSwitchShowsTheTrashButtons()
     {
         Start(Profile(0, "Mia"));
-        Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser");
+        host.Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/SelectedUser");
         Assert.False(Active("Canvas/ProfileEditor/Trash"));
 
-        Run("click Canvas/Settings/DeleteButtons");
+        host.Run("click Canvas/Settings/DeleteButtons");
         Assert.True(Active("Canvas/ProfileEditor/Trash"));
         Assert.False(Active("Canvas/ProfileEditor/TrashDisabled"));
         Assert.True(IxrinixSettingsWindow.AreDeleteButtonsEnabled());

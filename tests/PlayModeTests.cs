@@ -3,17 +3,10 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
 public class PlayModeTests
 {
-    // Straight track from z = -4 to z = 4 + 4 * length, starting at z = -6.
-    static World Line(int length)
-    {
-        World world = new World();
-        for (int i = 0; i <= length + 1; i++) world.Track("Straight4", 0f, -4f + 4f * i);
-        return world;
-    }
-
     static PathingAI Loco(int index = 0) { return World.Parts("Locomotive").OrderBy(p => p.Transform.position.z).ElementAt(index).GetComponent<PathingAI>(); }
 
     [Fact]
@@ -22,19 +15,17 @@ public class PlayModeTests
         World world = Line(1);
         world.Level.parts.Clear();
         world.Open();
-        world.Run("click GeneralGUI/GameModeToggle");
+        Assert.Contains("[Mixer] snapshot Build", world.Host.Printed("click GeneralGUI/GameModeToggle"));
         Assert.True(GameController.InBuildMode);
         Assert.True(GameController.BuildModePartsMenu.gameObject.activeSelf);
-        Assert.Equal("Build", IxrinixAudioManager.Instance.masterMixer.CurrentSnapshotName);
 
-        world.Run("click GeneralGUI/GameModeToggle");
+        Assert.Contains("[Mixer] snapshot Play", world.Host.Printed("click GeneralGUI/GameModeToggle"));
 
         Assert.True(GameController.InPlayMode);
         Assert.True(WonderIO.FileExists("5_LEVEL_1_PREVIEW.png"));
         Assert.False(GameController.BuildModePartsMenu.gameObject.activeSelf);
         Assert.Same(CameraManager.GetCameraMatchingGameState(GameState.PlayMode), Camera.main);
         Assert.False(Host.Find("BuildCamera").activeSelf);
-        Assert.Equal("Play", IxrinixAudioManager.Instance.masterMixer.CurrentSnapshotName);
     }
 
     [Fact]

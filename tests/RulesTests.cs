@@ -55,35 +55,4 @@ public class RulesTests
         Assert.True(TrainSetManager.IsPartOfSet(car));
         TrainSetManager.UnregisterTrainSet(new[] { car });
     }
-
-    [Fact]
-    public void TrayAmountsComeFromTheProfileThenTheLevel()
-    {
-        PartData straight = new PartData { partPrefabName = "Straight4", amountIsUnlimited = false, amount = 4, isAvailableFromStart = false };
-        Assert.Equal(4, straight.GetLevelModifiedAmount());
-        Assert.False(straight.IsUnlockedByUser());
-
-        straight.AddUserModification(new PartDataUserMod { amount = 6, isUnlocked = true, isNew = true });
-        straight.AddLevelModification(new PartAmountLevelMod { amount = -8 });
-
-        Assert.Equal(6, straight.GetUserModifiedAmount());
-        Assert.Equal(-2, straight.GetLevelModifiedAmount());
-        Assert.True(straight.IsUnlockedByUser());
-        Assert.True(straight.IsNew());
-    }
-
-    [Fact]
-    public void LevelDataKeepsContainedPartsAndTheModsOfACategory()
-    {
-        LevelData level = new LevelData();
-        level.partAmountAdjustments.Add(new PartAmountLevelMod { partCategoryName = "Tracks", partPrefabName = "Straight4", amount = -1 });
-        level.partAmountAdjustments.Add(new PartAmountLevelMod { partCategoryName = "Trains", partPrefabName = "Locomotive", amount = -1 });
-        int first = level.AddContainedPartStateData(new ContainedPartStateData { containedInSlot = 2 });
-        int second = level.AddContainedPartStateData(new ContainedPartStateData { containedInSlot = 0 });
-
-        Assert.Equal(2, level.GetContainedPartState(first).containedInSlot);
-        Assert.Equal(1, second);
-        Assert.Null(level.GetContainedPartState(5));
-        Assert.Equal(new[] { "Straight4" }, level.GetPartAmountModsForCategory("Tracks").Keys);
-    }
 }

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 public class SaveLoadTests
 {
@@ -13,23 +14,12 @@ public class SaveLoadTests
     readonly string data = Directory.CreateTempSubdirectory().FullName;
     Host host;
 
-    void Run(params string[] lines)
-    {
-        foreach (string line in lines) host.Execute(line);
-    }
-
-    static string At(float x, float z)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
-        return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", p.x, p.y);
-    }
-
     static Part[] Parts() { return Object.FindObjectsOfType<Part>().Where(p => p.Transform.parent == GameController.PartsGroup).ToArray(); }
 
     // The menu with one profile, its world at index 'world' chosen.
     void OpenWorld(int world)
     {
-        Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/Worlds/World" + world, "wait 0.1");
+        host.Run("click Canvas/Profiles/Slot0", "click Canvas/LevelSelect/Worlds/World" + world, "wait 0.1");
     }
 
     void StartMenu()
@@ -42,18 +32,18 @@ public class SaveLoadTests
     public void ABuiltWorldComesBackAsItWas()
     {
         StartMenu();
-        Run("click Canvas/Profiles/Slot0", "click Canvas/ProfileEditor/Done", "click Canvas/LevelSelect/Worlds/World4", "wait 0.1");
-        Run("drag " + Tracks + "\" 1000 440 800 400 " + At(-10f, 10f), "drag " + Tracks + "#1\" 1000 440 800 400 " + At(-10f, 14f));
-        string before = string.Join(";", Parts().Select(p => p.name + p.Transform.position + p.Transform.eulerAngles).OrderBy(s => s));
+        host.Run("click Canvas/Profiles/Slot0", "click Canvas/ProfileEditor/Done", "click Canvas/LevelSelect/Worlds/World4", "wait 0.1");
+        host.Run("drag " + Tracks + "\" 1000 440 800 400 " + At(-10f, 10f), "drag " + Tracks + "#1\" 1000 440 800 400 " + At(-10f, 14f));
+        string before = string.Join(";", Parts().Select(p => p.name + p.Transform.position + p.Transform.rotation.eulerAngles).OrderBy(s => s));
 
-        Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/HomeButton", "wait 0.1");
+        host.Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/HomeButton", "wait 0.1");
         Assert.Equal("LevelMenu", SceneManager.GetActiveScene().name);
         Assert.Equal("1_LEVEL_1", UserProfileManager.ActiveProfile.levels[4]);
         Assert.True(WonderIO.FileExists("1_LEVEL_1_PREVIEW.png"));
 
         StartMenu();
         OpenWorld(4);
-        Assert.Equal(before, string.Join(";", Parts().Select(p => p.name + p.Transform.position + p.Transform.eulerAngles).OrderBy(s => s)));
+        Assert.Equal(before, string.Join(";", Parts().Select(p => p.name + p.Transform.position + p.Transform.rotation.eulerAngles).OrderBy(s => s)));
         Part curve = Parts().Single(p => p.name == "Curve4");
         Assert.NotNull(curve.snapPoints[0].ConnectedSnapPoint);
         Assert.Equal("7", Host.Find(Tracks.Trim('"') + "#1/Counter/Text").GetComponent<Text>().text);
@@ -63,11 +53,11 @@ public class SaveLoadTests
     public void APredefinedWorldIsSavedUnderANewNameAndTheProfileKeepsIt()
     {
         StartMenu();
-        Run("click Canvas/Profiles/Slot0", "click Canvas/ProfileEditor/Done");
+        host.Run("click Canvas/Profiles/Slot0", "click Canvas/ProfileEditor/Done");
         OpenWorld(1);
         Assert.True(GameController.InPlayMode);
 
-        Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/GameModeToggle");
+        host.Run("click GeneralGUI/GameModeToggle", "click GeneralGUI/GameModeToggle");
 
         UserProfile saved = WonderIO.LoadObject<List<UserProfile>>("PROFILES").Single();
         Assert.Equal("1_LEVEL_1", saved.levels[1]);
@@ -83,7 +73,7 @@ public class SaveLoadTests
     {
         host = new Host(data, true);
         host.Start("BuildScene");
-        Run("click GeneralGUI/GameModeToggle");
+        host.Run("click GeneralGUI/GameModeToggle");
         Assert.True(GameController.InPlayMode);
         Assert.DoesNotContain(Directory.GetFiles(data), f => !f.EndsWith("PlayerPrefs.json"));
     }
@@ -94,7 +84,7 @@ public class SaveLoadTests
         host = new Host(data, true);
         host.Start("BuildScene");
         WonderIO.SaveObject(new LevelData(), "AUTOSAVE");
-        Run("click GeneralGUI/DeleteAutoSaveButton");
+        host.Run("click GeneralGUI/DeleteAutoSaveButton");
         Assert.False(WonderIO.FileExists("AUTOSAVE"));
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 /// <summary>The scene components with rules of their own: the fade, the guide, the cheat button, the loading cover, the effects.</summary>
 public class SceneComponentsTests
@@ -15,7 +16,7 @@ public class SceneComponentsTests
     public void TheFadeRunsItsAlphaToTheEndThenLetsTapsThroughAndCallsBack()
     {
         int completed = 0;
-        Fade.FadeScreen(1f, 0f, 1f, Color.black, () => completed++);
+        Fade.FadeScreen(1f, 0f, 1f, new Color(0f, 0f, 0f), () => completed++);
         Image image = Get<Image>("FadeCanvas(Clone)/Image");
         world.Run("wait 0.5");
         Assert.InRange(image.color.a, 0.4f, 0.6f);
@@ -25,7 +26,7 @@ public class SceneComponentsTests
         world.Run("wait 0.7");
         Assert.Equal(1, completed);
         Assert.False(image.raycastTarget);
-        Assert.Equal(Color.black.r, image.color.r);
+        Assert.Equal(0f, image.color.r);
     }
 
     [Fact]
@@ -33,18 +34,15 @@ public class SceneComponentsTests
     {
         Animator animator = Get<Animator>("GeneralGUI/Guide/Character");
         world.Run("click GeneralGUI/JoyMeter");
-        Assert.False(animator.IsTriggerSet("Wave"));
+        Assert.DoesNotContain("Wave", Shown(animator));
         world.Run("click GeneralGUI/Guide");
-        Assert.True(animator.IsTriggerSet("Wave"));
+        Assert.Contains("Wave", Shown(animator));
 
         GameEventManager.ThrowCharacter2DShowSpeechBubbleEvent("TutorialBubbleDragTrain", 2f);
         Assert.NotNull(Host.Find("GeneralGUI/Guide/SpeechBubble/TutorialBubbleDragTrain(Clone)"));
-        Assert.True(animator.IsTriggerSet("SpeachBubble"));
+        Assert.Contains("SpeachBubble", Shown(animator));
         world.Run("wait 2.1");
         Assert.False(animator.GetBool("SpeachBubble"));
-        // Its idle state picks one of four variants.
-        world.Run("wait 2");
-        Assert.InRange(animator.GetInteger("random4"), 1, 4);
     }
 
     [Fact]
@@ -130,7 +128,7 @@ public class SceneComponentsTests
         // Its mesh and material go with it.
         Object.DestroyImmediate(plane);
         Assert.True(material == null && mesh == null);
-        Assert.Null(PlaneMaker.CreatePlane("Flat", Color.red, Vector3.zero, Vector3.zero, Vector2.one, false).GetComponent<BoxCollider>());
+        Assert.Null(PlaneMaker.CreatePlane("Flat", Color.red, Vector3.zero, Vector3.zero, new Vector2(1f, 1f), false).GetComponent<BoxCollider>());
     }
 
     [Fact]

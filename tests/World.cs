@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>Opens BuildScene on a saved world made of level data, as the game opens a world the child built.</summary>
@@ -63,10 +65,48 @@ public class World
         return this;
     }
 
-    public void Run(params string[] lines)
+    /// <summary>Straight track along z from z = -6, length + 2 pieces; a building, if given, takes the fourth piece's place (z = 8).</summary>
+    public static World Line(int length, string building = null)
     {
-        foreach (string line in lines) Host.Execute(line);
+        World world = new World();
+        for (int i = 0; i <= length + 1; i++)
+        {
+            if (i == 3 && building != null) world.Add(building, "Buildings", 0f, 8f); else world.Track("Straight4", 0f, -4f + 4f * i);
+        }
+        return world;
     }
 
+    public void Run(params string[] lines) { Host.Run(lines); }
+
     public static Part[] Parts(string name) { return Object.FindObjectsOfType<Part>().Where(p => p.name == name).ToArray(); }
+
+    public static Part One(string name) { return Parts(name).Single(); }
+
+    /// <summary>The animator's bools that are on and triggers that are set, as `show` prints them.</summary>
+    public static string Shown(Animator animator) { return Regex.Match(Renderer.Show(animator.gameObject), @"animator \[([^\]]*)\]").Groups[1].Value; }
+
+    /// <summary>Where the ground point (x, z) is on the screen, as a command's coordinates.</summary>
+    public static string At(float x, float z)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
+        return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", p.x, p.y);
+    }
+}
+
+public static class HostLines
+{
+    public static void Run(this Host host, params string[] lines)
+    {
+        foreach (string line in lines) host.Execute(line);
+    }
+
+    /// <summary>What the game and the stand-ins print (sounds, the mixer, pages opened) while the lines run.</summary>
+    public static string Printed(this Host host, params string[] lines)
+    {
+        StringWriter printed = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(printed);
+        try { host.Run(lines); } finally { System.Console.SetOut(console); }
+        return printed.ToString();
+    }
 }

@@ -1,7 +1,6 @@
-// Stand-in for the InAppBrowser plug-in, a web view over the game. It draws no pages: it keeps and prints the page it opened and the
+// Stand-in for the InAppBrowser plug-in, a web view over the game. It draws no pages: it prints the page it opened and the
 // scripts run in it, and the page's messages back come in through InAppBrowserBridge.SendJSMessage (the host's call line).
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -14,16 +13,12 @@ public static class InAppBrowser
         public string backButtonText;
     }
 
-    public static string openedURL;
-    public static readonly List<string> executedJS = new List<string>();
-
     public static void OpenURL(string url, DisplayOptions options)
     {
-        openedURL = url;
         Console.WriteLine("[InAppBrowser] " + (options.displayURLAsPageTitle ? url : options.pageTitle + " (" + url + ")") + " [" + options.backButtonText + "]");
     }
     public static void OpenURL(string url) { OpenURL(url, new DisplayOptions()); }
-    public static void ExecuteJS(string js) { executedJS.Add(js); Console.WriteLine("[InAppBrowser] js: " + js); }
+    public static void ExecuteJS(string js) { Console.WriteLine("[InAppBrowser] js: " + js); }
 }
 
 public class InAppBrowserBridge : MonoBehaviour

@@ -12,8 +12,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
@@ -38,8 +36,6 @@ namespace UnityEngine.EventSystems
         public Vector3 worldPosition;
         public Vector3 worldNormal;
         public int index;
-        public int sortingOrder;
-        public bool isValid { get { return module != null && gameObject != null; } }
     }
 
     public abstract class BaseRaycaster : UIBehaviour
@@ -66,6 +62,7 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
+        void OnEnable() { current = this; }
         public int pixelDragThreshold = 10;
         public bool sendNavigationEvents = true;
         public GameObject currentSelectedGameObject { get; private set; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource, AudioClip, AudioListener and UnityEngine.Audio's mixer. They keep their state;
+// Stand-in for the Unity engine: AudioSource, AudioClip, AudioListener and UnityEngine.Audio's mixer. Sources keep their state;
 // each sound that starts, each mixer level set and each snapshot moved to is printed (the speaker's stand-in). Blank clips
 // last no time, so only looping sources keep playing.
 using System;
@@ -44,34 +44,26 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        internal AudioMixer mixer;
-        public void TransitionTo(float timeToReach) { mixer.currentSnapshot = this; Console.WriteLine("[Mixer] snapshot " + name); }
+        public void TransitionTo(float timeToReach) { Console.WriteLine("[Mixer] snapshot " + name); }
     }
 
     public class AudioMixer : Object
     {
-        [NonSerialized] readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         [NonSerialized] readonly Dictionary<string, Object> children = new Dictionary<string, Object>();
-        [NonSerialized] internal AudioMixerSnapshot currentSnapshot;
 
         public bool SetFloat(string name, float value)
         {
-            parameters[name] = value;
             Console.WriteLine("[Mixer] " + name + " " + value.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + " dB");
             return true;
         }
-        public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name, out value); }
         public AudioMixerSnapshot FindSnapshot(string name) { return Child<AudioMixerSnapshot>("snapshot:" + name, name); }
         public AudioMixerGroup[] FindMatchingGroups(string subPath) { return new[] { Child<AudioMixerGroup>("group:" + subPath, subPath) }; }
-        /// <summary>For the host: the snapshot the mixer last moved to.</summary>
-        public string CurrentSnapshotName { get { return currentSnapshot != null ? currentSnapshot.name : null; } }
 
         T Child<T>(string key, string childName) where T : Object, new()
         {
             if (!children.TryGetValue(key, out Object child))
             {
                 child = new T { name = childName };
-                if (child is AudioMixerSnapshot s) s.mixer = this;
                 children[key] = child;
             }
             return (T)child;

@@ -15,9 +15,6 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
-        public static float realtimeSinceStartup { get; internal set; }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
-        public static int frameCount { get; internal set; }
     }
 
     public class YieldInstruction { }
@@ -248,8 +245,6 @@ namespace UnityEngine
         internal static void Frame(float dt)
         {
             Time.unscaledDeltaTime = dt;
-            Time.realtimeSinceStartup += dt;
-            Time.frameCount++;
             float scaled = dt * Time.timeScale;
             SceneManagement.SceneManager.LoadPending();
             Canvas.PlaceCameraCanvases();
@@ -355,11 +350,8 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines) if (c.owner == owner && c.routine == routine) c.done = true;
         }
         internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine) { if (routine != null) routine.done = true; }
-        internal static void StopAllCoroutines(MonoBehaviour owner) { foreach (Coroutine c in coroutines) if (c.owner == owner) c.done = true; }
 
         internal static void Invoke(MonoBehaviour mb, string method, float t) { invokes.Add((mb, method, Time.time + t)); }
-        internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.mb == mb && i.method == method); }
 
         internal static void Reset()
         {
@@ -371,7 +363,7 @@ namespace UnityEngine
             Application.quitRequested = false;
             SceneManagement.SceneManager.launched = false;
             TouchScreenKeyboard.current = null;
-            Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
+            Time.time = 0f; Time.deltaTime = 0f; Time.timeScale = 1f;
         }
     }
 }

@@ -44,7 +44,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         public List<PersistentCall> persistentCalls = new List<PersistentCall>();
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
         protected void InvokePersistent(object[] args) { foreach (PersistentCall c in persistentCalls.ToArray()) c.Invoke(args); }
     }
 
@@ -54,7 +53,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke()
         {
             InvokePersistent(new object[0]);

@@ -22,8 +22,6 @@ namespace UnityEngine
         public float distance { get; internal set; }
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public class Collider : Component
@@ -43,7 +41,6 @@ namespace UnityEngine
                 return b;
             }
         }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal virtual void LocalBox(out Vector3 center, out Vector3 halfSize) { center = Vector3.zero; halfSize = Vector3.zero; }
         internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
 
@@ -113,7 +110,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         public float mass = 1f;
         public Vector3 velocity;
         public Vector3 angularVelocity;
@@ -137,8 +133,6 @@ namespace UnityEngine
     public struct JointMotor
     {
         public float targetVelocity;
-        public float force;
-        public bool freeSpin;
     }
 
     /// <summary>With its motor on, turns its body about its axis at the motor's target velocity (degrees a second).</summary>

@@ -58,7 +58,6 @@ namespace UnityEngine
         public Camera worldCamera;
         public float planeDistance = 100f;
         public float scaleFactor = 1f;
-        public int sortingOrder;
 
         internal static void PlaceCameraCanvases()
         {
@@ -100,7 +99,6 @@ namespace UnityEngine
         public Material(Shader shader) { if (shader == null) throw new ArgumentNullException("shader"); this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; properties = new Dictionary<string, object>(source.properties); }
         public void SetColor(string name, Color value) { properties[name] = value; if (name == "_Color") color = value; }
-        public Color GetColor(string name) { return name == "_Color" ? color : properties.TryGetValue(name, out object v) ? (Color)v : default(Color); }
         public void SetTextureOffset(string name, Vector2 offset) { properties[name + "_ST"] = offset; }
         public Vector2 GetTextureOffset(string name) { return properties.TryGetValue(name + "_ST", out object v) ? (Vector2)v : Vector2.zero; }
     }
@@ -210,7 +208,7 @@ namespace UnityEngine
         }
     }
 
-    public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
+    public class MeshFilter : Component { public Mesh mesh; }
 
     public class Renderer : Component
     {
@@ -235,20 +233,16 @@ namespace UnityEngine
             public bool enabled { get { return system.emissionEnabled; } set { system.emissionEnabled = value; } }
         }
         internal bool emissionEnabled = true;
-        public bool playOnAwake = true;
         [NonSerialized] bool playing;
-        [NonSerialized] bool paused;
-        [NonSerialized] int count;
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
         public bool isPlaying { get { return playing; } }
-        public bool isPaused { get { return paused; } }
-        public int particleCount { get { return count; } }
-        public void Play() { playing = true; paused = false; }
+        public void Play() { playing = true; }
         public void Play(bool withChildren) { Play(); if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.Play(); }
-        public void Stop() { playing = false; paused = false; }
-        public void Pause() { paused = true; }
-        public void Clear() { count = 0; }
-        public void Emit(int n) { count += n; }
+        public void Stop() { playing = false; }
+        public void Pause() { playing = false; }
+        /// <summary>No particles are drawn: there are none to clear or emit.</summary>
+        public void Clear() { }
+        public void Emit(int n) { }
     }
 
     public struct AnimatorStateInfo
@@ -256,8 +250,6 @@ namespace UnityEngine
         internal string stateName;
         public bool IsName(string name) { return stateName == name || (stateName != null && stateName.EndsWith("." + name)); }
     }
-
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
     /// <summary>Keeps the parameters that scripts set; there are no clips.</summary>
     public class Animator : Behaviour
@@ -275,13 +267,9 @@ namespace UnityEngine
         public bool GetBool(int id) { return Get(id) is bool b && b; }
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { Set(id, value); }
-        public float GetFloat(string name) { return Get(StringToHash(name)) is float f ? f : 0f; }
         public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
-        public int GetInteger(string name) { return Get(StringToHash(name)) is int i ? i : 0; }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { Set(id, "trigger"); }
-        public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
-        public bool IsTriggerSet(string name) { return Get(StringToHash(name)) is string; }
         public void Play(string stateName) { Enter(stateName); }
         [NonSerialized] readonly List<KeyValuePair<string, float>> states = new List<KeyValuePair<string, float>>();
         [NonSerialized] readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
@@ -328,7 +316,6 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Debug, Application, PlayerPrefs, Screen, Input, TouchScreenKeyboard and Resources.
+// Stand-in for the Unity engine: Debug, Gizmos, Application, PlayerPrefs, Screen, Input and TouchScreenKeyboard.
 using System;
 using System.Collections.Generic;
 
@@ -14,19 +14,12 @@ namespace UnityEngine
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -35,16 +28,14 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string identifier = "com.stand-in.game";
+        public static string bundleIdentifier { get { return "com.stand-in.game"; } }
         public static string persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-stand-in");
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         internal static bool quitRequested;
         /// <summary>Asks the host to stop (PlayerLoop.QuitRequested).</summary>
         public static void Quit() { quitRequested = true; }
-        /// <summary>The device's browser or store is the host's: the address is printed and kept in openedURLs.</summary>
-        public static void OpenURL(string url) { openedURLs.Add(url); Console.WriteLine("[OpenURL] " + url); }
-        public static readonly List<string> openedURLs = new List<string>();
+        /// <summary>The device's browser or store is the host's: the address is printed.</summary>
+        public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
     }
 
     /// <summary>Kept in a JSON file under Application.persistentDataPath, written on every change.</summary>
@@ -81,7 +72,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void Save() { }
     }
 
@@ -92,13 +82,11 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     /// <summary>Keys and typed text come from the host (PlayerLoop.PressKey, PlayerLoop.Type) and last one frame; the mouse and
@@ -115,7 +103,6 @@ namespace UnityEngine
             Touch touch = touches[i];
             touch.deltaPosition += position - touch.position;
             touch.position = position;
-            touch.phase = TouchPhase.Moved;
             touches[i] = touch;
             pointer = position;
         }
@@ -123,7 +110,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             pressed = false;
-            for (int i = 0; i < touches.Count; i++) touches[i] = new Touch { fingerId = touches[i].fingerId, position = touches[i].position, phase = TouchPhase.Stationary };
+            for (int i = 0; i < touches.Count; i++) touches[i] = new Touch { fingerId = touches[i].fingerId, position = touches[i].position };
         }
         internal static void Reset() { touches.Clear(); pressed = false; }
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();

@@ -158,7 +158,7 @@ public class GiftManager : MonoBehaviour {
 		{
 			announcementPic = www.texture;
 			// Assign the announcement image to the image on the announcement window
-			Image img = updateWindow.transform.Find("Window").Find("Main").Find("DownloadedImage").gameObject.GetComponent<Image>();
+			Image img = updateWindow.transform.FindChild("Window").FindChild("Main").FindChild("DownloadedImage").gameObject.GetComponent<Image>();
 			img.sprite = Sprite.Create(announcementPic, new Rect(Vector2.zero, new Vector2(announcementPic.width, announcementPic.height)), img.GetComponent<RectTransform>().pivot);
 			giftIcon.SetActive(true);
 		}

@@ -9,7 +9,6 @@ using UnityEngine;
 public static class Tutorial
 {
     private static readonly Dictionary<string, Part> tutorialParts = new Dictionary<string, Part>();
-    private static Part pickedUpTrack;
 
     static Tutorial()
     {
@@ -27,9 +26,9 @@ public static class Tutorial
         }
     }
 
+    // CreatePartButton tells the tutorial of the track the child picked up; the tutorial's steps follow its own events.
     public static void OnPickedUpTrack(Part track)
     {
-        pickedUpTrack = track;
     }
 
     public static void RegisterTutorialPart(string label, Part part)

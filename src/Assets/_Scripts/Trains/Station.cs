@@ -25,11 +25,8 @@ public class Station : PartComponent, IHUDComponent
         _attachedHUD = null;
     }
 
-    /// <summary>Whether the player looks after the station (its view and HUD are open); a train docked at a watched station waits for Go.</summary>
-    public bool IsPlayerInControl { get; private set; }
-
+    // CameraView tells the station when its view opens or closes; the waiting at a watched station is PathingDockingHelper's.
     public void SetPlayerInControl(bool inControl)
     {
-        IsPlayerInControl = inControl;
     }
 }

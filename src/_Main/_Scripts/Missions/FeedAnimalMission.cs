@@ -32,16 +32,7 @@ public class FeedAnimalMission : Mission
 
     public override void ShowMissionBubble(bool show)
     {
-        if (bubble == null && show)
-        {
-            bubble = MissionBubble.Create(missionTarget.Transform.position + Vector3.up);
-            bubble.transform.parent = missionTarget.Transform;
-            bubble.SetContent((GameObject)Object.Instantiate(Resources.Load("GUI/SpeachBubble/BubbleContent/BubbleContentHay")));
-        }
-        else if (bubble != null)
-        {
-            bubble.Show(show);
-        }
+        ShowMissionBubble(show, "Hay", 1f);
     }
 
     public override void OnDestroy()

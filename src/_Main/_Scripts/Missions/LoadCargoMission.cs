@@ -39,16 +39,7 @@ public class LoadCargoMission : Mission
 
     public override void ShowMissionBubble(bool show)
     {
-        if (bubble == null && show)
-        {
-            bubble = MissionBubble.Create(missionTarget.Transform.position + Vector3.up * 3f);
-            bubble.transform.parent = missionTarget.Transform;
-            bubble.SetContent((GameObject)Object.Instantiate(Resources.Load("GUI/SpeachBubble/BubbleContent/BubbleContent" + targetCargoName)));
-        }
-        else if (bubble != null)
-        {
-            bubble.Show(show);
-        }
+        ShowMissionBubble(show, targetCargoName, 3f);
     }
 
     public override void OnDestroy()

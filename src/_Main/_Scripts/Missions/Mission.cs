@@ -45,6 +45,21 @@ public abstract class Mission
     {
     }
 
+    // The bubble over the target (made the first time it shows) with the bubble content of that name in it.
+    protected void ShowMissionBubble(bool show, string content, float height)
+    {
+        if (bubble == null && show)
+        {
+            bubble = MissionBubble.Create(missionTarget.Transform.position + Vector3.up * height);
+            bubble.transform.parent = missionTarget.Transform;
+            bubble.SetContent((GameObject)Object.Instantiate(Resources.Load("GUI/SpeachBubble/BubbleContent/BubbleContent" + content)));
+        }
+        else if (bubble != null)
+        {
+            bubble.Show(show);
+        }
+    }
+
     public virtual void OnDestroy()
     {
     }

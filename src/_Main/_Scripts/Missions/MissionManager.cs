@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Knows the parts in the world that missions can use (locations, vehicles, cranes, cargo and characters)
+/// Knows the parts in the world that missions can use (locations and cargo)
 /// and the queue of parts waiting to be given a mission. In play mode a part in the queue gets a mission of a kind
 /// whose preconditions exist and that it can take, and shows its bubble.
 /// </summary>
@@ -14,10 +14,7 @@ public static class MissionManager
     }
 
     private static readonly List<Part> locations = new List<Part>();
-    private static readonly List<Part> vehicles = new List<Part>();
-    private static readonly List<Part> cranes = new List<Part>();
     private static readonly List<Part> cargo = new List<Part>();
-    private static readonly List<Part> characters = new List<Part>();
     private static readonly List<Part> missionTargetQueue = new List<Part>();
 
     public static List<Part> LocationsInWorld
@@ -27,13 +24,14 @@ public static class MissionManager
 
     public static void RegisterLocation(Part part) { Register(locations, part); }
     public static void UnregisterLocation(Part part) { Unregister(locations, part); }
-    public static void RegisterVehicle(Part part) { Register(vehicles, part); }
-    public static void UnregisterVehicle(Part part) { Unregister(vehicles, part); }
-    public static void RegisterCrane(Part part) { Register(cranes, part); }
     public static void RegisterCargo(Part part) { Register(cargo, part); }
     public static void UnregisterCargo(Part part) { Unregister(cargo, part); }
-    public static void RegisterCharacter(Part part) { Register(characters, part); }
-    public static void UnregisterCharacter(Part part) { Unregister(characters, part); }
+    // No mission looks for vehicles, cranes or characters: there is nothing to keep of them, and one that leaves leaves the queue.
+    public static void RegisterVehicle(Part part) { }
+    public static void UnregisterVehicle(Part part) { missionTargetQueue.Remove(part); }
+    public static void RegisterCrane(Part part) { }
+    public static void RegisterCharacter(Part part) { }
+    public static void UnregisterCharacter(Part part) { missionTargetQueue.Remove(part); }
 
     public static void AddPartToMissionTargetQueue(Part part)
     {

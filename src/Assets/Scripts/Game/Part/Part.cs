@@ -31,7 +31,6 @@ public class Part : MonoBehaviour
     private PartMover partMover;
     private CollisionDetectionHelper collisionDetector;
     private Ghost ghost;
-    private SelectionEffect selectionEffect;
     private Vehicle vehicle;
     private AI ai;
     private Character character;
@@ -127,7 +126,8 @@ public class Part : MonoBehaviour
     public Ghost Ghost { get { return ghost; } }
     public void MakeGhost(Ghost newGhost) { ghost = newGhost; }
 
-    public void MakeSelectionEffect(SelectionEffect effect) { selectionEffect = effect; }
+    // The selection effect follows the selection events itself; the part keeps nothing of it.
+    public void MakeSelectionEffect(SelectionEffect effect) { }
 
     public void ShowShadow(bool show)
     {
