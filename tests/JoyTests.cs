@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -88,12 +87,8 @@ public class JoyTests
         World world = Line(5);
         world.Add("Monkey", "Nature", -6f, 0f);
         world.Open();
-        StringWriter printed = new StringWriter();
-        TextWriter console = System.Console.Out;
-        System.Console.SetOut(printed);
-        world.Run("click PartsGroup/Monkey", "click PartsGroup/Monkey", "call PartsGroup/Monkey ThievingMonkey OnAnimationEnded", "click PartsGroup/Monkey");
-        System.Console.SetOut(console);
-        Assert.Equal(2, printed.ToString().Split("MonkeyIdle").Length - 1);
+        string printed = world.Host.Printed("click PartsGroup/Monkey", "click PartsGroup/Monkey", "call PartsGroup/Monkey ThievingMonkey OnAnimationEnded", "click PartsGroup/Monkey");
+        Assert.Equal(2, printed.Split("MonkeyIdle").Length - 1);
     }
 
     [Fact]
