@@ -174,14 +174,14 @@ public class BuildModeTests
     public void TheBuildCameraPansWithinItsBoundsAndPinchZooms()
     {
         StartNewWorld();
-        host.Run("drag BuildCamera 600 360 500 360");
+        host.Run("drag BuildCamera 640 360 600 360 500 360");
         float panned = Camera.main.transform.position.x;
         Assert.True(panned > 2f);
 
-        host.Run("drag BuildCamera 100 360 1000 360 100 360 1000 360 100 360 1000 360 100 360", "wait 2");
+        host.Run("drag BuildCamera 640 360 100 360 1000 360 100 360 1000 360 100 360 1000 360 100 360", "wait 2");
         Assert.True(Camera.main.transform.position.x < 30f);
 
-        host.Run("down BuildCamera 500 360", "drag BuildCamera 700 360 800 360", "up");
+        host.Run("down BuildCamera 500 360", "drag BuildCamera 640 360 700 360 800 360", "up");
         Assert.Equal(5f, Camera.main.orthographicSize, 3);
     }
 
@@ -203,11 +203,11 @@ public class BuildModeTests
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
 
-        host.Run("drag BuildCamera " + At(8f, 0f), "wait 0.1");
+        host.Run("drag BuildCamera 640 360 " + At(8f, 0f), "wait 0.1");
         Near(new Vector3(8f, 0f, 0f), Parts("Straight4").Single().Transform.position);
         Assert.Equal(0f, Camera.main.transform.position.x, 3);
 
-        host.Run("drag BuildCamera 600 360 500 360");
+        host.Run("drag BuildCamera 640 360 600 360 500 360");
         Assert.True(Camera.main.transform.position.x > 2f);
         Near(new Vector3(8f, 0f, 0f), Parts("Straight4").Single().Transform.position);
     }

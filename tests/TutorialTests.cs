@@ -74,7 +74,7 @@ public class TutorialTests
         Assert.True(Host.Find("BuildGUI/Scroll/ButtonPanel(Clone)#3").activeSelf);
 
         Vector3 camera = Camera.main.transform.position;
-        host.Run("drag BuildCamera 600 300 300 300");
+        host.Run("drag BuildCamera 640 360 600 300 300 300");
         Assert.Equal(camera, Camera.main.transform.position);
 
         int parts = World.Parts("Curve4").Length + World.Parts("Straight4").Length;
