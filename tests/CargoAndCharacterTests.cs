@@ -47,11 +47,13 @@ public class CargoAndCharacterTests
     public void TheCraneLiftsCargoOffTheDockedWagonAndSetsItDown()
     {
         World world = Line(5, "Crane");
-        PartStateData loco = world.Train(0f, 0f, 1, 0.4f, "CargoWagon");
+        PartStateData loco = world.Train(0f, 0f, 2, 0.4f, "CargoWagon");
         world.Contain(world.Wagon(loco, 0), "Crate", "Cargo", 0);
+        world.Contain(world.Wagon(loco, 1), "HayBale", "Cargo", 0);
         world.Open();
         world.Run("wait 13");
-        CargoContainer wagon = One("CargoWagon").CargoContainer;
+        CargoContainer wagon = Parts("CargoWagon").Single(w => w.CargoContainer.GetCargoInSlot(0) == One("Crate")).CargoContainer;
+        Vector3 hook = One("Crane").Crane.magnet.position;
         Assert.Same(Loco().Vehicle, One("Crane").VehicleDockingSpot.DockedVehicle);
 
         world.Run("click PartsGroup/Crane", "wait 0.5", "click CraneYellowHUD(Clone)/Lift", "wait 1.5");
@@ -59,6 +61,10 @@ public class CargoAndCharacterTests
         world.Run("down CraneYellowHUD(Clone)/Rotation 200 110", "wait 8", "up", "click CraneYellowHUD(Clone)/Lift", "wait 1.5");
         Assert.NotNull(One("Crane").CargoContainer.GetCargoInSlot(0));
 
+        // Switch wagon moves the train on until the hay bale's wagon is under the crane, and it waits there.
+        world.Run("click CraneYellowHUD(Clone)/SwitchWagon", "wait 10");
+        Assert.Same(Loco().Vehicle, One("Crane").VehicleDockingSpot.DockedVehicle);
+        Assert.Equal(hook.z, One("HayBale").Transform.position.z, 1);
         world.Run("click CraneYellowHUD(Clone)/Go", "wait 2");
         Assert.True(One("Crane").VehicleDockingSpot.IsFree());
     }
