@@ -169,11 +169,10 @@ public static class Scenes
         Animator cameraAnimator = cameraObject.GetComponent<Animator>();
         cameraAnimator.AddState("Profiles", "CameraDown", false);
         cameraAnimator.AddState("Levels", "CameraDown", true);
-        foreach (bool down in new[] { false, true })
-        {
-            cameraAnimator.AddEvent(down ? "Levels" : "Profiles", quitOnEscape.gameObject, "SetActive", down ? "false" : "true");
-            cameraAnimator.AddEvent(down ? "Levels" : "Profiles", goBackFromLevelSelect, down ? "AddListener" : "RemoveListener");
-        }
+        cameraAnimator.AddEvent("Profiles", quitOnEscape.gameObject, "SetActive", "true");
+        cameraAnimator.AddEvent("Profiles", goBackFromLevelSelect, "RemoveListener");
+        cameraAnimator.AddEvent("Levels", quitOnEscape.gameObject, "SetActive", "false");
+        cameraAnimator.AddEvent("Levels", goBackFromLevelSelect, "AddListener");
         for (int i = 0; i < 3; i++)
         {
             GameObject slotObject = Child(transition.profilesGroup, "Slot" + i);
