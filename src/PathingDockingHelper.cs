@@ -417,7 +417,7 @@ public class PathingDockingHelper : MonoBehaviour
                     _currentCargoIndex = _followerIndexWithCargoContainers.Count - 1;
                 }
             }
-            else if (dockingPart.IsStation)
+            else if (dockingPart.IsStation && _currentCharacterIndex > -1)
             {
                 _currentCharacterIndex = 0;
             }

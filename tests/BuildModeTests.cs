@@ -130,6 +130,14 @@ public class BuildModeTests
         Assert.Same(Parts("Straight4").Single(), flipped.snapPoints[0].ConnectedSnapPoint.Part);
         Near(new Vector3(-4f, 0f, 6f), flipped.snapPoints[1].Position);
         Assert.Equal("7", Count(Curve));
+
+        // A turn that would put the curve's end onto a tree is passed over.
+        host.Run("click BuildGUI/Tabs/Nature");
+        DragOut("\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)\"", -10f, -4f);
+        host.Run("click BuildGUI/Tabs/Tracks");
+        DragOut(Curve, -12.7f, -0.6f);
+        host.Run("click PartsGroup/Curve4");
+        Assert.Equal(180f, Parts("Curve4").Single().Transform.rotation.eulerAngles.y, 3);
     }
 
     [Fact]

@@ -70,6 +70,22 @@ public class CargoAndCharacterTests
     }
 
     [Fact]
+    public void TheCraneKeepsCargoThatHasNoPlaceOnTheVehicleUnderIt()
+    {
+        World world = Line(5, "Crane");
+        world.Contain(world.Level.parts.Single(p => p.partPrefabName == "Crane"), "Crate", "Cargo", 0);
+        world.Train(0f, 8f, 0, 0f);
+        world.Open();
+        // The crate is lifted off the ground, turned over the locomotive and let go: it stays on the hook.
+        world.Run("click PartsGroup/Crane", "wait 0.5", "down CraneYellowHUD(Clone)/Rotation 200 110", "wait 8", "up", "click CraneYellowHUD(Clone)/Lift", "wait 1.5",
+            "drag CraneYellowHUD(Clone)/Rotation 340 110 " + string.Join(" ", Enumerable.Repeat("480 110", 40)), "wait 1", "click CraneYellowHUD(Clone)/Lift", "wait 1.5");
+        Assert.Equal("CargoSpot", One("Crate").Transform.parent.name);
+        // The crane works on: back over the ground it sets the crate down.
+        world.Run("down CraneYellowHUD(Clone)/Rotation 200 110", "wait 8", "up", "click CraneYellowHUD(Clone)/Lift", "wait 1.5");
+        Assert.Same(One("Crate"), One("Crane").CargoContainer.GetCargoInSlot(0));
+    }
+
+    [Fact]
     public void CargoGoesIntoAWagonThatHasRoomForIt()
     {
         World world = Line(5, "Station");

@@ -123,5 +123,6 @@ public class RoundTripTests
         Assert.Equal("Girl", train.FollowerAIs[1].Part.CharacterContainer.characterSlots[1].GetCharacter().name);
         Assert.Equal("Boy", World.Parts("Station").Single().CharacterContainer.characterSlots[0].GetCharacter().name);
         Assert.Equal("SnapPointBranch", World.Parts("SwitchRight").Single().snapPoints[0].CurrentPath.to.name);
+        Assert.Contains("Turn", World.Shown(Host.Find("PartsGroup/SwitchRight/Arrow").GetComponent<Animator>()));
     }
 }

@@ -57,7 +57,7 @@ public class CraneSmall : Crane {
 			// ground drop off
 			if(Physics.Raycast(cargoSpot.position, -cargoSpot.up, out hit, 1.0f, Layers.vehicleMask)) {
 				Part part = hit.collider.Part();
-				if((part.IsCharacterContainer && part.CharacterContainer.IsEmpty()) || !part.IsCharacterContainer) {
+				if(part.IsCargoContainer && ((part.IsCharacterContainer && part.CharacterContainer.IsEmpty()) || !part.IsCharacterContainer)) {
 					if(part.CargoContainer.TryAddCargo(_heldCargo.Part)) { // make sure no character is dropped onto an occupied space
 						_heldCargo = null;
 					}

@@ -52,10 +52,10 @@ public class WorldGrid : MonoBehaviour
 		Vector3 retval = Vector3.zero;
 		if (instance != null)
 		{
-			float x = instance.gridOrigin.x + Mathf.Round(position.x / instance.gridSize);
-			float z = instance.gridOrigin.z + Mathf.Round(position.z / instance.gridSize);
+			float x = instance.gridOrigin.x + Mathf.Round((position.x - instance.gridOrigin.x) / instance.gridSize) * instance.gridSize;
+			float z = instance.gridOrigin.z + Mathf.Round((position.z - instance.gridOrigin.z) / instance.gridSize) * instance.gridSize;
 
-			retval = new Vector3(x * instance.gridSize, instance.gridOrigin.y, z * instance.gridSize);
+			retval = new Vector3(x, instance.gridOrigin.y, z);
 
 			if(!ignoreBounds)
 				retval = GetPositionWithinBounds(retval);

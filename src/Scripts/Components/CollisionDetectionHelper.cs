@@ -119,13 +119,14 @@ public class CollisionDetectionHelper : PartComponent
 
     private Vector3 DetermineForceToGridOffset(BoxCollider box, Vector3 correctionOffset)
     {
-        Vector3 centerPos = box.transform.position + box.center;
+        Vector3 centerPos = box.transform.TransformPoint(box.center);
+        Vector3 size = Vector3.Scale(box.size, box.transform.lossyScale);
         Quaternion angle = box.transform.rotation;
 
 
         Vector3 colDot1 = (centerPos) + correctionOffset; // center
-        colDot1.x -= (box.size.x / 2);
-        colDot1.z += (box.size.z / 2);
+        colDot1.x -= (size.x / 2);
+        colDot1.z += (size.z / 2);
         colDot1 = RotateAroundPivot(colDot1, centerPos + correctionOffset, angle);
         Vector3 point = WorldGrid.GetPositionWithinBounds2(colDot1);
         correctionOffset += new Vector3((point.x - colDot1.x), 0, (point.z - colDot1.z));
@@ -133,22 +134,22 @@ public class CollisionDetectionHelper : PartComponent
 
 
         Vector3 colDot2 = centerPos + correctionOffset; // center
-        colDot2.x += (box.size.x / 2);
-        colDot2.z += (box.size.z / 2);
+        colDot2.x += (size.x / 2);
+        colDot2.z += (size.z / 2);
         colDot2 = RotateAroundPivot(colDot2, centerPos + correctionOffset, angle);
         point = WorldGrid.GetPositionWithinBounds2(colDot2);
         correctionOffset += new Vector3((point.x - colDot2.x), 0, (point.z - colDot2.z));
 
         Vector3 colDot3 = (centerPos) + correctionOffset; // center
-        colDot3.x += (box.size.x / 2);
-        colDot3.z -= (box.size.z / 2);
+        colDot3.x += (size.x / 2);
+        colDot3.z -= (size.z / 2);
         colDot3 = RotateAroundPivot(colDot3, centerPos + correctionOffset, angle);
         point = WorldGrid.GetPositionWithinBounds2(colDot3);
         correctionOffset += new Vector3((point.x - colDot3.x), 0, (point.z - colDot3.z));
 
         Vector3 colDot4 = centerPos + correctionOffset; // center
-        colDot4.x -= (box.size.x / 2);
-        colDot4.z -= (box.size.z / 2);
+        colDot4.x -= (size.x / 2);
+        colDot4.z -= (size.z / 2);
         colDot4 = RotateAroundPivot(colDot4, centerPos + correctionOffset, angle);
         point = WorldGrid.GetPositionWithinBounds2(colDot4);
         correctionOffset += new Vector3((point.x - colDot4.x), 0, (point.z - colDot4.z));
@@ -235,31 +236,32 @@ public class CollisionDetectionHelper : PartComponent
     {
 
         Vector3[] corners = new Vector3[4];
-        Vector3 centerPos = box.transform.position + box.center;
+        Vector3 centerPos = box.transform.TransformPoint(box.center);
+        Vector3 size = Vector3.Scale(box.size, box.transform.lossyScale);
         Quaternion angle = box.transform.rotation;
 
 
         Vector3 colDot1 = centerPos; // center
-        colDot1.x -= (box.size.x / 2);
-        colDot1.z += (box.size.z / 2);
+        colDot1.x -= (size.x / 2);
+        colDot1.z += (size.z / 2);
         colDot1 = RotateAroundPivot(colDot1, centerPos, angle);
         corners[0] = colDot1;
 
         Vector3 colDot2 = centerPos; // center
-        colDot2.x += (box.size.x / 2);
-        colDot2.z += (box.size.z / 2);
+        colDot2.x += (size.x / 2);
+        colDot2.z += (size.z / 2);
         colDot2 = RotateAroundPivot(colDot2, centerPos, angle);
         corners[1] = colDot2;
 
         Vector3 colDot3 = centerPos; // center
-        colDot3.x += (box.size.x / 2);
-        colDot3.z -= (box.size.z / 2);
+        colDot3.x += (size.x / 2);
+        colDot3.z -= (size.z / 2);
         colDot3 = RotateAroundPivot(colDot3, centerPos, angle);
         corners[2] = colDot3;
 
         Vector3 colDot4 = centerPos; // center
-        colDot4.x -= (box.size.x / 2);
-        colDot4.z -= (box.size.z / 2);
+        colDot4.x -= (size.x / 2);
+        colDot4.z -= (size.z / 2);
         colDot4 = RotateAroundPivot(colDot4, centerPos, angle);
         corners[3] = colDot4;
 
@@ -294,8 +296,8 @@ public class CollisionDetectionHelper : PartComponent
             }
         }
 
-        Ray centerToAbove = new Ray((centerPos) - (Vector3.up * box.size.y), Vector3.up);
-        RaycastHit[] hitsOfTop = Physics.RaycastAll(centerToAbove, box.size.y, Layers.buildModeMask);
+        Ray centerToAbove = new Ray((centerPos) - (Vector3.up * size.y), Vector3.up);
+        RaycastHit[] hitsOfTop = Physics.RaycastAll(centerToAbove, size.y * 1.5f, Layers.buildModeMask);
         for (int h = 0; h < hitsOfTop.Length; h++)
         {
             if (!cols.Contains(hitsOfTop[h].collider))

@@ -80,7 +80,7 @@ public class BezierTraveler : MonoBehaviour {
         else
         {
             toReturn = currentIndex - 1;
-            toReturn = toReturn < 0 ? toReturn * -1 : toReturn;
+            toReturn = toReturn < 0 ? _curves.Count - 1 : toReturn;
         }
 
         return toReturn;

@@ -514,7 +514,7 @@ public class PathingAI : AI
 		// Sometimes we moved more distance than we had available, in which case we add that extra distance here
 		if (_elapsedTime < 0f || _elapsedTime > 1f)
 		{
-			float num5 = (num2 - num4) * _currentPath.curve.GeneratedLength;
+			float num5 = num2 * _currentPath.curve.GeneratedLength - num4;
 			_travelDistance = num5;
 			UpdateForwardHistory(_currentPath);
 			part.CeaseBlock(_currentPath.to.Part);

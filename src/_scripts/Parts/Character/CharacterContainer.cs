@@ -97,6 +97,7 @@ public class CharacterContainer : PartComponent {
 
     public void HandleOnTrainStartingEvent(Vehicle train) {
         if(TrainSetManager.ArePartOfSameSet(part, train.Part)) {
+            slotsLocked = true;
             EnableCharacterPickup(false);
         }
     }
@@ -225,7 +226,7 @@ public class CharacterContainer : PartComponent {
     /// </summary>
     /// <param name="part"></param>
     public bool CanContain(Part part) {
-        return part.IsCharacter && (!part.IsAnimal && canContainHumans || part.IsAnimal && canContainAnimals) && HasEmptySlot();
+        return part.IsCharacter && (!part.IsAnimal && canContainHumans || part.IsAnimal && canContainAnimals) && HasEmptySlotForCharacter(part.Character);
     }
 
     /// <summary>

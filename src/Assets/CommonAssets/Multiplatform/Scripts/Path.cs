@@ -148,7 +148,7 @@ namespace Ixrinix {
 					SnapPoint nextSnapPoint = (exitSnapPoint == parallelPath.to) ? parallelPath.from : parallelPath.to;//jump from parallel path to parallel path
 					Path nextPath = nextSnapPoint.FindPathWithCurve(parallelPath.curve);
 					
-					if(nextPath.isReversed != trailingPath.isReversed) {
+					if(nextPath != null && nextPath.isReversed != trailingPath.isReversed) {
 						nextSnapPoint = (exitSnapPoint == parallelPath.to) ? parallelPath.to : parallelPath.from;
 						nextPath = nextSnapPoint.FindPathWithCurve(parallelPath.curve);
 					}

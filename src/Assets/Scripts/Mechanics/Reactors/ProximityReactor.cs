@@ -16,7 +16,9 @@
 
 		void Start () {
 			int mask = DetermineLayerMask();
-			ProximityCheck(center, radius, mask, out _partsHitThisFrame);
+			_partsHitThisFrame = new List<Part>();
+			if(center != null)
+				ProximityCheck(center, radius, mask, out _partsHitThisFrame);
 			_partsInProximityLastFrame = _partsHitThisFrame;
 		}
 

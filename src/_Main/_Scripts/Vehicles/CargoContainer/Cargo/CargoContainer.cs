@@ -57,7 +57,7 @@ public class CargoContainer : PartComponent
                     return true;
                 }
 
-                if (GameController.InTrainGarageMode)
+                if (GameController.InTrainGarageMode && !HasFreeSlot())
                 {
                     //Replace resource 
                     GameObject.Destroy(cargoSlots[i].GetChild(0).gameObject);

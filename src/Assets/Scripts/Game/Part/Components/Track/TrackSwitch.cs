@@ -47,6 +47,8 @@ public class TrackSwitch : PartComponent
                 switchAnimator.SetBool(_flippedHash, flipped);
                 switchAnimator.SetTrigger(_turnHash);
             }
+            arrowAnimator.SetBool(_flippedHash, flipped);
+            arrowAnimator.SetTrigger(_turnHash);
         }
     }
 
