@@ -75,9 +75,9 @@ public class AudioSourcePool : MonoBehaviour
         {
             if (!_audioSources3D[i].isPlaying)
             {
+                _followTransforms[i] = followTransform;
                 if (followTransform != null)
                 {
-                    _followTransforms[i] = followTransform;
                     _audioSources3D[i].transform.position = followTransform.position;
                 }
                 source = _audioSources3D[i];

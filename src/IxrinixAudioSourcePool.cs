@@ -77,9 +77,9 @@ public class IxrinixAudioSourcePool : MonoBehaviour
         {
             if (!_audioSources3D[i].isPlaying)
             {
+                _followTransforms[i] = followTransform;
                 if (followTransform != null)
                 {
-                    _followTransforms[i] = followTransform;
                     _audioSources3D[i].transform.position = followTransform.position;
                 }
                 audioSource = _audioSources3D[i];

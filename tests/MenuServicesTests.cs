@@ -147,6 +147,16 @@ public class MenuServicesTests : IDisposable
         Start();
         Assert.Equal(64, Host.Find("Canvas/CrossPromo/MoreApps").GetComponent<Image>().overrideSprite.texture.width);
         Assert.Equal(1, Requests("/xp.png"));
+
+        // A new address, or a file that is gone, is downloaded again.
+        Serve("/fbutton", 303, "", "https://icons.example/xp2.png");
+        Serve("/xp2.png", new Texture2D(32, 32).EncodeToPNG());
+        Start();
+        Assert.Equal(32, Host.Find("Canvas/CrossPromo/MoreApps").GetComponent<Image>().overrideSprite.texture.width);
+        File.Delete(Path.Combine(data, "OverrideButtonXP.png"));
+        Start();
+        Assert.True(Active("Canvas/CrossPromo/MoreApps"));
+        Assert.Equal(2, Requests("/xp2.png"));
     }
 
     [Theory]

@@ -95,6 +95,7 @@ public class CrossPromo : MonoBehaviour
         {
             Debug.LogWarning(string.Format("WWW error: {0}\nFailed to contact cross promotion service: {1}", www.error,pageUrl));
         }
+        www.Dispose();
     }
 
     private void PrintResponseHeaders(Dictionary<string, string> responseHeaders)
@@ -239,7 +240,7 @@ public class CrossPromo : MonoBehaviour
         string overrideIconUrl = PlayerPrefs.GetString(overrideIconPPKey, string.Empty);
         bool alreadyHaveIcon = !string.IsNullOrEmpty(overrideIconUrl) && overrideIconUrl.Equals(iconUrl);
 
-        if (!alreadyHaveIcon && !WonderIO.FileExists(overrideIconFileName))
+        if (!alreadyHaveIcon || !WonderIO.FileExists(overrideIconFileName + ".png"))
         {
             Debug.Log("Downloading XP icon from: " + iconUrl);
 
@@ -261,6 +262,7 @@ public class CrossPromo : MonoBehaviour
             {
                 Debug.Log(string.Format("WWW error: {0}\nFailed to download override cross promo icon from: {1}", www.error, iconUrl));
             }
+            www.Dispose();
         } else
         {
             Debug.Log("Using cached XP icon");

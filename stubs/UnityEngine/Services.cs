@@ -54,7 +54,7 @@ namespace UnityEngine
     /// (e.g. "http://127.0.0.1:8080") sends every request to that address with the URL's path; with no network
     /// (Application.internetReachability) a request fails at once.
     /// </summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public static string redirectTo;
         static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient(
@@ -107,6 +107,8 @@ namespace UnityEngine
         public string text { get { Finish(); return System.Text.Encoding.UTF8.GetString(body); } }
         public Texture2D texture { get { Finish(); Texture2D t = new Texture2D(2, 2); t.LoadImage(body); return t; } }
         public Dictionary<string, string> responseHeaders { get { Finish(); return headers; } }
+        /// <summary>Lets go of the answer.</summary>
+        public void Dispose() { if (request != null && request.IsCompletedSuccessfully) request.Result.Item1.Dispose(); }
     }
 }
 

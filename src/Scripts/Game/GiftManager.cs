@@ -23,7 +23,8 @@ public class GiftManager : MonoBehaviour {
 
 	private void Start()
 	{
-		platform = "android";
+		if(Application.platform != RuntimePlatform.IPhonePlayer)
+			platform = "android";
 		giftIcon.SetActive (false);
 		GameEventManager.onGiftCeremonyFromUpdateCompleted += OnGiftCeremonyCompleted;
 		StartCoroutine (CheckLatestGameVersionWithServer ());
@@ -125,6 +126,7 @@ public class GiftManager : MonoBehaviour {
 			if(bucketAddress == null || !int.TryParse(versionStr, out parsedVersion) || !System.DateTime.TryParse(releaseDateStr, out parsedReleaseDate))
 			{
 				Debug.Log("[WWWError] Unexpected announcement response");
+				www.Dispose();
 				yield break;
 			}
 			latestGameVersion = parsedVersion;
@@ -147,6 +149,7 @@ public class GiftManager : MonoBehaviour {
 		{
 			Debug.Log("[WWWError] " + www.error);
 		}		
+		www.Dispose();
 	}
 
 	IEnumerator DownloadAndShowUpdateAnnouncement()
@@ -166,6 +169,7 @@ public class GiftManager : MonoBehaviour {
 		{
 			Debug.Log("[WWWError] " + www.error);
 		}
+		www.Dispose();
 	}
 
 	void SetGraphicsForGiftIcon(bool byServerCallBack)

@@ -58,7 +58,9 @@ public static class SaveLoadManager
         WonderIO.SaveObject(levelData, levelName);
         if (savePreview)
         {
-            WonderIO.SaveImagePNG(TakePreview(Screen.width / 4, Screen.height / 4), levelName + "_PREVIEW");
+            Texture2D preview = TakePreview(Screen.width / 4, Screen.height / 4);
+            WonderIO.SaveImagePNG(preview, levelName + "_PREVIEW");
+            Object.Destroy(preview);
         }
         profile.UpdateInventory();
         UserProfileManager.SaveUserProfile(profile, false);

@@ -161,6 +161,10 @@ public class ProfileEditor : MonoBehaviour
             yield return null;
         }
         ShowEditNamePannedView(false);
+        if (keyboard.wasCanceled)
+        {
+            avatarPortrait.userNameText.text = profileToEdit.userName;
+        }
         profileToEdit.userName = avatarPortrait.userNameText.text;
         typeRoutine = null;
     }

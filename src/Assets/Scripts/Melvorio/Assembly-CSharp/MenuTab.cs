@@ -124,7 +124,7 @@ public class MenuTab : MonoBehaviour, IPointerClickHandler
 				buttonHeight += menuButtons[i].rectTransform.sizeDelta.y;
 			}
 			// Adjust the height so that it doesn't lie at the bottom of the screen.
-			var sizeAdjust = (buttonHeight-menuContentScreenHeight/2.5f);
+			var sizeAdjust = Mathf.Max(buttonHeight-menuContentScreenHeight/2.5f, 0f);
 
 			if( sizeAdjust < boundaryHeight && sizeAdjust < menuContentHeight )
 				panelRectTransform.anchoredPosition = new Vector2( 0f, sizeAdjust );

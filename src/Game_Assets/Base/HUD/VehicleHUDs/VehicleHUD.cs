@@ -34,6 +34,10 @@ public class VehicleHUD : HUD {
 
 
 
+	private void OnDestroy(){
+		TutorialEventManager.Instance.onTrainDetectedDockingSpotEvent -= HandleTrainDetectedStationTutorialEvent;
+	}
+
 	public override void Activate(Part part){
 
 		if (part.IsVehicle) {

@@ -108,9 +108,7 @@ public class CraneHUD : HUD {
 
 	private void RemoveOnDragEndEventTrigger(){
 		if (_dragEndEntry != null) {
-			_dragEndEntry.callback.RemoveListener (delegate(BaseEventData eventData) {
-				OnSliderDragEnd();
-			});
+			_dragEndEntry.callback.RemoveAllListeners ();
 			_rotationSliderDragEnd.triggers.Remove (_dragEndEntry);
 		}
 	}

@@ -145,7 +145,9 @@ public class CreatePartButton : MonoBehaviour, UnityEngine.EventSystems.IBeginDr
 					if (GameController.InteractionLock.IsOpen) {
 						if (Tutorial.TutorialInProgress && inputAllowedDuringTutorial) {
 							forwardEventTarget = SpawnPart(eventData);
-							Tutorial.OnPickedUpTrack(forwardEventTarget.GetComponent<Part>());
+							if (forwardEventTarget != null) {
+								Tutorial.OnPickedUpTrack(forwardEventTarget.GetComponent<Part>());
+							}
 						} else if (!Tutorial.TutorialInProgress) {
 							forwardEventTarget = SpawnPart(eventData);
 						}
@@ -310,5 +312,6 @@ public class CreatePartButton : MonoBehaviour, UnityEngine.EventSystems.IBeginDr
 	void OnDestroy() 
 	{
 		GameEventManager.onDestroyedPart -= HandleDestroyedPartEvent;
+		TutorialEventManager.Instance.onPlacedTrackEvent -= HandleOnPlacedTrackTutorialEvent;
 	}
 }

@@ -52,9 +52,7 @@ public class CarouselHUD : HUD {
 
 	private void RemoveOnDragEndEventTrigger(){
 		if (_dragEndEntry != null) {
-			_dragEndEntry.callback.RemoveListener (delegate(BaseEventData eventData) {
-				OnSliderDragEnd();
-			});
+			_dragEndEntry.callback.RemoveAllListeners ();
 			_rotationSliderDragEnd.triggers.Remove (_dragEndEntry);
 		}
 	}
