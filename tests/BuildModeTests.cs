@@ -13,6 +13,7 @@ public class BuildModeTests
 {
     const string Tracks = "\"BuildGUI/Scroll/ButtonPanel(Clone)#3/CreatePartButton(Clone)";
     const string Straight = Tracks + "\"", Curve = Tracks + "#1\"", Switch = Tracks + "#2\"";
+    const string Tree = "\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)\"";
     readonly Host host = new Host(Directory.CreateTempSubdirectory().FullName, true);
 
     // A new world (no profile): build mode and an empty grid.
@@ -102,13 +103,12 @@ public class BuildModeTests
         StartNewWorld();
         DragOut(Straight, 0f, 0f);
         host.Run("click BuildGUI/Tabs/Nature");
-        string tree = "\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)\"";
-        DragOut(tree, 0f, 0.5f);
+        DragOut(Tree, 0f, 0.5f);
         host.Run("wait 0.1");
         Assert.Empty(Parts("Tree"));
-        Assert.Equal("3", Count(tree));
+        Assert.Equal("3", Count(Tree));
 
-        DragOut(tree, 6f, 0f);
+        DragOut(Tree, 6f, 0f);
         host.Run("drag PartsGroup/Tree " + At(3f, 0f) + " " + At(0f, 0f), "wait 0.1");
         Near(new Vector3(6f, 0f, 0f), Parts("Tree").Single().Transform.position);
     }
@@ -133,7 +133,7 @@ public class BuildModeTests
 
         // A turn that would put the curve's end onto a tree is passed over.
         host.Run("click BuildGUI/Tabs/Nature");
-        DragOut("\"BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)\"", -10f, -4f);
+        DragOut(Tree, -10f, -4f);
         host.Run("click BuildGUI/Tabs/Tracks");
         DragOut(Curve, -12.7f, -0.6f);
         host.Run("click PartsGroup/Curve4");
@@ -155,10 +155,9 @@ public class BuildModeTests
         // A new world's tree, whose tab was never opened.
         UserProfileManager.ActiveProfile = new UserProfile { levels = new List<string> { "TUTORIAL" }, selectedLevelIndex = 1, userPartDataMods = new List<PartDataUserMod>() };
         host.Start("BuildScene");
-        const string tree = "BuildGUI/Scroll/ButtonPanel(Clone)#2/CreatePartButton(Clone)";
-        Assert.Equal("2", Count(tree));
+        Assert.Equal("2", Count(Tree));
         host.Run("drag PartsGroup/Tree 900 400 1180 400", "wait 0.1");
-        Assert.Equal("3", Count(tree));
+        Assert.Equal("3", Count(Tree));
     }
 
     [Fact]
