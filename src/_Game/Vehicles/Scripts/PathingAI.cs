@@ -235,14 +235,14 @@ public class PathingAI : AI
 		}
 	}
 
-	private float DeterminetrailerLength()
+	private float DetermineTrailerLength()
 	{
-		float num = Vehicle.Length;
+		float length = Vehicle.Length;
 		for (int i = 0; i < FollowerAIs.Count; i++)
 		{
-			num += FollowerAIs[i].Vehicle.Length;
+			length += FollowerAIs[i].Vehicle.Length;
 		}
-		return num;
+		return length;
 	}
 
 	public override void AddStateData(PartStateData partStateData, LevelData levelData)
@@ -255,22 +255,22 @@ public class PathingAI : AI
 		partStateData.currentSpeed = _currentSpeed;
 		partStateData.isForcedStop = _isForcedStop;
 		partStateData.requestedSpeed = _requestedSpeed;
-		partStateData.currentPathIsReversed = (_currentPath == null) ? false : _currentPath.isReversed;
+		partStateData.currentPathIsReversed = _currentPath != null && _currentPath.isReversed;
 	}
 
 	public override void ApplyStateData(PartStateData partStateData, LevelData levelData)
 	{
 		base.ApplyStateData(partStateData, levelData);
 		_elapsedTime = partStateData.elapsedTime;
-		RaycastHit[] array = Physics.RaycastAll(new Ray(part.Transform.position + Vector3.up * 10f, Vector3.down), 100f);
-		for (int i = 0; i < array.Length; i++)
+		RaycastHit[] hits = Physics.RaycastAll(new Ray(part.Transform.position + Vector3.up * 10f, Vector3.down), 100f);
+		for (int i = 0; i < hits.Length; i++)
 		{
-			if (array[i].collider != null)
+			if (hits[i].collider != null)
 			{
-				Part part = ReferenceManager.GetPart(array[i].collider);
-				if (part != null && part.HasSnapPoints)
+				Part trackPart = ReferenceManager.GetPart(hits[i].collider);
+				if (trackPart != null && trackPart.HasSnapPoints)
 				{
-					SnapPoint closestSnapPoint = (this.part.PartMover as VehicleMover).GetClosestSnapPoint(this.part.Transform.position, part.snapPoints);
+					SnapPoint closestSnapPoint = (part.PartMover as VehicleMover).GetClosestSnapPoint(part.Transform.position, trackPart.snapPoints);
 					if (closestSnapPoint.CurrentPath != null)
 					{
 						Debug.Log("Found underlying path!");
@@ -297,9 +297,9 @@ public class PathingAI : AI
 		GameEventManager.onVehicleDockingSpotReleaseVehicle += OnStationReleaseVehicle;
 		_initialTargetSpeed = ((!Tutorial.TutorialInProgress) ? targetSpeed : 0f);
 		Debug.Log("Tutorial in progress (pathing ai) " + Tutorial.TutorialInProgress);
-		_collisionHelper = base.gameObject.AddComponent<PathingCollisionHelper>();
+		_collisionHelper = gameObject.AddComponent<PathingCollisionHelper>();
 		_collisionHelper.Init(this);
-		_dockingHelper = base.gameObject.AddComponent<PathingDockingHelper>();
+		_dockingHelper = gameObject.AddComponent<PathingDockingHelper>();
 		_dockingHelper.Init(this);
 	}
 
@@ -323,12 +323,12 @@ public class PathingAI : AI
 
 	public float GetIndicatorSpeedForUIAnimations()
 	{
-		float num = targetSpeed;
-		if (IsSpeedValueCloseToZero(num))
+		float speed = targetSpeed;
+		if (IsSpeedValueCloseToZero(speed))
 		{
-			num = 0f;
+			speed = 0f;
 		}
-		return num;
+		return speed;
 	}
 
 	public void FlipMomentum()
@@ -372,7 +372,7 @@ public class PathingAI : AI
 		_isPlayerControlling = enablePlayerControl;
 	}
 
-	public bool AttachToPath(Path path, float elapsedTime = 0.5f, bool flipped = false)
+	public bool AttachToPath(Path path, float elapsedTime = START_AT_PERCENT, bool flipped = false)
 	{
 		_forwardPathHistory.Clear();
 		_currentPath = path;
@@ -380,7 +380,7 @@ public class PathingAI : AI
 		_isForcedStop = false;
 		_currentHeading = 1;
 		_currentDir = 1;
-		_currentFlip = ((!flipped) ? 1 : (-1));
+		_currentFlip = flipped ? -1 : 1;
 		_requestedSpeed = _initialTargetSpeed;
 		PlaceOnPath(path, elapsedTime);
 		return PlaceFollowers(!flipped);
@@ -388,8 +388,8 @@ public class PathingAI : AI
 
 	private bool PlaceFollowers(bool needsPositionValidation)
 	{
-		bool flag = (!needsPositionValidation || (needsPositionValidation && IsValidPlacement())) ? true : false;
-		if (flag && UpdateFollowers())
+		bool isValidPlacement = !needsPositionValidation || IsValidPlacement();
+		if (isValidPlacement && UpdateFollowers())
 		{
 			DetermineRearmostFollower();
 			return true;
@@ -399,7 +399,7 @@ public class PathingAI : AI
 
 	private bool IsValidPlacement()
 	{
-		float length = DeterminetrailerLength() - Vehicle.FrontLength;
+		float length = DetermineTrailerLength() - Vehicle.FrontLength;
 		SetTrailerVehicleCollidersEnabled(false);
 		bool result = !_collisionHelper.CheckPlacementCollision(length);
 		SetTrailerVehicleCollidersEnabled(true);
@@ -437,8 +437,8 @@ public class PathingAI : AI
 		_currentHeading = DetermineHeading();
 		if (_dockingHelper != null)
 		{
-			UnityEngine.Object.Destroy(_dockingHelper);
-			_dockingHelper = base.gameObject.AddComponent<PathingDockingHelper>();
+			Destroy(_dockingHelper);
+			_dockingHelper = gameObject.AddComponent<PathingDockingHelper>();
 			_dockingHelper.Init(this);
 		}
 		_dockingHelper.DetermineFollowerStorageTypes();
@@ -471,41 +471,40 @@ public class PathingAI : AI
 	private void Update()
 	{
     
-		if (!GameController.InPlayMode || !(_currentPath != null)) return;
+		if (!GameController.InPlayMode || _currentPath == null) return;
 
 		_currentSpeed = DetermineSpeed();
 		_lastHeading = _currentHeading;
 		_currentHeading = DetermineHeading();
 
 		// Get absolute speed
-		float num = ((!(_currentSpeed < 0f)) ? _currentSpeed : (0f - _currentSpeed));
+		float absoluteSpeed = Mathf.Abs(_currentSpeed);
 
 		// Update collision
-		bool flag = collisionDetected;
-		collisionDetected = _collisionHelper.CheckVehicleCollision(2f + num * 2f, 0f, out vehicleHit, out checkedDistance);
+		bool wasCollisionDetected = collisionDetected;
+		collisionDetected = _collisionHelper.CheckVehicleCollision(2f + absoluteSpeed * 2f, 0f, out vehicleHit, out checkedDistance);
 
 		// Get distance we can move this frame
-		float num2 = _currentSpeed * speedMultiplier * (float)CurrentDir * Time.deltaTime * _currentPath.GetVelocity();
+		float step = _currentSpeed * speedMultiplier * CurrentDir * Time.deltaTime * _currentPath.GetVelocity();
 		
 		// Add distance on this frame to progression parameter
-		float num3 = _elapsedTime + num2;
+		float nextElapsedTime = _elapsedTime + step;
 
 		// Outside of normalized time range, we are finished with the path
-		bool flag2 = num3 < 0f || num3 > 1f;
-		float num4 = 0f;
-		if (flag2)
+		float overshoot = 0f;
+		if (nextElapsedTime < 0f || nextElapsedTime > 1f)
 		{
 			// Get distance past the end of the path
-			num4 = ((!(num3 < 0f)) ? (num3 - 1f) : (0f - num3));
-			if (num3 < -1f)
+			overshoot = (nextElapsedTime < 0f) ? -nextElapsedTime : (nextElapsedTime - 1f);
+			if (nextElapsedTime < -1f)
 			{
 				Debug.LogError("overlap bigger than curve!!");
 			}
-			num4 *= _currentPath.GetGeneratedLength();
+			overshoot *= _currentPath.GetGeneratedLength();
 		}
-		_elapsedTime += num2;
-		// Ensure num2 is positive
-		num2 = ((!(num2 < 0f)) ? num2 : (0f - num2));
+		_elapsedTime += step;
+		// Ensure the step is positive
+		step = Mathf.Abs(step);
 
 		// Update docking
 		_dockingHelper.DockingUpdate();
@@ -514,23 +513,21 @@ public class PathingAI : AI
 		// Sometimes we moved more distance than we had available, in which case we add that extra distance here
 		if (_elapsedTime < 0f || _elapsedTime > 1f)
 		{
-			float num5 = num2 * _currentPath.curve.GeneratedLength - num4;
-			_travelDistance = num5;
+			_travelDistance = step * _currentPath.curve.GeneratedLength - overshoot;
 			UpdateForwardHistory(_currentPath);
 			part.CeaseBlock(_currentPath.to.Part);
 			_currentPath = _currentPath.GetNextPath(this, false);
 			part.EnforceBlock(_currentPath.to.Part);
-			_currentDir = ((!(_currentSpeed < 0f)) ? 1 : (-1));
+			_currentDir = (_currentSpeed < 0f) ? -1 : 1;
 			_elapsedTime = 0f;
-			float num6 = _elapsedTime * _currentPath.curve.GeneratedLength;
-			_travelDistance += num6;
+			_travelDistance += _elapsedTime * _currentPath.curve.GeneratedLength;
 		}
 		else
 		{
-			_travelDistance = num2 * _currentPath.curve.GeneratedLength;
+			_travelDistance = step * _currentPath.curve.GeneratedLength;
 		}
 
-		if (Tutorial.TutorialInProgress && flag != collisionDetected && collisionDetected)
+		if (Tutorial.TutorialInProgress && wasCollisionDetected != collisionDetected && collisionDetected)
 		{
 			TutorialEventManager.ThrowDetectedObstacleEvent();
 		}
@@ -550,10 +547,10 @@ public class PathingAI : AI
         	}
         	else
 			{
-				int num7 = _requestedSpeed * (float)_currentFlip < 0f ? -1 : 1;
-				if (_currentHeading != num7)
+				int requestedHeading = _requestedSpeed * _currentFlip < 0f ? -1 : 1;
+				if (_currentHeading != requestedHeading)
 				{
-					targetSpeed = _requestedSpeed * (float)_currentFlip;
+					targetSpeed = _requestedSpeed * _currentFlip;
 				}
 				else
 				{
@@ -564,7 +561,7 @@ public class PathingAI : AI
 		else
 		{
 			_isForcedStop = false;
-			targetSpeed = _requestedSpeed * (float)_currentFlip;
+			targetSpeed = _requestedSpeed * _currentFlip;
 		}
 		UpdateEngineSound();
 		UpdateMotionState();
@@ -577,11 +574,10 @@ public class PathingAI : AI
 	{
 		if (engineAudioSource != null)
 		{
-			bool flag = !IsSpeedValueCloseTo(_currentSpeed, 0.05f);
-			if (flag)
+			if (!IsSpeedValueCloseTo(_currentSpeed, 0.05f))
 			{
-				float num = Mathf.Sin(Time.time) * 0.05f;
-				engineAudioSource.pitch = 1f + ((!(_currentSpeed < 0f)) ? _currentSpeed : (0f - _currentSpeed)) * 0.5f + num;
+				float pitchWobble = Mathf.Sin(Time.time) * 0.05f;
+				engineAudioSource.pitch = 1f + Mathf.Abs(_currentSpeed) * 0.5f + pitchWobble;
 				if (!_isEngineSoundPlaying)
 				{
 					_isEngineSoundPlaying = true;
@@ -599,7 +595,7 @@ public class PathingAI : AI
 
 	public bool IsSpeedValueCloseTo(float speed, float halfSpan)
 	{
-		return speed > 0f - halfSpan && speed < halfSpan;
+		return speed > -halfSpan && speed < halfSpan;
 	}
 
 	private void UpdateForwardHistory(Path path)
@@ -616,30 +612,25 @@ public class PathingAI : AI
 
 	private float DetermineSpeed()
 	{
-		float num;
+		float speedChangeRate;
 		if (_dockingHelper.DockingSpeedAdjust < 1f)
 		{
-			num = 3f;
+			speedChangeRate = 3f;
 		}
 		else
 		{
-			num = acceleration * 2f;
+			speedChangeRate = acceleration * 2f;
 		}
-		return Mathf.MoveTowards(_currentSpeed, targetSpeed * _dockingHelper.DockingSpeedAdjust, num * Time.deltaTime);
+		return Mathf.MoveTowards(_currentSpeed, targetSpeed * _dockingHelper.DockingSpeedAdjust, speedChangeRate * Time.deltaTime);
 	}
 
 	public int DetermineHeading()
 	{
-		int result;
 		if (Mathf.Approximately(CurrentSpeed, 0f))
 		{
-			result = _lastHeading;
+			return _lastHeading;
 		}
-		else
-		{
-			result = ((_currentSpeed < 0f) ? (-1) : 1);
-		}
-		return result;
+		return (_currentSpeed < 0f) ? -1 : 1;
 	}
 
 	private void UpdatePosition(float elapsedTime)
@@ -654,7 +645,7 @@ public class PathingAI : AI
 
 	private void UpdateRotation(float elapsedTime)
 	{
-		Vector3 worldPosition = _transform.position + _currentPath.GetDirection(elapsedTime) * (float)_currentDir * (float)_currentFlip * (float)_currentPath.ReversedInt;
+		Vector3 worldPosition = _transform.position + _currentPath.GetDirection(elapsedTime) * _currentDir * _currentFlip * _currentPath.ReversedInt;
 		_transform.LookAt(worldPosition);
 	}
 
@@ -710,55 +701,54 @@ public class PathingAI : AI
 
 	public float GetDistanceFromLeaderToTailVehicle(int followerIndex, int direction)
 	{
-		float num = 0f;
+		float distance = 0f;
 		if (HasFollowers)
 		{
-			bool flag = direction < 0;
-			if (flag)
+			if (direction < 0)
 			{
-				int num2 = FollowerAIs.Count - 1;
-				if (followerIndex != num2)
+				int lastIndex = FollowerAIs.Count - 1;
+				if (followerIndex != lastIndex)
 				{
-					for (int num3 = num2; num3 >= 0; num3--)
+					for (int i = lastIndex; i >= 0; i--)
 					{
-						if (num3 == followerIndex)
+						if (i == followerIndex)
 						{
-							if (num3 == num2)
+							if (i == lastIndex)
 							{
-								num += FollowerAIs[num3].Vehicle.RearLength;
+								distance += FollowerAIs[i].Vehicle.RearLength;
 							}
 							else
 							{
-								num += FollowerAIs[num3].Vehicle.FrontLength;
+								distance += FollowerAIs[i].Vehicle.FrontLength;
 							}
 							break;
 						}
-						if (num3 == num2)
+						if (i == lastIndex)
 						{
-							num += FollowerAIs[num3].Vehicle.RearLength;
+							distance += FollowerAIs[i].Vehicle.RearLength;
 						}
 						else
 						{
-							num += FollowerAIs[num3].Vehicle.Length;
+							distance += FollowerAIs[i].Vehicle.Length;
 						}
 					}
 				}
 			}
 			else
 			{
-				num += Vehicle.RearLength;
+				distance += Vehicle.RearLength;
 				for (int i = 0; i < FollowerAIs.Count; i++)
 				{
 					if (i == followerIndex)
 					{
-						num += FollowerAIs[i].Vehicle.FrontLength;
+						distance += FollowerAIs[i].Vehicle.FrontLength;
 						break;
 					}
-					num += FollowerAIs[i].Vehicle.Length;
+					distance += FollowerAIs[i].Vehicle.Length;
 				}
 			}
 		}
-		return num;
+		return distance;
 	}
 
 	public void Flip()
@@ -767,19 +757,14 @@ public class PathingAI : AI
 		{
 			Debug.Log("Flip");
 			bool flipped = _currentFlip * _currentDir > 0;
-			float elapsedTime;
-			Path path;
 			if (_followerAIs.Count > 0)
 			{
 				FollowerAI followerAI = _followerAIs[_followerAIs.Count - 1];
-				path = followerAI.CurrentPath;
-				elapsedTime = followerAI.ElapsedTime;
-				AttachToPath(path, elapsedTime, flipped);
+				AttachToPath(followerAI.CurrentPath, followerAI.ElapsedTime, flipped);
 			}
 			else
 			{
-				path = _currentPath;
-				AttachToPath(path, _elapsedTime, flipped);
+				AttachToPath(_currentPath, _elapsedTime, flipped);
 			}
 		}
 	}
