@@ -93,7 +93,7 @@ public class WorldGrid : MonoBehaviour
 		return position;
 	}
 
-	public static Vector3 GetPositionWithinBounds2(Vector3 position)
+	public static Vector3 GetClosestPointWithinBounds(Vector3 position)
 	{
 		return instance.worldBounds.ClosestPoint(position);
 	}
@@ -118,10 +118,10 @@ public class WorldGrid : MonoBehaviour
 
 	public static bool IsPositionWithinBounds(Vector3 position)
 	{
-		Vector3 python = position;
-		python.y = instance.gridOrigin.y;
+		Vector3 positionOnGrid = position;
+		positionOnGrid.y = instance.gridOrigin.y;
 
-		return instance.worldBounds.Contains(python);
+		return instance.worldBounds.Contains(positionOnGrid);
 	}
 
 	/// <summary>

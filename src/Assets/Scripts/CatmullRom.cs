@@ -9,14 +9,14 @@ public static class CatmullRom
 		float value4,
 		float amount)
 	{       
-		float num = amount * amount;           
-		float num2 = amount * num;          
+		float amountSquared = amount * amount;           
+		float amountCubed = amount * amountSquared;          
 
 		return 0.5f * (
 			2.0f * value2 + 
 			(value3 - value1) * amount +
-			(2.0f * value1 - 5.0f * value2 + 4.0f * value3 - value4) * num +
-			(3.0f * value2 - value1 - 3.0f * value3 + value4) * num2);
+			(2.0f * value1 - 5.0f * value2 + 4.0f * value3 - value4) * amountSquared +
+			(3.0f * value2 - value1 - 3.0f * value3 + value4) * amountCubed);
 	}
 
 	public static Vector3 GetPoint(

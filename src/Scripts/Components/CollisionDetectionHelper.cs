@@ -128,7 +128,7 @@ public class CollisionDetectionHelper : PartComponent
         colDot1.x -= (size.x / 2);
         colDot1.z += (size.z / 2);
         colDot1 = RotateAroundPivot(colDot1, centerPos + correctionOffset, angle);
-        Vector3 point = WorldGrid.GetPositionWithinBounds2(colDot1);
+        Vector3 point = WorldGrid.GetClosestPointWithinBounds(colDot1);
         correctionOffset += new Vector3((point.x - colDot1.x), 0, (point.z - colDot1.z));
 
 
@@ -137,21 +137,21 @@ public class CollisionDetectionHelper : PartComponent
         colDot2.x += (size.x / 2);
         colDot2.z += (size.z / 2);
         colDot2 = RotateAroundPivot(colDot2, centerPos + correctionOffset, angle);
-        point = WorldGrid.GetPositionWithinBounds2(colDot2);
+        point = WorldGrid.GetClosestPointWithinBounds(colDot2);
         correctionOffset += new Vector3((point.x - colDot2.x), 0, (point.z - colDot2.z));
 
         Vector3 colDot3 = (centerPos) + correctionOffset; // center
         colDot3.x += (size.x / 2);
         colDot3.z -= (size.z / 2);
         colDot3 = RotateAroundPivot(colDot3, centerPos + correctionOffset, angle);
-        point = WorldGrid.GetPositionWithinBounds2(colDot3);
+        point = WorldGrid.GetClosestPointWithinBounds(colDot3);
         correctionOffset += new Vector3((point.x - colDot3.x), 0, (point.z - colDot3.z));
 
         Vector3 colDot4 = centerPos + correctionOffset; // center
         colDot4.x -= (size.x / 2);
         colDot4.z -= (size.z / 2);
         colDot4 = RotateAroundPivot(colDot4, centerPos + correctionOffset, angle);
-        point = WorldGrid.GetPositionWithinBounds2(colDot4);
+        point = WorldGrid.GetClosestPointWithinBounds(colDot4);
         correctionOffset += new Vector3((point.x - colDot4.x), 0, (point.z - colDot4.z));
 
 

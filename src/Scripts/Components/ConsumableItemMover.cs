@@ -15,7 +15,7 @@ public class ConsumableItemMover : PartMover
 
     public override void OnDrop(PointerEventData eventData)
     {
-        Ray ray = Camera.main.ScreenPointToRay((Vector2)eventData.position);
+        Ray ray = Camera.main.ScreenPointToRay(eventData.position);
         RaycastHit[] hits = Physics.RaycastAll(ray, 100f);
         part.ConsumableItem.Consume(hits);
     }

@@ -28,7 +28,7 @@ public class LandVehicle : Vehicle
     void LateUpdate()
     {
         //make sure car up stays in the same plane as the global up so the car doesn't tilt
-        this.part.Transform.rotation = Quaternion.Euler(0.0f, ((Component)part).transform.rotation.eulerAngles.y, 0.0f);
+        this.part.Transform.rotation = Quaternion.Euler(0.0f, part.transform.rotation.eulerAngles.y, 0.0f);
     }
 
     public void OnConnectedHUD()

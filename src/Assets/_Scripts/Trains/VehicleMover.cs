@@ -49,7 +49,7 @@ public class VehicleMover : PartMover {
 								success = true;
 								AI ai = part.Vehicle.AI;
 								if(ai is PathingAI) {
-									success = (ai as PathingAI).AttachToPath(closestSnapPoint.CurrentPath, 0.5f, (ai as PathingAI).IsFlipped);
+									success = (ai as PathingAI).AttachToPath(closestSnapPoint.CurrentPath, PathingAI.START_AT_PERCENT, (ai as PathingAI).IsFlipped);
 								}
 							}
 

@@ -2,19 +2,19 @@ using UnityEngine;
 
 public class ObjectRotator : MonoBehaviour
 {
-    private Transform obj;
+    private Transform _transform;
 
     public float speed = 15f;
 
     // Use this for initialization
     private void Start()
     {
-        obj = GetComponent<Transform>();
+        _transform = GetComponent<Transform>();
     }
 
     // Update is called once per frame
     private void Update()
     {
-        obj.Rotate(Vector3.forward, Time.smoothDeltaTime * speed);
+        _transform.Rotate(Vector3.forward, Time.smoothDeltaTime * speed);
     }
 }

@@ -10,7 +10,7 @@ public class CargoMover : PartMover
         movableInTrainGarageMode = true;
         movableInBuildMode = false;
 
-        movableInPlayMode = this.Part.Cargo.consumableItemType == ConsumableItemType.None ? false : true;
+        movableInPlayMode = this.Part.Cargo.consumableItemType != ConsumableItemType.None;
     }
 
     protected override void SetEventTarget()
