@@ -31,7 +31,7 @@ public class Crane : PartComponent, IHUDComponent {
 	protected bool _rotationLocked = false;
 
 	protected IEnumerator _craneRoutine;
-	protected CraneState _currentCraneState = 0;
+	protected CraneState _currentCraneState = CraneState.Stopped;
 
 
 	public AudioSource engineAudioSource;
