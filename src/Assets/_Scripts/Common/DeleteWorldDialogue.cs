@@ -12,7 +12,7 @@ public class DeleteWorldDialogue : MonoBehaviour
 
 	public void Open(int worldIndex, RawImage worldIconImage)
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		this.worldToDelete = worldIndex;
 		worldIcon.texture = worldIconImage.texture;
 	}
@@ -20,7 +20,7 @@ public class DeleteWorldDialogue : MonoBehaviour
 	public void Close()
 	{
 		worldIcon.texture = null;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
     }
 
     public void DestroyWorld()
@@ -28,6 +28,6 @@ public class DeleteWorldDialogue : MonoBehaviour
 		IxrinixAnalytics.DestroyedWorld();//Achievement update
 		SavedLevelsMenu.OnDeletedLevel(this.worldToDelete);
 		
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }

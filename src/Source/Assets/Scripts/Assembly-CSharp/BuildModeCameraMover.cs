@@ -433,7 +433,7 @@ IPointerUpHandler
 
         Vector3 boundCenter = new Vector3(WorldGrid.Origin.x + menuSize / 2f, mTransform.position.y, WorldGrid.Origin.z);
 
-        screenWHRatio = (float)Screen.width / (float)Screen.height;
+        screenWHRatio = (float)Screen.width / Screen.height;
         float orthLevel = CameraManager.GetCameraMatchingGameState(GameState.BuildMode).orthographicSize;
 
         Vector3 boundSize = new Vector3(WorldGrid.WorldSize.x * 1.1f - orthLevel * 2 * screenWHRatio + menuSize, 0, WorldGrid.WorldSize.y * 1.1f - orthLevel * 2);
