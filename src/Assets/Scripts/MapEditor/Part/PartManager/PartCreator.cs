@@ -13,7 +13,7 @@ public static class PartCreator
     public static Part Create(string prefabName, string category, Vector3 position)
     {
         GameObject prefab = Resources.Load("Parts/" + category + "/" + prefabName) as GameObject;
-        GameObject partObject = (GameObject)UnityEngine.Object.Instantiate(prefab, position, prefab.transform.rotation, GameController.PartsGroup);
+        GameObject partObject = UnityEngine.Object.Instantiate(prefab, position, prefab.transform.rotation, GameController.PartsGroup);
         partObject.name = prefabName;
         Part part = partObject.GetComponent<Part>();
         part.category = category;
